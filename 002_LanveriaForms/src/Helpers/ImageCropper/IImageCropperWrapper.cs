@@ -1,0 +1,7 @@
+namespace Lanveria.Forms.Helpers.ImageCropper
+{
+    public interface IImageCropperWrapper
+    {
+       void ShowFromFile(ImageCropper imageCropper, string imageFile);
+    }
+}

@@ -1,0 +1,4 @@
+namespace Lanveria.Forms.Models.Enum
+{
+    public enum DeliveryStatus { Read, Delivered, Sent }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Lanveria.Forms.Models.Enum
+{
+    public enum ForwardMessageChannelType
+    {
+        PrivateMessage,
+        PrivateGroup,
+        PatientCase,
+        PublicGroup
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Lanveria.Forms.Models.Enum
+{
+    public enum ForwardMessageDataType
+    {
+        Carespace,
+        ChannelType,
+        Channel
+    }
+}

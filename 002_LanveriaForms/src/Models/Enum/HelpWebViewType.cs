@@ -1,0 +1,10 @@
+using System;
+
+namespace Lanveria.Forms.Models.Enum
+{
+    public enum HelpWebViewType
+    {
+        FAQ,
+        ContactUs
+    }
+}

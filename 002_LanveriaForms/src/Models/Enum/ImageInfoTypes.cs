@@ -1,0 +1,7 @@
+namespace Lanveria.Forms.Models.Enum
+{
+    public enum ImageInfoTypes
+    {
+        Tag, Pin, New
+    }
+}

@@ -1,0 +1,7 @@
+namespace Lanveria.Forms.Models.Enum
+{
+    public enum LoadContactType
+    {
+        All, Email, Phone
+    }
+}

@@ -1,0 +1,7 @@
+namespace Lanveria.Forms.Models.Threads
+{
+    public enum CSDVMType
+    {
+        Phone, Email, Nickname, Org, Address, Social, URL, Note
+    }
+}

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace Lanveria.Forms.Services
+{
+    public interface IClearDataService
+    {
+        Task Execute();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Lanveria.Forms.Services
+{
+    public interface ILocalNotificationService
+    {
+        void ClearNotifications();
+    }
+}

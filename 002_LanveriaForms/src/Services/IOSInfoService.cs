@@ -1,0 +1,8 @@
+namespace Lanveria.Forms.Services
+{
+    public interface IOSInfoService
+    {
+        string GetTestInfo();
+
+    }
+}

@@ -1,0 +1,13 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using Lanveria.Forms.ViewModels.PatientCase;
+
+namespace Lanveria.Forms.Views.PatientCase
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class PatientCaseProfileView : ContentPage
+    {
+
+    }
+}

@@ -1,0 +1,28 @@
+using Lanveria.Forms.Models.Threads;
+using Lanveria.Forms.ViewModels.Threads;
+using Lanveria.XamarinForms.Controls;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Lanveria.Forms.Views.Threads
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ChecklistsSelectorExpanderView : ContentPage
+    {
+        private sealed partial class ChecklistItemTemplate
+        {
+            internal object LoadDataTemplate()
+            {
+                var checkbox = new CheckboxControl();
+                checkbox.SetBinding(CheckboxControl.IsCheckedProperty, nameof(ChecklistSelectorModel.IsSelected));
+                checkbox.IsEnabled = false;
+                checkbox.SetBinding(CheckboxControl.TextProperty, nameof(ChecklistSelectorModel.Name));
+
+                var grid = new Grid();
+                grid.Children.Add(checkbox);
+
+                return new ViewCell { View = grid };
+            }
+        }
+    }
+}

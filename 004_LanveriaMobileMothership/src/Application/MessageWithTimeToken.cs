@@ -1,0 +1,7 @@
+namespace Lanveria.Mobile.Mothership.Application
+{
+    public interface MessageWithTimeToken
+    {
+        long TimeToken { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Lanveria.Mobile.Mothership.Application
+{
+    public enum PendingHistoryReloadStates
+    {
+        No = 1,
+        Yes = 2,
+        Later = 3
+    }
+}

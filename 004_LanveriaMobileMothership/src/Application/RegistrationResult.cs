@@ -1,0 +1,12 @@
+namespace Lanveria.Mobile.Mothership.Application
+{
+    public enum RegistrationResult
+    {
+        FailedRegistrationConnection,
+        FailedRegistrationTokenInvalid,
+        FailedRegistrationExistingEmail,
+        FailedRegistrationExistingMobile,
+        SucceededRegistrationFailedAuth,
+        RegisteredAndAuthenticated
+    }
+}

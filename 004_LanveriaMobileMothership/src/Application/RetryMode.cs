@@ -1,0 +1,8 @@
+namespace Lanveria.Mobile.Mothership.Application
+{
+    public enum RetryMode
+    {
+        Off,
+        On
+    }
+}

@@ -1,0 +1,9 @@
+namespace Lanveria.Mobile.Mothership.Application
+{
+    public interface SystemService
+    {
+        void Start();
+
+        void Stop();
+    }
+}

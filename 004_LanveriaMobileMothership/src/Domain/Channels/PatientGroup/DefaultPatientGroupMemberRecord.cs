@@ -1,0 +1,24 @@
+using System;
+using SQLite;
+
+
+namespace Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup
+{
+    /// <summary>
+    ///     A patient channel may have a default set of members defined in the web
+    ///     portal. These members are replicated here and on opening a patient channel
+    ///     we will use these record to pre-populate the member list
+    /// </summary>
+    [Table("DefaultPatientGroupMember")]
+    public class DefaultPatientGroupMemberRecord
+    {
+        public DefaultPatientGroupMemberRecord()
+        {
+        }
+
+        public string NetworkId { get; set; }
+        public string UserId { get; set; }
+        public String ServerChannelId { get; set; }
+        public bool IsAdmin { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+using Newtonsoft.Json;
+
+namespace Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup
+{
+    public class PatientGroupDemoteAdminRequestMessage
+    {
+        [JsonProperty("net_id")]
+        public string NetworkId { get; set; }
+
+        [JsonProperty("cnl_id")]
+        public string ServerChannelId { get; set; }
+
+        [JsonProperty("user_id")]
+        public string UserId { get; set; }
+    }
+}

@@ -1,0 +1,44 @@
+using Newtonsoft.Json;
+using Lanveria.Mobile.Mothership.Infrastructure.Communication;
+using Lanveria.Mobile.Mothership.Infrastructure.Protocol;
+
+namespace Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup
+{
+    public class PatientGroupUpdateDetailResponseMessage : ResponseMessageBase, ServerResponseMessage
+    {
+        [JsonProperty("payload")]
+        public PatientGroupUpdateDetailResponseMessageContent Content { get; set; }
+
+        public string SignatureDigest => LanveriaMessageTypeMapping.Mapping[typeof(PatientGroupUpdateDetailResponseMessage)] + "_" + Content.Detail; 
+
+        public string SignatureReceived => Content.Signature;
+
+        public string NetworkId => Content.NetworkId;
+
+        public string NameOfChannelReceivedOn { get; set; }
+
+        public class PatientGroupUpdateDetailResponseMessageContent
+        {
+            [JsonProperty("cnl_id")]
+            public string ChannelId { get; set; }
+
+            [JsonProperty("net_id")]
+            public string NetworkId { get; set; }
+
+            [JsonProperty("detail")]
+            public string Detail { get; set; }
+
+            [JsonProperty("hl7")]
+            public string HL7Data { get; set; }
+
+            [JsonProperty("update_by")]
+            public string UpdateByUserId { get; set; }
+
+            [JsonProperty("update_ts", NullValueHandling = NullValueHandling.Ignore)]
+            public long UpdateTimeStamp { get; set; }
+
+            [JsonProperty("signature")]
+            public string Signature { get; set; }
+        }
+    }
+}

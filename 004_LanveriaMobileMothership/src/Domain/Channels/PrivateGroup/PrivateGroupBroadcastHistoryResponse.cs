@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+
+namespace Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup
+{
+    public class PrivateGroupBroadcastHistoryResponse
+    {
+        public PrivateGroupBroadcastHistoryResponse(string serverChannelId, List<object> messages)
+        {
+            ServerChannelId = serverChannelId;
+            Messages = messages;
+        }
+
+        public string ServerChannelId { get; set; }
+
+        public List<object> Messages { get; set; }
+    }
+}

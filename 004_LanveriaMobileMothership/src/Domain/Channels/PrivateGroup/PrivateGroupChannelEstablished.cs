@@ -1,0 +1,22 @@
+namespace Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup
+{
+    public class PrivateGroupChannelEstablished
+    {
+        public PrivateGroupChannelEstablished(string networkId, string channelId, string serverChannelId,
+            string groupName)
+        {
+            NetworkId = networkId;
+            ChannelId = channelId;
+            ServerChannelId = serverChannelId;
+            GroupName = groupName;
+        }
+
+        public string NetworkId { get; private set; }
+
+        public string ChannelId { get; private set; }
+
+        public string ServerChannelId { get; private set; }
+
+        public string GroupName { get; private set; }
+    }
+}

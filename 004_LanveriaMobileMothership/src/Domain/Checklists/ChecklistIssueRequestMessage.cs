@@ -1,0 +1,16 @@
+using Newtonsoft.Json;
+
+namespace Lanveria.Mobile.Mothership.Domain.Checklists
+{
+    public class ChecklistIssueRequestMessage
+    {
+        [JsonProperty("network_id")]
+        public string NetworkId { get; set; }
+
+        [JsonProperty("stream_id")]
+        public string ServerChannelId { get; set; }
+
+        [JsonProperty("checklist_id")]
+        public long ChecklistId { get; set; }
+    }
+}

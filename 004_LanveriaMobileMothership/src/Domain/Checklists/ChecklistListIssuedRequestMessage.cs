@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+
+namespace Lanveria.Mobile.Mothership.Domain.Checklists
+{
+    public class ChecklistListIssuedRequestMessage
+    {
+        [JsonProperty("network_id")]
+        public string NetworkId { get; set; }
+        
+        [JsonProperty("stream_id")]
+        public string ServerChannelId { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Lanveria.Mobile.Mothership.Domain.Communication
+{
+    public enum ChannelCommunicationServiceStates
+    {
+        Disconnected,
+        Connecting,
+        Connected
+    }
+}

@@ -1,0 +1,8 @@
+namespace Lanveria.Mobile.Mothership.Domain.Communication
+{
+    public enum InternetConnectionStates
+    {
+        Disconnected,
+        Connected
+    }
+}

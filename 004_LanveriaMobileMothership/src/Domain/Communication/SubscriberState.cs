@@ -1,0 +1,7 @@
+namespace Lanveria.Mobile.Mothership.Domain.Communication
+{
+    public enum SubscriberState
+    {
+        Uninitialized, Disconnected, Connecting, Connected
+    }
+}

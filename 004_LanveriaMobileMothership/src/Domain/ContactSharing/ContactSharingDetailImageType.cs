@@ -1,0 +1,7 @@
+namespace Lanveria.Mobile.Mothership.Domain.ContactSharing
+{
+    public enum ContactSharingDetailImageType
+    {
+        JPeg, Png, Bitmap
+    }
+}

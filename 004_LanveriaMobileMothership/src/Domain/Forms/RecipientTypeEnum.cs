@@ -1,0 +1,8 @@
+namespace Lanveria.Mobile.Mothership.Domain.Forms
+{
+    public enum RecipientTypeEnum
+    {
+        All =0,
+        InList=1
+    }
+}

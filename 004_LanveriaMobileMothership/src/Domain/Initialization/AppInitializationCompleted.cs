@@ -1,0 +1,9 @@
+namespace Lanveria.Mobile.Mothership.Domain.Initialization
+{
+    public class AppInitializationCompleted
+    {
+        public AppInitializationCompleted()
+        {
+        }
+    }
+}

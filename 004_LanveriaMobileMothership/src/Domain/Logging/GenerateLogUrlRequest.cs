@@ -1,0 +1,9 @@
+namespace Lanveria.Mobile.Mothership.Domain.Logging
+{
+    public class GenerateLogUrlRequest
+    {
+        public GenerateLogUrlRequest()
+        {
+        }
+    }
+}

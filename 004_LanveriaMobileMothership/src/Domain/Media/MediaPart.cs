@@ -1,0 +1,8 @@
+namespace Lanveria.Mobile.Mothership.Domain.Media
+{
+    public enum MediaPart
+    {
+        Content,
+        Thumb
+    }
+}

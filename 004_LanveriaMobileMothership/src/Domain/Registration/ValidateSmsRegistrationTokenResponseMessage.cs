@@ -1,0 +1,20 @@
+using Newtonsoft.Json;
+using Lanveria.Mobile.Mothership.Infrastructure.Communication;
+
+namespace Lanveria.Mobile.Mothership.Domain.Registration
+{
+    public class ValidateSmsRegistrationTokenResponseMessage : ResponseMessageBase
+    {
+        [JsonProperty("payload")]
+        public ValidateEmailRegistrationTokenResponseMessage Content { get; set; }
+
+        public class ValidateEmailRegistrationTokenResponseMessageContent
+        {
+            [JsonProperty("net_id")]
+            public string NetworkId { get; set; }
+
+            [JsonProperty("referral")]
+            public string ValidatedMobileNumber { get; set; }
+        }
+    }
+}

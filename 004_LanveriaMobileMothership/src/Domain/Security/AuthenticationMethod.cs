@@ -1,0 +1,11 @@
+namespace Lanveria.Mobile.Mothership.Domain.Security
+{
+    public enum AuthenticationMethod
+    {
+        Automatic = 1,
+
+        PinEntry = 2,
+
+        None = 3
+    }
+}

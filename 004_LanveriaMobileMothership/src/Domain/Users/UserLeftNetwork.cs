@@ -1,0 +1,59 @@
+using Lanveria.Mobile.Mothership.Domain.EventManagement;
+
+namespace Lanveria.Mobile.Mothership.Domain.Users
+{
+	/// <summary>
+	/// System event that is raised when a user leaves a network.
+	/// </summary>
+    public class UserLeftNetwork : PersistedEvent
+    {
+		/// <summary>
+		/// The id of the network.
+		/// </summary>
+		public string NetworkId { get; set; }
+
+		/// <summary>
+		/// The id of the user.
+		/// </summary>
+		public string UserId { get; set; }
+
+		/// <summary>
+		/// The user's first name.
+		/// </summary>
+		public string FirstName { get; set; }
+
+		/// <summary>
+		/// The user's last name.
+		/// </summary>
+		public string LastName { get; set; }
+
+		/// <summary>
+		/// The user's title.
+		/// </summary>
+		public string Title { get; set; }
+
+		/// <summary>
+		/// The user's job title.
+		/// </summary>
+		public string JobTitle { get; set; }
+
+		/// <summary>
+		/// The user's speciality
+		/// </summary>
+		public string Speciality { get; set; }
+
+		/// <summary>
+		/// Creates a new instance of UserLeftNetwork with the data presented in the response.
+		/// </summary>
+		/// <param name="response">The response to transcribe the data from.</param>
+		/// <returns>The populated event.</returns>
+		public static UserLeftNetwork FromResponse(UserLeftNetworkResponseMessage response)
+		{
+			return new UserLeftNetwork
+			{
+				NetworkId = response.Content.NetworkId,
+				UserId = response.Content.UserId,
+			};
+		}
+	}
+}

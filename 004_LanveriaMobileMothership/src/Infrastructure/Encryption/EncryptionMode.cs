@@ -1,0 +1,8 @@
+namespace Lanveria.Mobile.Mothership.Infrastructure.Encryption
+{
+    public enum EncryptionMode
+    {
+        Encrypt = 1,
+        Decrypt = 2
+    }
+}

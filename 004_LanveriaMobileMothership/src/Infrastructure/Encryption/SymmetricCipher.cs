@@ -1,0 +1,8 @@
+namespace Lanveria.Mobile.Mothership.Infrastructure.Encryption
+{
+    public interface SymmetricCipher
+    {
+        CipherParameter Encrypt(CipherParameter input, CipherParameter cipherKey);
+        CipherParameter Decrypt(CipherParameter input, CipherParameter cipherKey);
+    }
+}

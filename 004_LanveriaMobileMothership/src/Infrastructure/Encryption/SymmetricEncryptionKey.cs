@@ -1,0 +1,7 @@
+namespace Lanveria.Mobile.Mothership.Infrastructure.Encryption
+{
+    public interface SymmetricEncryptionKey
+    {
+        string EncryptionKey { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Lanveria.Mobile.Mothership.Infrastructure
+{
+    public interface IObjectHandle
+    {
+        string ObjectHandle { get; }
+    }
+}

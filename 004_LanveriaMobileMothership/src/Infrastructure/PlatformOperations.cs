@@ -1,0 +1,9 @@
+namespace Lanveria.Mobile.Mothership.Infrastructure
+{
+    public interface PlatformOperations
+    {
+        void ReregisterNotifications();
+
+
+    }
+}

@@ -1,0 +1,26 @@
+using Lanveria.Mobile.Mothership.Application.EventManagement;
+using Lanveria.Mobile.Mothership.Domain.System;
+
+namespace Lanveria.Mobile.Mothership.Infrastructure.SystemCommands
+{
+    public class ReinitializeUsersHandler : SystemCommandHandler
+    {
+        private readonly EventBus _eventBus;
+
+
+        public ReinitializeUsersHandler(EventBus eventBus)
+        {
+            _eventBus = eventBus;
+        }
+
+        public string Command
+        {
+            get { return "REINITUSERS"; }
+        }
+        
+        public void Handle(string parameter)
+        {
+            _eventBus.Publish(new EnableNotificationsCommand());
+        }
+    }
+}

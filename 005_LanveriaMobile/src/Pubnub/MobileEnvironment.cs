@@ -1,0 +1,6 @@
+namespace Lanveria.Mobile.Pubnub
+{
+    public enum MobileEnvironment {
+        Android, iOS, UWP
+    }
+}
