@@ -1,12 +1,8 @@
 using System;
-using Lanveria.Mobile.Mothership.Application.Channel;
 using Lanveria.Mobile.Mothership.Application.EventManagement;
-using Lanveria.Mobile.Mothership.Core.Protocol.Sync.PrivateMessages;
 using Lanveria.Mobile.Mothership.Domain.Channels;
 using Lanveria.Mobile.Mothership.Domain.Channels.PrivateMessage;
-using Lanveria.Mobile.Mothership.Events.Bot;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
-using Lanveria.Mobile.Mothership.Infrastructure.Notify;
 
 namespace Lanveria.Mobile.Mothership.Application
 {

@@ -44,7 +44,6 @@ using Lanveria.Mobile.Mothership.Infrastructure.Networks;
 using Lanveria.Mobile.Mothership.Infrastructure.NetworkUsers;
 using Lanveria.Mobile.Mothership.Infrastructure.PubNub;
 using Lanveria.Mobile.Mothership.Infrastructure.Serialization;
-using Lanveria.Mobile.Mothership.Repositories;
 using Lanveria.Mobile.Mothership.Views.Users;
 
 namespace Lanveria.Mobile.Mothership.Application

@@ -13,7 +13,6 @@ namespace Lanveria.Mobile.Mothership.Application
     using EventManagement;
     using Domain.Config;
     using Infrastructure.Communication;
-    using Infrastructure.Extensions;
     using Domain.Networks;
     using Infrastructure.Events;
     using Infrastructure.Logging;

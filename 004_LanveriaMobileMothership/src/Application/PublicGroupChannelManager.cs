@@ -3,12 +3,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using Lanveria.Mobile.Mothership.Domain.Channels;
 using Lanveria.Mobile.Mothership.Domain.Channels.PublicGroup;
-using Lanveria.Mobile.Mothership.Domain.Channels.PublicGroup.Commands;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.ContactSharing;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.InteractiveMessage;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Media;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Text;
-using Lanveria.Mobile.Mothership.Domain.Channels.Shared.Converters;
 using Lanveria.Mobile.Mothership.Domain.Config;
 using Lanveria.Mobile.Mothership.Domain.Initialization;
 using Lanveria.Mobile.Mothership.Domain.Networks;
@@ -19,7 +17,6 @@ using Lanveria.Mobile.Mothership.Infrastructure.Logging;
 using Lanveria.Mobile.Mothership.Infrastructure.Protocol;
 using Lanveria.Mobile.Mothership.Infrastructure.WebServices;
 using Lanveria.Mobile.Mothership.Application.EventManagement;
-using Lanveria.Mobile.Mothership.Domain.ValueTypes;
 
 namespace Lanveria.Mobile.Mothership.Application
 {

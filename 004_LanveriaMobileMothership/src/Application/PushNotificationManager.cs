@@ -2,7 +2,6 @@ using Lanveria.Mobile.Mothership.Domain.Config;
 using System;
 using System.Threading.Tasks;
 using Lanveria.Mobile.Mothership.Domain.Communication;
-using Lanveria.Mobile.Mothership.Application.DeviceRegistration;
 using Lanveria.Mobile.Mothership.Domain.Security;
 using Lanveria.Mobile.Mothership.Infrastructure;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;

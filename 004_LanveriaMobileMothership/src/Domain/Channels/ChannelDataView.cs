@@ -41,9 +41,9 @@ namespace Lanveria.Mobile.Mothership.Domain.Channels
 
         string ServerAcknowledgementChannelId { get; }
 
-        System.Threading.Tasks.Task<bool> Mute(Infrastructure.WebServices.ApiClient apiClient, string endpoint, string apiToken);
+        global::System.Threading.Tasks.Task<bool> Mute(Infrastructure.WebServices.ApiClient apiClient, string endpoint, string apiToken);
 
-        System.Threading.Tasks.Task<bool> Unmute(Infrastructure.WebServices.ApiClient apiClient, string endpoint, string apiToken);
+        global::System.Threading.Tasks.Task<bool> Unmute(Infrastructure.WebServices.ApiClient apiClient, string endpoint, string apiToken);
 
         int PendingHistoryReload { get; set; }
     }

@@ -16,9 +16,9 @@ namespace Lanveria.Mobile.Mothership.Domain.ContactSharing
 
         public string LastName { get; set; }
 
-        public System.DateTime? BirthDay { get; set; }
+        public global::System.DateTime? BirthDay { get; set; }
 
-        public System.DateTime? Anniversary { get; set; }
+        public global::System.DateTime? Anniversary { get; set; }
 
         public List<ContactSharingDetailAdr> Addresses { get; set; }
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Lanveria.Mobile.Mothership.Domain.ChannelMessages.InteractiveMessage.ChannelInteractiveMessageResponseMessage;
+using static Lanveria.Mobile.Mothership.Domain.ChannelMessages.InteractiveMessage.ChannelInteractiveMessageResponseMessage;
 
 namespace Lanveria.Mobile.Mothership.Domain.Forms
 {

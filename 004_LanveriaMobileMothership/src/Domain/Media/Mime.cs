@@ -122,7 +122,7 @@ namespace Lanveria.Mobile.Mothership.Domain.Media
         {
             if (!string.IsNullOrEmpty(filename) && filename.Contains("."))
             {
-                return FromExtension(System.IO.Path.GetExtension(filename));
+                return FromExtension(global::System.IO.Path.GetExtension(filename));
             }
             else
             {

@@ -5,7 +5,6 @@ using Ninject;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Recipients;
 using Lanveria.Mobile.Mothership.Infrastructure.Database;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
-using Lanveria.Mobile.Mothership.Infrastructure.Cache;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Text;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Media;
 

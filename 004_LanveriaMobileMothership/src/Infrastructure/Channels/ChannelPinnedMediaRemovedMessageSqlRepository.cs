@@ -6,11 +6,8 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Channels
     using Domain.ChannelMessages;
     using Domain.ChannelMessages.PinnedMedia;
     using Domain.Users;
-    using Mothership.Common;
-    using PubNubMessaging.Core;
     using Database;
     using Logging;
-    using Files;
     using System.Linq;
 
     public class ChannelPinnedMediaRemovedMessageSqlRepository : SqlRepositoryBase<ChannelPinnedMediaRemovedMessageRecord>

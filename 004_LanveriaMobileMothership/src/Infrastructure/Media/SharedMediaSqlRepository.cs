@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanveria.Mobile.Mothership.Domain.Content.Pagination;
 using Lanveria.Mobile.Mothership.Domain.Media;
 using Lanveria.Mobile.Mothership.Infrastructure.Database;
 using LogManager = Lanveria.Mobile.Mothership.Infrastructure.Logging.LogManager;

@@ -1,7 +1,6 @@
 using Lanveria.Mobile.Mothership.Domain.Communication;
 using Lanveria.Mobile.Mothership.Infrastructure;
 using Lanveria.Mobile.Mothership.Infrastructure.Protocol;
-using LanveRia.Mobile.Mothership.Interface;
 using System;
 
 namespace Lanveria.Mobile.Mothership.Domain.ChannelMessages.InteractiveMessage

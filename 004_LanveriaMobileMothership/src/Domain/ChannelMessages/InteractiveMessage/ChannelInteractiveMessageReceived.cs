@@ -1,5 +1,4 @@
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Text;
-using LanveRia.Mobile.Mothership.Interface;
 using System;
 
 namespace Lanveria.Mobile.Mothership.Domain.ChannelMessages.InteractiveMessage

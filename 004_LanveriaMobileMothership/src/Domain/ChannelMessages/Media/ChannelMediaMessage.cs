@@ -6,7 +6,6 @@ using Lanveria.Mobile.Mothership.Infrastructure.Communication;
 using Lanveria.Mobile.Mothership.Infrastructure.Encryption;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
 using Lanveria.Mobile.Mothership.Infrastructure.Protocol;
-using LanveRia.Mobile.Mothership.Interface;
 using System;
 
 namespace Lanveria.Mobile.Mothership.Domain.ChannelMessages.Media

@@ -1,6 +1,4 @@
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Text;
-using Lanveria.Mobile.Mothership.Domain.HotLinks;
-using LanveRia.Mobile.Mothership.Interface;
 using System;
 
 namespace Lanveria.Mobile.Mothership.Domain.ChannelMessages.Media

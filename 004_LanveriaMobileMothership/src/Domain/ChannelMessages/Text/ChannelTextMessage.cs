@@ -9,15 +9,6 @@ using Lanveria.Mobile.Mothership.Infrastructure.Protocol;
 
 namespace Lanveria.Mobile.Mothership.Domain.ChannelMessages.Text
 {
-  public interface ChannelMessage
-  {
-    string Id { get; }
-    ChannelMessageState State { get; }
-    string ServerChannelId { get; }
-    string SenderUserId { get; }
-    DateTime TimeSent { get; }
-
-  }
   public class ChannelTextMessage : ChannelMessage
   {
     private ChannelMessageState _state;

@@ -24,7 +24,7 @@ namespace Lanveria.Mobile.Mothership.Domain.ChannelMessages.Text
                 Content = decodedMessage.Content.Content,
                 SenderUserId = decodedMessage.Content.SenderUserId,
                 TimeSent = decodedMessage.Content.TimeSent,
-                TimeReceived = System.DateTime.Now,
+                TimeReceived = global::System.DateTime.Now,
                 FormattedContent = decodedMessage.Content.FormattedContent,
                 ReplyToId = decodedMessage.Content.ReplyToId,
             };

@@ -20,7 +20,7 @@ namespace Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup
                 };
                 
             }
-            catch (System.Exception e)
+            catch (global::System.Exception e)
             {
                 LogManager.Error(e.Message, e);
                 throw;

@@ -1,0 +1,6 @@
+namespace Lanveria.Mobile.Mothership.Application
+{
+    public class BotMessageSentEventFactory
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup
+{
+    public class OpenPrivateGroupChannelRequestMessage
+    {
+    }
+}

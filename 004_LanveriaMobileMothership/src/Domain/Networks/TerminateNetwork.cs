@@ -1,0 +1,6 @@
+namespace Lanveria.Mobile.Mothership.Domain.Networks
+{
+    public class TerminateNetwork
+    {
+    }
+}

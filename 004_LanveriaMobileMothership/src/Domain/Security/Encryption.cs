@@ -1,0 +1,6 @@
+namespace Lanveria.Mobile.Mothership.Domain.Security
+{
+    public interface Encryption
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Lanveria.Mobile.Mothership.Domain.Users
+{
+    public class NetworkUserInfoResponse
+    {
+    }
+}

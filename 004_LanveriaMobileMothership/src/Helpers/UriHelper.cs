@@ -1,0 +1,6 @@
+namespace Lanveria.Mobile.Mothership.Helpers
+{
+    public class UriHelper
+    {
+    }
+}

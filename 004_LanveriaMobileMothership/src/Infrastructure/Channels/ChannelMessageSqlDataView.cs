@@ -1,0 +1,6 @@
+namespace Lanveria.Mobile.Mothership.Infrastructure.Channels
+{
+    public class ChannelMessageSqlDataView
+    {
+    }
+}

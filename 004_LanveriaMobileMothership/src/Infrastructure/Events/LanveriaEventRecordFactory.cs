@@ -1,0 +1,6 @@
+namespace Lanveria.Mobile.Mothership.Infrastructure.Events
+{
+    public class LanveriaEventRecordFactory
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Lanveria.Mobile.Mothership.Infrastructure.JWT
+{
+    public class JsonWebToken
+    {
+    }
+}

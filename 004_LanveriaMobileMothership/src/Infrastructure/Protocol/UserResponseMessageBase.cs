@@ -1,0 +1,6 @@
+namespace Lanveria.Mobile.Mothership.Infrastructure.Protocol
+{
+    public class UserResponseMessageBase
+    {
+    }
+}

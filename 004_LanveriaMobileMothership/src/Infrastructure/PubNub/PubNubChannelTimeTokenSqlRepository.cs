@@ -1,0 +1,6 @@
+namespace Lanveria.Mobile.Mothership.Infrastructure.PubNub
+{
+    public class PubNubChannelTimeTokenSqlRepository
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Lanveria.Mobile.Mothership.Infrastructure.Validation
+{
+    public class MobileNumberValidation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Lanveria.Mobile.Mothership.SimpleAST.Core.Node
+{
+    public class Node<T>
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Lanveria.Mobile.Mothership.Views.Users
+{
+    public class NewPrivateGroupNetworkUserViewObject
+    {
+    }
+}
