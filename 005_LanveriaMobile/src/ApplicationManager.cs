@@ -114,7 +114,7 @@ namespace Lanveria.Mobile
             try
             {
                 await semaphoreSlim.WaitAsync();
-                if (_securityContext.State == SecurityContext.ContextState.LoggedIn)
+                if (_securityContext.State == SecurityContext.ContextState.Established)
                 {
                     // The stored value is a tick count. Thirty minutes is 18,000,000,000 ticks. A
                     // stored 0 gives year 1, so the check below always fires.
@@ -125,14 +125,13 @@ namespace Lanveria.Mobile
                         // Offline is handled first and returns. An unreachable server then neither
                         // ends the session nor logs out; it only restarts the thirty-minute
                         // window.
-                        if (confirmAuthenticationResult.Result == ValidateLoginTokenResult.ValidationResult.Offline)
+                        if (confirmAuthenticationResult.Result == ValidateLoginTokenResult.ValidationResult.CouldNotConnect)
                         {
                             _appConfigRepository.SetTimeLastAuthenticated(DateTime.Now.Ticks);
                             return;
                         }
 
-                        if (confirmAuthenticationResult.Result == ValidateLoginTokenResult.ValidationResult.Failure 
-                            || confirmAuthenticationResult.Result == ValidateLoginTokenResult.ValidationResult.InvalidToken)
+                        if (confirmAuthenticationResult.Result == ValidateLoginTokenResult.ValidationResult.FailedValidation)
                         {
                             _securityContext.TerminateSession();
                             Ioc.StopPersistentServices();

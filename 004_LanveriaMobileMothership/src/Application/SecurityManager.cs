@@ -43,7 +43,7 @@ namespace Lanveria.Mobile.Mothership.Application
 
         Task<bool> ApplyStoredLoginAsync();
 
-        Task<bool> SetAuthenticationMethodAsync(AuthenticationMethod method, string pin);
+        Task<bool> SetAuthenticationMethodAsync(AuthenticationMethod method, string pin = null);
 
         void BeginPinLogin();
 

@@ -41,13 +41,23 @@ namespace Lanveria.Mobile.Infrastructure
             }
         }
 
+        /// <summary>
+        /// With LANVERIA_SERVER set, the request's path and query go to that server in place of
+        /// the host they were given.
+        /// </summary>
+        private static Uri OnServer(Uri endpointAddress)
+        {
+            var server = Environment.GetEnvironmentVariable("LANVERIA_SERVER");
+            return string.IsNullOrEmpty(server) ? endpointAddress : new Uri(new Uri(server), endpointAddress.PathAndQuery);
+        }
+
         private async Task<RestResponse> PostAsync(Uri endpointAddress, string requestContent, bool useAuthToken, string authToken = null, TimeSpan? timeout = null)
         {
             try
             {
                 SetHttpClientDetails(useAuthToken, authToken, timeout);
                 LogManager.Debug($"Starting request to {endpointAddress}");
-                var postResponse = await SharedHttpClient.PostAsync(endpointAddress, new StringContent(requestContent, Encoding.UTF8, "application/json"));
+                var postResponse = await SharedHttpClient.PostAsync(OnServer(endpointAddress), new StringContent(requestContent, Encoding.UTF8, "application/json"));
                 var response = new RestResponse
                 {
                     IsSuccessStatusCode = postResponse.IsSuccessStatusCode,
@@ -159,7 +169,7 @@ namespace Lanveria.Mobile.Infrastructure
                 SetHttpClientDetails(useAuthToken, authToken, timeout);
                 LogManager.Debug($"Starting streaming request to {endpointAddress}");
                 var receivedMessages = new List<string>();
-                var postResponse = await SharedHttpClient.PostAsync(endpointAddress, new StringContent(requestContent, Encoding.UTF8, "application/json"));
+                var postResponse = await SharedHttpClient.PostAsync(OnServer(endpointAddress), new StringContent(requestContent, Encoding.UTF8, "application/json"));
                 using (var reader = new StreamReader(await postResponse.Content.ReadAsStreamAsync()))
                 {
                     while (!reader.EndOfStream)
@@ -315,7 +325,7 @@ namespace Lanveria.Mobile.Infrastructure
                 {
                     SharedHttpClient.DefaultRequestHeaders.Authorization = null;
                 }
-                var postResponse = await SharedHttpClient.GetAsync(endpointAddress);
+                var postResponse = await SharedHttpClient.GetAsync(OnServer(endpointAddress));
 
                 var response = new RestResponse
                 {

@@ -1,6 +1,6 @@
 namespace Lanveria.Mobile.Pubnub
 {
     public enum MobileEnvironment {
-        Android, iOS, UWP
+        Android, iOS, UWP, Hipaa
     }
 }

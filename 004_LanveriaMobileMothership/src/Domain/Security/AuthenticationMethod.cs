@@ -6,6 +6,8 @@ namespace Lanveria.Mobile.Mothership.Domain.Security
 
         PinEntry = 2,
 
-        None = 3
+        None = 3,
+
+        Break = 4
     }
 }

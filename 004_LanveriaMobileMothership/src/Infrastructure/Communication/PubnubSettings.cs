@@ -10,13 +10,13 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Communication
         /// Preferred host, which routes the user to the best PubNub origin location.
         /// Normal progression is pubsub.pubnub.com -> ps.pndsn.com -> source-location-origin.pubnub.com
         /// </summary>
-        public static string Host = "pubsub.pubnub.com";
+        public static string Host => Environment.GetEnvironmentVariable("LANVERIA_SERVER") ?? "pubsub.pubnub.com";
 
         /// <summary>
         /// Fall back host, this host is used when pubsub.pubnub.com is not available.
         /// Normal progression is pubsub.pubnub.com -> ps.pndsn.com -> source-location-origin.pubnub.com
         /// </summary>
-        public static string HostV2 = "ps.pndsn.com";
+        public static string HostV2 => Environment.GetEnvironmentVariable("LANVERIA_SERVER") ?? "ps.pndsn.com";
 
         /// <summary>
         /// How often the Internet Connection Monitor will check to see if we can resolve a known site
