@@ -1,6 +1,8 @@
+using Lanveria.Mobile.Mothership.Infrastructure.Communication;
+
 namespace Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup
 {
-    public class CheckGroupNameResponseMessage
+    public class CheckGroupNameResponseMessage : ResponseMessageBase
     {
     }
 }

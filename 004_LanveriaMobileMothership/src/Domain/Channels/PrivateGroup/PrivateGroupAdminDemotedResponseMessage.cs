@@ -1,6 +1,37 @@
+using Newtonsoft.Json;
+using Lanveria.Mobile.Mothership.Infrastructure.Communication;
+using Lanveria.Mobile.Mothership.Infrastructure.Protocol;
+
 namespace Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup
 {
-    public class PrivateGroupAdminDemotedResponseMessage
+    public class PrivateGroupAdminDemotedResponseMessage : ResponseMessageBase, ServerResponseMessage, ResponseMessage,
+        PrivateGroupResponseMessage
     {
+        [JsonProperty(PropertyName = "payload")]
+        public PrivateGroupAdminDemotedResponseMessageContent Content { get; set; }
+
+        public string SignatureDigest =>
+            $"{LanveriaMessageTypeMapping.Mapping[typeof(PrivateGroupAdminDemotedResponseMessage)]}_{Content.UserId}";
+
+        public string SignatureReceived => Content.Signature;
+
+        public string NetworkId => Content.NetworkId;
+
+        public string NameOfChannelReceivedOn { get; set; }
+
+        public class PrivateGroupAdminDemotedResponseMessageContent
+        {
+            [JsonProperty(PropertyName = "cnl_id")]
+            public string ChannelId { get; set; }
+
+            [JsonProperty(PropertyName = "net_id")]
+            public string NetworkId { get; set; }
+
+            [JsonProperty(PropertyName = "user_id")]
+            public string UserId { get; set; }
+
+            [JsonProperty(PropertyName = "signature")]
+            public string Signature { get; set; }
+        }
     }
 }
