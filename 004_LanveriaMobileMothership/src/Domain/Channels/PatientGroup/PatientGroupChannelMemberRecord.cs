@@ -1,6 +1,25 @@
+using SQLite;
+
 namespace Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup
 {
+    [Table("PatientGroupChannelMember")]
     public class PatientGroupChannelMemberRecord
     {
+        public PatientGroupChannelMemberRecord()
+        {
+        }
+
+        public PatientGroupChannelMemberRecord(string channelId, string userId, bool isAdmin)
+        {
+            ChannelId = channelId;
+            UserId = userId;
+            IsAdmin = isAdmin;
+        }
+
+        [PrimaryKey, AutoIncrement] public int Id { get; set; }
+
+        public string ChannelId { get; set; }
+        public string UserId { get; set; }
+        public bool IsAdmin { get; set; }
     }
 }
