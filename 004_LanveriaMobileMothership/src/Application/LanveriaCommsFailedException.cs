@@ -1,6 +1,11 @@
+using System;
+
 namespace Lanveria.Mobile.Mothership.Application
 {
-    public class LanveriaCommsFailedException
+    public class LanveriaCommsFailedException : Exception
     {
+        public LanveriaCommsFailedException(string message) : base(message)
+        {
+        }
     }
 }

@@ -1,6 +1,11 @@
+using System;
+
 namespace Lanveria.Mobile.Mothership.Application
 {
-    public class LanveriaUnabletoOpenDBException
+    public class LanveriaUnabletoOpenDBException : Exception
     {
+        public LanveriaUnabletoOpenDBException(string message) : base(message)
+        {
+        }
     }
 }

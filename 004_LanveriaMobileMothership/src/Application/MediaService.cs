@@ -447,10 +447,10 @@ namespace Lanveria.Mobile.Mothership.Application
             }
         }
 
-        public void DeleteCachedMediaFile(int sharedMediaId, bool removeThumb = false)
+        public void DeleteCachedMediaFile(int sharedMediaId, bool keepRecycled = true)
         {
             var sharedMedia = _mediaRepository.Get(sharedMediaId);
-            DeleteCachedMediaFile(sharedMedia, removeThumb);
+            DeleteCachedMediaFile(sharedMedia, !keepRecycled);
         }
 
         public bool CanRecycleMedia(int sharedMediaId)

@@ -168,7 +168,7 @@ namespace Lanveria.Mobile.Mothership.Application
                     return;
                 }
 
-                if (_internetConnectionMonitor.ConnectionState == ConnectionState.Disconnected)
+                if (_internetConnectionMonitor.ConnectionState == InternetConnectionStates.Disconnected)
                 {
                     return;
                 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Sentry;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.ContactSharing;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.InteractiveMessage;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Media;
@@ -143,7 +144,7 @@ namespace Lanveria.Mobile.Mothership.Application
                     return;
 
                 // Don't do anything if we are not connected
-                if (_internetConnectionMonitor.ConnectionState == InternetConnectionMonitor.ConnectionStateEnum.Disconnected)
+                if (_internetConnectionMonitor.ConnectionState == InternetConnectionStates.Disconnected)
                     return;
 
 

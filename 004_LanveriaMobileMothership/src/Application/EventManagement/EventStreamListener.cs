@@ -49,7 +49,7 @@ namespace Lanveria.Mobile.Mothership.Application.EventManagement
             }
         }
 
-        protected void Subscribe<T>(Action<T> handler, bool loadHistory)
+        protected void Subscribe<T>(Action<T> handler, bool subscribeToPeeks = true)
         {
             if (!_existingSubscriptions.ContainsKey(handler))
             {
@@ -63,7 +63,7 @@ namespace Lanveria.Mobile.Mothership.Application.EventManagement
                     {
                         handler(notification.EventData);
                     },
-                    loadHistory);
+                    subscribeToPeeks);
 
                 _existingSubscriptions[handler].Add(typeof(T), eventHandler);
             }

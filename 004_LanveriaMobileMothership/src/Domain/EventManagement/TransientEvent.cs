@@ -1,6 +1,6 @@
 namespace Lanveria.Mobile.Mothership.Domain.EventManagement
 {
-    public class TransientEvent
+    public abstract class TransientEvent
     {
     }
 }

@@ -1,6 +1,11 @@
+using System;
+
 namespace Lanveria.Mobile.Mothership.Infrastructure.Database
 {
-    public class LanveriaDBInvalidKeyException
+    public class LanveriaDBInvalidKeyException : Exception
     {
+        public LanveriaDBInvalidKeyException(string message) : base(message)
+        {
+        }
     }
 }

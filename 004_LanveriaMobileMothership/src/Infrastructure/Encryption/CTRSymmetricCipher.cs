@@ -1,6 +1,6 @@
 namespace Lanveria.Mobile.Mothership.Infrastructure.Encryption
 {
-    public interface CTRSymmetricCipher
+    public interface CTRSymmetricCipher : SymmetricCipher
     {
     }
 }
