@@ -148,7 +148,7 @@ namespace Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup
                 ServerChannelId = ServerChannelId
             }.EncodeMessage();
 
-            var response = await apiClient.PostAsyncWithRetry(new Uri(endpoint), message, 3, 1000, true, apiToken);
+            var response = await apiClient.PostAsyncWithRetry(new Uri(endpoint), message, apiToken: apiToken);
 
 
             return response.IsSuccessStatusCode;
@@ -182,7 +182,7 @@ namespace Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup
                 ServerChannelId = ServerChannelId
             }.EncodeMessage();
 
-            var response = await apiClient.PostAsyncWithRetry(new Uri(endpoint), message, 3, 1000, true, apiToken);
+            var response = await apiClient.PostAsyncWithRetry(new Uri(endpoint), message, apiToken: apiToken);
 
             if (!response.IsSuccessStatusCode)
                 return new RemoveMemberResult(userId, RemoveMemberResult.Results.FailedConnection);
@@ -219,7 +219,7 @@ namespace Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup
 
             string encodedMessage = message.EncodeMessage();
 
-            var response = await apiClient.PostAsyncWithRetry(new Uri(endpoint), encodedMessage, 3, 1000, true, apiToken);
+            var response = await apiClient.PostAsyncWithRetry(new Uri(endpoint), encodedMessage, apiToken: apiToken);
 
 
             return response.IsSuccessStatusCode;
@@ -246,7 +246,7 @@ namespace Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup
                 ServerChannelId = ServerChannelId
             }.EncodeMessage();
 
-            var response = await apiClient.PostAsyncWithRetry(new Uri(endpoint), message, 3, 1000, true, apiToken);
+            var response = await apiClient.PostAsyncWithRetry(new Uri(endpoint), message, apiToken: apiToken);
 
             return response.IsSuccessStatusCode;
         }
@@ -268,7 +268,7 @@ namespace Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup
                         Purpose = Topic
                     }.EncodeMessage();
 
-                var response = await apiClient.PostAsyncWithRetry(new Uri(endpoint), message, 3, 1000, true, apiToken);
+                var response = await apiClient.PostAsyncWithRetry(new Uri(endpoint), message, apiToken: apiToken);
 
                 if (!response.IsSuccessStatusCode)
                     return false;
@@ -362,7 +362,7 @@ namespace Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup
                     }.EncodeMessage();
 
                     var response = await apiClient.PostAsyncWithRetry(
-                        new Uri(renamePrivateGroupEndpoint), renameGroupMessage, 3, 1000, true, apiToken);
+                        new Uri(renamePrivateGroupEndpoint), renameGroupMessage, apiToken: apiToken);
 
                     if (!response.IsSuccessStatusCode)
                         return false;
@@ -378,7 +378,7 @@ namespace Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup
                     }.EncodeMessage();
 
                     var response = await apiClient.PostAsyncWithRetry(
-                        new Uri(updatePrivateGroupTopicEndpoint), updateGroupTopicMessage, 3, 1000, true, apiToken);
+                        new Uri(updatePrivateGroupTopicEndpoint), updateGroupTopicMessage, apiToken: apiToken);
 
                     if (!response.IsSuccessStatusCode)
                         return false;
@@ -414,7 +414,7 @@ namespace Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup
                     Mute = mute
                 }.EncodeMessage();
 
-                var response = await apiClient.PostAsyncWithRetry(new Uri(endpoint), message, 3, 1000, true, apiToken);
+                var response = await apiClient.PostAsyncWithRetry(new Uri(endpoint), message, apiToken: apiToken);
 
                 if (response.IsSuccessStatusCode)
                     IsMuted = mute;
