@@ -1,6 +1,9 @@
 namespace Lanveria.Mobile.Mothership.Domain.Channels
 {
-    public interface ServerChannel
+    /// <summary>
+    /// Represents a channel on which the server sends messages to the local user.
+    /// </summary>
+    public interface ServerChannel : Channel
     {
     }
 }
