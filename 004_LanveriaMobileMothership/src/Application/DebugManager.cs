@@ -315,7 +315,7 @@ namespace Lanveria.Mobile.Mothership.Application
 		private async Task<GenerateLogUrlResponse> RequestLogUrl(ApiClient apiClient, string generateUrlEndpoint, string apiToken)
 		{
 			var requestData = new GenerateLogUrlRequest().EncodeMessage();
-			var response = ( await apiClient.PostAsyncWithRetry(new Uri(generateUrlEndpoint), requestData, 3, 1000, true, apiToken) ).Response.DecodeMessage<GenerateLogUrlResponse>();
+			var response = ( await apiClient.PostAsyncWithRetry(new Uri(generateUrlEndpoint), requestData, apiToken: apiToken) ).Response.DecodeMessage<GenerateLogUrlResponse>();
 
 			return response;
 		}

@@ -113,7 +113,7 @@ namespace Lanveria.Mobile.Mothership.Application
                             
                             if (!string.IsNullOrWhiteSpace(branding.BrandingUrl))
                             {
-                                var image = await _apiClient.GetFileWithRetry(branding.BrandingUrl, 3, 1000);
+                                var image = await _apiClient.GetFileWithRetry(branding.BrandingUrl);
                                 if (image == null || image.Length == 0)
                                     return;
                                 _platformFileSystem.SaveFileByName(networkContext.NetworkId+".branding",image);
