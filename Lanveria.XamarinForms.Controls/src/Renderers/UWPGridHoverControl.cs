@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace Lanveria.XamarinForms.Controls.Renderers
+{
+    public class UWPGridHoverControl : Button
+    {
+    }
+}
