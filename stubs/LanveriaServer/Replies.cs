@@ -81,7 +81,7 @@ namespace Lanveria.Server
         }
 
         public static string ApiToken(State state, State.User user) =>
-            Jwt(state.JwtSecret, new { user_id = user.Id, scope = "api", exp = Now + 24 * 3600 });
+            Jwt(state.JwtSecret, new { user_id = user.Id, scope = "api", exp = Now + 90 * 24 * 3600 }); // the app renews it 30 days before it expires
 
         /// <summary>What a login answers: the token, the user, the PubNub keys, the networks and the user's channels.</summary>
         public static AuthenticationResponseMessage Authentication(State state, State.User user)
