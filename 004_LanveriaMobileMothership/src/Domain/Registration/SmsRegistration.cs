@@ -68,7 +68,7 @@ namespace Lanveria.Mobile.Mothership.Domain.Registration
 
         private string FormatMobileNumber()
         {
-            return MobileNumberValidation.FormatMobile(MobileNumberDialingCode, InviteMobileNumberPhoneNumber);
+            return MobileNumberValidation.FormatMobile(InviteMobileNumberDialingCode, InviteMobileNumberPhoneNumber);
         }
 
         public async Task<AuthenticationResponseMessage> Submit(ApiClient client, string endpoint)
