@@ -77,6 +77,12 @@ namespace Lanveria.Tests
             return Ioc.Get<SecurityContext>();
         }
 
-        public void Dispose() => Server.Dispose();
+        public void Dispose()
+        {
+            Ioc.StopPersistentServices();
+            Ioc.ClearDown();
+            Server.Dispose();
+            Environment.SetEnvironmentVariable("LANVERIA_SERVER", null);
+        }
     }
 }

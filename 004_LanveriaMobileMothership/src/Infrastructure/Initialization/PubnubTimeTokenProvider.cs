@@ -20,7 +20,8 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Initialization
 
         public async Task<long> GetCurrentTimeToken()
         {
-            var response = await _apiClient.GetAsync(new Uri("https://" + PubnubSettings.Host + "/time/0"), false);
+            var host = PubnubSettings.Host;
+            var response = await _apiClient.GetAsync(new Uri((host.Contains("://") ? host : "https://" + host) + "/time/0"), false);
 
             if (!response.IsSuccessStatusCode)
             {
