@@ -665,7 +665,7 @@ namespace Com.Lormevik.Reader {
 		}
 
 		[global::Android.Runtime.Register ("onCreate", "(Landroid/os/Bundle;)V", "GetOnCreate_Landroid_os_Bundle_Handler")]
-		public virtual unsafe void OnCreate (global::Android.OS.Bundle p0)
+		protected override unsafe void OnCreate (global::Android.OS.Bundle p0)
 		{
 			try {
 				JniArgumentValue* __args = stackalloc JniArgumentValue [1];
@@ -696,7 +696,7 @@ namespace Com.Lormevik.Reader {
 		}
 
 		[global::Android.Runtime.Register ("onRestoreInstanceState", "(Landroid/os/Bundle;)V", "GetOnRestoreInstanceState_Landroid_os_Bundle_Handler")]
-		public virtual unsafe void OnRestoreInstanceState (global::Android.OS.Bundle p0)
+		protected override unsafe void OnRestoreInstanceState (global::Android.OS.Bundle p0)
 		{
 			try {
 				JniArgumentValue* __args = stackalloc JniArgumentValue [1];
@@ -724,7 +724,7 @@ namespace Com.Lormevik.Reader {
 		}
 
 		[global::Android.Runtime.Register ("onResume", "()V", "GetOnResumeHandler")]
-		public virtual unsafe void OnResume ()
+		protected override unsafe void OnResume ()
 		{
 			_members.InstanceMethods.InvokeVirtualVoidMethod ("onResume.()V", this, null);
 		}
@@ -748,7 +748,7 @@ namespace Com.Lormevik.Reader {
 		/// into it.
 		/// </summary>
 		[global::Android.Runtime.Register ("onSaveInstanceState", "(Landroid/os/Bundle;)V", "GetOnSaveInstanceState_Landroid_os_Bundle_Handler")]
-		public virtual unsafe void OnSaveInstanceState (global::Android.OS.Bundle p0)
+		protected override unsafe void OnSaveInstanceState (global::Android.OS.Bundle p0)
 		{
 			try {
 				JniArgumentValue* __args = stackalloc JniArgumentValue [1];

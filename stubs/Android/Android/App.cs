@@ -174,6 +174,14 @@ namespace Android.App
         {
         }
 
+        protected virtual void OnSaveInstanceState(Bundle outState)
+        {
+        }
+
+        protected virtual void OnRestoreInstanceState(Bundle savedInstanceState)
+        {
+        }
+
         protected virtual void OnDestroy()
         {
         }

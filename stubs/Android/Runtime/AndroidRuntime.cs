@@ -196,6 +196,7 @@ namespace Android.Runtime
         public static bool CallBooleanMethod(IntPtr handle, IntPtr methodId) { JavaEngine.Record(JavaEngine.MethodName(methodId)); return false; }
         public static unsafe int CallIntMethod(IntPtr handle, IntPtr methodId, JValue* args) { JavaEngine.Record(JavaEngine.MethodName(methodId)); return 0; }
         public static int CallIntMethod(IntPtr handle, IntPtr methodId) { JavaEngine.Record(JavaEngine.MethodName(methodId)); return 0; }
+        public static unsafe float CallFloatMethod(IntPtr handle, IntPtr methodId, JValue* args) { JavaEngine.Record(JavaEngine.MethodName(methodId)); return 0; }
         public static unsafe IntPtr CallObjectMethod(IntPtr handle, IntPtr methodId, JValue* args) { JavaEngine.Record(JavaEngine.MethodName(methodId)); return IntPtr.Zero; }
         public static IntPtr CallObjectMethod(IntPtr handle, IntPtr methodId) { JavaEngine.Record(JavaEngine.MethodName(methodId)); return IntPtr.Zero; }
 

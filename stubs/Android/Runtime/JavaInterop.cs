@@ -182,8 +182,10 @@ namespace Java.Interop
             return value is T t ? t : default(T);
         }
 
+        public bool GetBooleanValue(string encodedMember) => Get<bool>(encodedMember);
         public float GetSingleValue(string encodedMember) => Get<float>(encodedMember);
         public JniObjectReference GetObjectValue(string encodedMember) => new JniObjectReference(Get<IntPtr>(encodedMember));
+        public void SetValue(string encodedMember, bool value) => JavaEngine.SetStaticField(_members.JniPeerTypeName, encodedMember, value);
         public void SetValue(string encodedMember, float value) => JavaEngine.SetStaticField(_members.JniPeerTypeName, encodedMember, value);
         public void SetValue(string encodedMember, JniObjectReference value) => JavaEngine.SetStaticField(_members.JniPeerTypeName, encodedMember, value.Handle);
     }

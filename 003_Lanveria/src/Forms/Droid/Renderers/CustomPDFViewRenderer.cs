@@ -14,7 +14,7 @@ namespace Lanveria.Forms.Droid.Renderers
 {
     public class CustomPDFViewRenderer : ViewRenderer
 	{
-		Com.Lormevik.Reader.PDFLayoutView _pdfView = null;
+		Com.Lormevik.Reader.PDFGLLayoutView _pdfView = null;
 		private Android.Views.View _view = null;
         public CustomPDFViewRenderer(Context context) : base(context)
 		{
@@ -25,7 +25,7 @@ namespace Lanveria.Forms.Droid.Renderers
 			_view = activity.LayoutInflater.Inflate(Resource.Layout.pdf_custom_view, this, false);
 
 			Global.DebugMode = false;
-			_pdfView = new PDFLayoutView(activity);
+			_pdfView = new PDFGLLayoutView(activity);
 			// The PDF view goes in at index 0 of dvPdfView, so other children of that frame draw
 			// above it.
 			_view.FindViewById<FrameLayout>(Resource.Id.dvPdfView).AddView(_pdfView, 0);
