@@ -21,7 +21,6 @@ using Lanveria.Forms.Views.Threads;
 using Lanveria.Forms.Views.UWP;
 using Lanveria.Mobile.Mothership.Domain.Channels;
 using Lanveria.Mobile.Mothership.Domain.Media;
-using Lanveria.Mobile.Mothership.Domain.Messages;
 using Lanveria.Mobile.ViewManagement;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using Lanveria.Forms.Views.Login;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
-using Lanveria.Mobile.Mothership.Services;
 using Lanveria.Forms.ViewManagement;
 
 namespace Lanveria.Forms

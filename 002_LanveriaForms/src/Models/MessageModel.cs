@@ -12,4 +12,8 @@ namespace Lanveria.Forms.Models
         ChannelInteractiveMessage,
         ChannelContactSharingMessage
     }
+
+    public class MessageModel
+    {
+    }
 }

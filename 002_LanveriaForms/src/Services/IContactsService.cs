@@ -1,7 +1,6 @@
 using Lanveria.Forms.Models;
 using Lanveria.Forms.Models.Enum;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.ContactSharing;
-using Lanveria.Mobile.Mothership.Domain.Contacts;
 using Lanveria.Mobile.Mothership.Domain.ContactSharing;
 using System;
 using System.Collections.Generic;

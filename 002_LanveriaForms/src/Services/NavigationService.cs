@@ -3,7 +3,6 @@ namespace Lanveria.Forms.Services
     using System;
     using System.Linq;
     using System.Threading.Tasks;
-    using Lanveria.Forms.Views.Channel;
     using Lanveria.Forms.Views.Threads;
     using Xamarin.Forms;
 

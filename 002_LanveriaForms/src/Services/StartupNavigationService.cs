@@ -5,7 +5,6 @@ using Lanveria.Forms.Models.Enum;
 using Lanveria.Forms.Models.Login;
 using Lanveria.Forms.Views;
 using Lanveria.Forms.ViewManagement;
-using Lanveria.Forms.Views.Chat;
 using Lanveria.Forms.Views.Login;
 using Lanveria.Forms.Views.Profile;
 using Lanveria.Forms.Views.Shared;

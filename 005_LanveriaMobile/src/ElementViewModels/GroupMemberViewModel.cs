@@ -1,4 +1,4 @@
-namespace Lanveria.Mobile.ElementViewModels {
+namespace Lanveria.Mobile.ViewModels {
     public class GroupMemberViewModel {
         public string Handle { get; set;}
         public bool IsSelected { get; set; }

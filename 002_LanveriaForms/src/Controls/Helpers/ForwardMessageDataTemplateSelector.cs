@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Lanveria.Forms.Models.Enum;
 using Lanveria.Forms.Models.Threads;
-using Lanveria.Forms.Views.Threads.Templates.ForwardMessage;
 
 namespace Lanveria.Forms.Controls.Helpers
 {

@@ -1,6 +1,5 @@
 using Lanveria.Forms.Models;
 using Lanveria.Forms.Models.Shared;
-using Lanveria.Forms.Views.Shared.Media.Templates;
 using Lanveria.Forms.Views.Shared.Templates;
 using Xamarin.Forms;
 

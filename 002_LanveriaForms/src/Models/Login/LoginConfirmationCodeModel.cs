@@ -1,6 +1,5 @@
 using System;
 using System.Text.RegularExpressions;
-using Lanveria.Forms.Infrastructure;
 
 namespace Lanveria.Forms.Models.Login
 {

@@ -1,5 +1,4 @@
 using System;
-using Lanveria.Forms.Infrastructure;
 using Lanveria.Mobile.Mothership.Infrastructure.Validation;
 using Lanveria.Mobile.ViewModels;
 using Xamarin.Forms;

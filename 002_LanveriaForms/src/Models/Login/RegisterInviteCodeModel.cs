@@ -1,6 +1,5 @@
 using System;
 using System.Text.RegularExpressions;
-using Lanveria.Forms.Infrastructure;
 using Lanveria.Mobile.Mothership.Infrastructure.Validation;
 using Lanveria.Mobile.ViewModels;
 using Xamarin.Forms;

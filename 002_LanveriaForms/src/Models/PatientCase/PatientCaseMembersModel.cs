@@ -2,8 +2,6 @@ using Newtonsoft.Json;
 using Rg.Plugins.Popup.Contracts;
 using Lanveria.Mobile.Infrastructure;
 using Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup;
-using Lanveria.Mobile.Shared.Services.Api;
-using Lanveria.XamarinForms.Controls.Controls.ActivityIndicator;
 using Xamarin.Essentials;
 using static Lanveria.Mobile.Shared.Constants.Enums;
 

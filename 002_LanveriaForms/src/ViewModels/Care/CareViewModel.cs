@@ -25,7 +25,6 @@ using Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup;
 using Lanveria.Mobile.Mothership.Domain.Communication;
 using Lanveria.Mobile.Mothership.Domain.Security;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
-using Lanveria.XamarinForms.Controls.Controls;
 using Lanveria.XamarinForms.Controls.Helpers;
 using Xamarin.Forms;
 

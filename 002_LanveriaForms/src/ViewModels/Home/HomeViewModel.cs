@@ -23,7 +23,6 @@ using Lanveria.Mobile.Mothership.Domain.Networks;
 using Lanveria.Mobile.Mothership.Domain.Security;
 using Lanveria.Mobile.Mothership.Domain.Users;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
-using Lanveria.Mobile.Mothership.Infrastructure.Subscription;
 using Lanveria.XamarinForms.Controls.Helpers;
 using System;
 using System.Collections.Generic;

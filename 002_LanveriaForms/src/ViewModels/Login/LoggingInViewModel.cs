@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using Lanveria.Forms.Services;
 using Lanveria.Forms.UI.Login.Views;
-using Lanveria.Forms.UI.Login.Views.Separate;
 using Xamarin.Forms;
 
 namespace Lanveria.Forms.ViewModels.Login

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Lanveria.Forms.Services;
 using Lanveria.Forms.UI.Login.Views;
-using Lanveria.Forms.UI.Login.Views.Separate;
 using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Infrastructure.Encryption;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;

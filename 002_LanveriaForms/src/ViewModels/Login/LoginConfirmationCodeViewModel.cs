@@ -6,7 +6,6 @@ using Lanveria.Forms.Models.Login;
 using Lanveria.Forms.Services;
 using Lanveria.Forms.UI.Login.Views;
 using Lanveria.Mobile.Mothership.Application;
-using Lanveria.Mobile.Mothership.Application.Helpers;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
 using Lanveria.XamarinForms.Controls.Helpers;
 using Xamarin.Forms;

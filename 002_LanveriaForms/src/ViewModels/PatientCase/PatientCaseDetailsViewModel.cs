@@ -8,7 +8,6 @@ using Lanveria.Forms.Models.Threads;
 using Lanveria.Forms.Services;
 using Lanveria.Forms.ViewModels.Threads;
 using Lanveria.Forms.Views.PatientCase;
-using Lanveria.Forms.Views.Popup;
 using Lanveria.Forms.Views.Threads;
 using Lanveria.Mobile.ElementViewModels;
 using Lanveria.Mobile.Infrastructure.PatientCase;

@@ -20,7 +20,6 @@ using Lanveria.Mobile.Mothership.Domain.Security;
 using Lanveria.Mobile.Mothership.Infrastructure;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
 using Lanveria.Mobile.Mothership.Infrastructure.WebServices;
-using Lanveria.Forms.Extensions;
 using Lanveria.Forms.ViewModels.Shared;
 using Lanveria.XamarinForms.Controls.Helpers;
 using Xamarin.Forms;

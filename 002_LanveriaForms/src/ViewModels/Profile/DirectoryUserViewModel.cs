@@ -8,7 +8,6 @@ using Lanveria.Forms.Views.Threads;
 using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Domain.Channels.PrivateMessage;
 using Lanveria.Mobile.Mothership.Domain.Security;
-using Lanveria.mobilen.Helpers;
 using Lanveria.XamarinForms.Controls.Helpers;
 using Xamarin.Forms;
 using System.Linq;

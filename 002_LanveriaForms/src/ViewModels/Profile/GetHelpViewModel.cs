@@ -18,7 +18,6 @@ using Lanveria.Forms.Views.Shared.Popup;
 using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Infrastructure.Images;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
-using Lanveria.Mobile.Mothership.Mobile.UserManagement;
 using Lanveria.XamarinForms.Controls.Helpers;
 using Xamarin.Essentials;
 using Xamarin.Forms;

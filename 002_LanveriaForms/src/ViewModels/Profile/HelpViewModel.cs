@@ -10,11 +10,9 @@ using Lanveria.Forms.Services;
 using Lanveria.XamarinForms.Controls.Helpers;
 using Xamarin.Forms;
 using Lanveria.Forms.Views.Profile;
-using Lanveria.Mobile.Shared.User;
 using Xamarin.Essentials;
 using Rg.Plugins.Popup.Services;
 using Lanveria.Mobile.Mothership.Application;
-using Lanveria.Mobile.Mothership.Mobile.UserManagement;
 using Lanveria.Forms.UI.Profile.Views.Popup;
 
 namespace Lanveria.Forms.ViewModels.Profile

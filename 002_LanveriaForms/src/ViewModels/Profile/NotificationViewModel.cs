@@ -3,22 +3,15 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Lanveria.Forms.Models.Profile;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
-using Lanveria.Mobile.Mothership.Infrastructure.Localization;
 using Lanveria.Mobile.Mothership.Infrastructure.Validation;
-using Lanveria.Mobile.Shared;
 using Lanveria.XamarinForms.Controls.Helpers;
 using Xamarin.Forms;
 using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Application.EventManagement;
-using Lanveria.Mobile.Mothership.Application.Media;
 using Lanveria.Mobile.Mothership.Domain.Config;
 using Lanveria.Mobile.Mothership.Domain.Networks;
-using Lanveria.Mobile.Mothership.Domain.Networks.Media;
-using Lanveria.Mobile.Mothership.Domain.Participants;
 using Lanveria.Mobile.Mothership.Domain.Registration;
-using Lanveria.Mobile.Mothership.Domain.Registration.ProfilePictureUpload;
 using Lanveria.Mobile.Mothership.Domain.Security;
-using Lanveria.Mobile.Mothership.Infrastructure.Utility;
 using Lanveria.Mobile.Mothership.Infrastructure.WebServices;
 
 namespace Lanveria.Forms.ViewModels.Profile

@@ -2,12 +2,9 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Rg.Plugins.Popup.Contracts;
-using Lanveria.Forms.Infrastructure;
 using Lanveria.Forms.Models.Profile;
 using Lanveria.Forms.Services;
-using Lanveria.Forms.UI.Catalog.ImagePicker;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
-using Lanveria.Mobile.Mothership.Infrastructure.Localization;
 using Lanveria.Mobile.Mothership.Infrastructure.WebServices;
 using Lanveria.XamarinForms.Controls.Helpers;
 using Xamarin.Essentials;
@@ -16,11 +13,8 @@ using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Domain.Config;
-using Lanveria.Mobile.Mothership.Domain.Networks.Media;
 using Lanveria.Mobile.Mothership.Domain.Registration;
-using Lanveria.Mobile.Mothership.Domain.Registration.ProfilePictureUpload;
 using Lanveria.Mobile.Mothership.Domain.Security;
-using Lanveria.Mobile.Shared;
 
 namespace Lanveria.Forms.ViewModels.Profile
 {

@@ -13,7 +13,6 @@ using Lanveria.Mobile.Mothership.Application.EventManagement;
 using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Domain.Config;
 using Lanveria.Mobile.Mothership.Domain.System;
-using Lanveria.Mobile.Shared.Dependencies;
 using Lanveria.XamarinForms.Controls.Helpers;
 using Ninject;
 using Xamarin.Essentials;

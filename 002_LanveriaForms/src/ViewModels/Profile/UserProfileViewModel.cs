@@ -16,7 +16,6 @@ using Lanveria.Mobile.Mothership.Domain.Directory;
 using Lanveria.Mobile.Mothership.Domain.Security;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
 using Lanveria.Mobile.Mothership.Infrastructure.Validation;
-using Lanveria.Mobile.Shared.Dependencies;
 using Lanveria.XamarinForms.Controls.Helpers;
 using Xamarin.Forms;
 

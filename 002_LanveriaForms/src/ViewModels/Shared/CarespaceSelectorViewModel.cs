@@ -9,7 +9,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
-using LogLevel = Lanveria.Mobile.Mothership.Infrastructure.Logging.LogLevel;
 
 namespace Lanveria.Forms.ViewModels.Shared
 {

@@ -23,7 +23,6 @@ using Lanveria.Forms.Models.Enum;
 using ChatView = Lanveria.Forms.Views.Threads.ChatView;
 using ListViewTemplate = Lanveria.Forms.Models.Threads.ForwardMessageModel;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
-using LogLevel = Lanveria.Mobile.Mothership.Infrastructure.Logging.LogLevel;
 using Lanveria.Mobile.Mothership.Domain.Channels.PublicGroup;
 
 namespace Lanveria.Forms.ViewModels.Threads

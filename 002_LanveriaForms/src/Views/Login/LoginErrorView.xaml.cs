@@ -1,6 +1,5 @@
 namespace Lanveria.Forms.Views.Login
 {
-    using Mobile.Shared;
     using Lanveria.Forms.ViewModels.Login;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;

@@ -5,7 +5,6 @@ namespace Lanveria.Forms.Views.Login {
 	using Xamarin.Forms;
 	using Xamarin.Forms.Xaml;
 	
-	[XamlCompilation (XamlCompilationOptions.Compile)]
 	public partial class LoginHomeView : ContentPage {
 		
 		private void InitializeComponent() {

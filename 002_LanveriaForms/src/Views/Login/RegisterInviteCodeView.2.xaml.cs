@@ -1,19 +1,14 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Lanveria.Mobile.Shared.Basic;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using Lanveria.Forms.ViewModels.Login;
-using Lanveria.Forms.Views.Main;
-using Lanveria.Forms.Config.Basic;
-using Lanveria.Mobile.Shared.Controllers;
 using Lanveria.XamarinForms.Controls;
 using Lanveria.XamarinForms.Controls.Effects;
 using Lanveria.XamarinForms.Controls.Renderers;
 
 namespace Lanveria.Forms.Views.Login
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RegisterInviteCodeView : ContentPage
     {
 

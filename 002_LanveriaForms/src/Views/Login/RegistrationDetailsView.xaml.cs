@@ -1,5 +1,3 @@
-using Lanveria.Forms.Interfaces.Navigation;
-using Lanveria.Forms.Themes.Lanveria;
 using Lanveria.Forms.ViewModels.Login;
 using Lanveria.Mobile.Mothership.Domain.Registration;
 using Xamarin.Forms;

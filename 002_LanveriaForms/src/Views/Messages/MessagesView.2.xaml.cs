@@ -3,8 +3,6 @@ using System.Linq;
 using Lanveria.XamarinForms.Controls;
 using Lanveria.XamarinForms.Controls.Effects;
 using Lanveria.Forms.ViewModels.Messages;
-using Lanveria.Forms.Views.Patient;
-using UI.MainTabs.ContactUs;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -13,7 +11,6 @@ using Lanveria.Forms.Views.UWP;
 
 namespace Lanveria.Forms.Views.Messages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MessagesView : ContentPage
     {
         private MessagesView messagesView;

@@ -9,8 +9,6 @@ using Sentry.Protocol;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Lanveria.Forms.Views.Misc;
-using Lanveria.Mobile.Shared.Misc;
 namespace Lanveria.Forms.Views.Messages
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]

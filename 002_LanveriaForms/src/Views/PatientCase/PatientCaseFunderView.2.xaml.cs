@@ -7,7 +7,6 @@ using System.Windows.Input;
 
 namespace Lanveria.Forms.Views.PatientCase
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PatientCaseFunderView : ContentPage
     {
         private void InitializeComponent()

@@ -1,5 +1,4 @@
 using Lanveria.Forms.ViewModels.PatientCase;
-using Lanveria.Mobile.Shared.Models;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

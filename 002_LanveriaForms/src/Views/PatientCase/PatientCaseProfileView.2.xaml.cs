@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lanveria.Forms.Views.PatientCase
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PatientCaseProfileView : ContentPage
     {
     }

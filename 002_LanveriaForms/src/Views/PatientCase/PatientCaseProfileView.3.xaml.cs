@@ -5,7 +5,6 @@ using Lanveria.Forms.ViewModels.PatientCase;
 
 namespace Lanveria.Forms.Views.PatientCase
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PatientCaseProfileView : ContentPage
     {
 

@@ -10,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lanveria.Forms.Views.PatientCase
 {
-    [XamlFilePath("UI\\PatientCase\\Views\\PatientCaseProfileView.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PatientCaseProfileView : ContentPage
     {

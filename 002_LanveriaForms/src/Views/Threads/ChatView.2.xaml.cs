@@ -1,6 +1,5 @@
 using System;
 using Lanveria.Forms.Controls.Framework;
-using Lanveria.Forms.Mobile.Shared;
 using Lanveria.Forms.ViewModels.Threads;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.CommunityToolkit.UI.Views;
@@ -9,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lanveria.Forms.Views.Threads
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ChatView : BaseContentPage<ChatViewModel>, IDisposable
 	{
 		private void ApplyBindings()

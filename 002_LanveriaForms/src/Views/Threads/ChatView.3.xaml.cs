@@ -4,15 +4,13 @@ using Lanveria.Forms.Controls.Framework;
 using Lanveria.Forms.Controls.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Device = Lanveria.Forms.Controls.Helpers.Device;
+using Device = Xamarin.Forms.Device;
 using Lanveria.Forms.ViewModels.Shared;
 using Lanveria.Forms.Models.Shared;
 using Lanveria.Forms.Services;
-using Lanveria.XamarinForms.Controls.Base;
 
 namespace Lanveria.Forms.Views.Threads
 {
-  [XamlCompilation(XamlCompilationOptions.Compile)]
   public partial class ChatView : BaseContentPage<ChatViewModel>, IDisposable
   {
     public ChatView(int? threadId = null) : base()

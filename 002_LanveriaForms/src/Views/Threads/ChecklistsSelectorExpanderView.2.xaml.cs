@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lanveria.Forms.Views.Threads
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChecklistsSelectorExpanderView : ContentPage
     {
         public ChecklistsSelectorExpanderView()

@@ -10,7 +10,6 @@ namespace Lanveria.Forms.Views.Threads
     /// <summary>
     /// Page for select checklists forms.
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChecklistsSelectorExpanderView : ContentPage
     {
         /// <summary>

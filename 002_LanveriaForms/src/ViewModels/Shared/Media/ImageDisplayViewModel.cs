@@ -5,7 +5,6 @@ using Lanveria.Forms.Models.Enum;
 using Lanveria.Forms.Models.Shared;
 using Lanveria.Forms.Resources;
 using Lanveria.Forms.Services;
-using Lanveria.Forms.ViewModels.Shared.Media.Component;
 using Lanveria.Forms.Views.Shared;
 using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Domain;

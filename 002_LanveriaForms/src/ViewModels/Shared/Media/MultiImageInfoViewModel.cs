@@ -1,5 +1,4 @@
 using Lanveria.Forms.Models.Shared;
-using Lanveria.Forms.Models.Shared.Patient;
 using Lanveria.Forms.Resources;
 using Lanveria.Forms.Services;
 using Lanveria.XamarinForms.Controls.Helpers;

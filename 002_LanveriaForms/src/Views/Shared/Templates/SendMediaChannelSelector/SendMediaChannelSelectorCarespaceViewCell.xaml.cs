@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lanveria.Forms.Views.Shared.Templates.SendMediaChannelSelector {
     [XamlCompilation (XamlCompilationOptions.Compile)]
-    [XamlFilePath("UI\\Shared\\Search\\Views\\Templates\\SendMediaChannelSelector\\SendMediaChannelSelectorCarespaceViewCell.xaml")]
     public partial class SendMediaChannelSelectorCarespaceViewCell : ViewCell {
         public SendMediaChannelSelectorCarespaceViewCell () {
             InitializeComponent ();

@@ -1,0 +1,6 @@
+namespace Lanveria.Forms.Controls.Helpers
+{
+    public class PinchToZoomContainer : Xamarin.Forms.ContentView
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Lanveria.Forms.Models.Profile
+{
+    public class ProfileItemModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Lanveria.Forms.Models.Shared
+{
+    public class AddressModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Lanveria.Forms.Models
+{
+    public class ContactMessageModel : MessageModel
+    {
+    }
+}

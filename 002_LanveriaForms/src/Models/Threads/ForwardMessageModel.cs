@@ -1,0 +1,6 @@
+namespace Lanveria.Forms.Models.Threads
+{
+    public class ForwardMessageModel
+    {
+    }
+}

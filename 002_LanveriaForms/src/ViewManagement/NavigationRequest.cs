@@ -1,0 +1,6 @@
+namespace Lanveria.Forms.ViewManagement
+{
+    public class NavigationRequest
+    {
+    }
+}

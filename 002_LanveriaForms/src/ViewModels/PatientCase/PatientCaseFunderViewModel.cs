@@ -1,0 +1,6 @@
+namespace Lanveria.Forms.ViewModels.PatientCase
+{
+    public class PatientCaseFunderViewModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Lanveria.Forms.ViewModels.PrivateGroups
+{
+    public class PrivateGroupMembersViewModel
+    {
+    }
+}

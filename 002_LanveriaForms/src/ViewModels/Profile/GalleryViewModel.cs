@@ -1,0 +1,6 @@
+namespace Lanveria.Forms.ViewModels.Profile
+{
+    public class GalleryViewModel
+    {
+    }
+}

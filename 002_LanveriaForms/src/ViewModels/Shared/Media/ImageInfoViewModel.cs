@@ -1,0 +1,6 @@
+namespace Lanveria.Forms.ViewModels.Shared.Media
+{
+    public class ImageInfoViewModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Lanveria.Forms.ViewModels.Shared.Popup
+{
+    public class ToastPopupViewModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Lanveria.Forms.ViewModels.Threads
+{
+    public class FormsSelectorViewModel
+    {
+    }
+}

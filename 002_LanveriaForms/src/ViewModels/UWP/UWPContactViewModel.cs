@@ -1,0 +1,6 @@
+namespace Lanveria.Forms.ViewModels.UWP
+{
+    public class UWPContactViewModel
+    {
+    }
+}

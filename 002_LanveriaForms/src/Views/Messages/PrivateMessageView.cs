@@ -1,0 +1,6 @@
+namespace Lanveria.Forms.Views.Messages
+{
+    public class PrivateMessageView : Xamarin.Forms.ContentPage
+    {
+    }
+}

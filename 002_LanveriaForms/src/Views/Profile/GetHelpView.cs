@@ -1,0 +1,6 @@
+namespace Lanveria.Forms.Views.Profile
+{
+    public class GetHelpView : Xamarin.Forms.ContentPage
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Lanveria.Forms.Views.Shared.Media
+{
+    public class ImageDisplayView : Xamarin.Forms.ContentPage
+    {
+    }
+}

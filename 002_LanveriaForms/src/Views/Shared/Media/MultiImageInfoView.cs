@@ -1,0 +1,6 @@
+namespace Lanveria.Forms.Views.Shared.Media
+{
+    public class MultiImageInfoView : Xamarin.Forms.ContentPage
+    {
+    }
+}
