@@ -1,6 +1,6 @@
 namespace Lanveria.Forms.ViewModels.PatientCase
 {
-    public class PatientCaseCreateMembersViewModel
+    public class PatientCaseCreateMembersViewModel : BaseViewModel
     {
     }
 }

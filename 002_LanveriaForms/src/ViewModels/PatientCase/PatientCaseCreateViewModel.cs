@@ -1,6 +1,6 @@
 namespace Lanveria.Forms.ViewModels.PatientCase
 {
-    public class PatientCaseCreateViewModel
+    public class PatientCaseCreateViewModel : BaseViewModel
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace Lanveria.Forms.ViewModels.PatientCase
 {
-    public class PatientCaseFunderViewModel
+    public class PatientCaseFunderViewModel : BaseViewModel
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace Lanveria.Forms.ViewModels.PatientCase
 {
-    public class PatientCaseMembersViewModel
+    public class PatientCaseMembersViewModel : BaseViewModel
     {
     }
 }

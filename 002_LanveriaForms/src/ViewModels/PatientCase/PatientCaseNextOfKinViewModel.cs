@@ -1,6 +1,6 @@
 namespace Lanveria.Forms.ViewModels.PatientCase
 {
-    public class PatientCaseNextOfKinViewModel
+    public class PatientCaseNextOfKinViewModel : BaseViewModel
     {
     }
 }

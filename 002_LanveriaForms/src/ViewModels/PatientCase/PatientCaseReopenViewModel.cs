@@ -1,6 +1,6 @@
 namespace Lanveria.Forms.ViewModels.PatientCase
 {
-    public class PatientCaseReopenViewModel
+    public class PatientCaseReopenViewModel : BaseViewModel
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace Lanveria.Forms.ViewModels.PrivateGroups
 {
-    public class PrivateGroupMembersViewModel
+    public class PrivateGroupMembersViewModel : BaseViewModel
     {
     }
 }

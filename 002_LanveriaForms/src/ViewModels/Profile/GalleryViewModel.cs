@@ -1,6 +1,6 @@
 namespace Lanveria.Forms.ViewModels.Profile
 {
-    public class GalleryViewModel
+    public class GalleryViewModel : BaseViewModel
     {
     }
 }

@@ -4,7 +4,7 @@ using Lanveria.Mobile.Mothership.Domain.Security;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Lanveria.Forms.Constants;
+using static Lanveria.Forms.Constants;
 using Lanveria.Forms.Models.Enum;
 using Lanveria.Forms.Services;
 using Lanveria.Forms.ViewModels.Shared;

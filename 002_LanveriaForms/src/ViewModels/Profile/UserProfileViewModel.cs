@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
-using Lanveria.Forms.Constants;
+using static Lanveria.Forms.Constants;
 using Lanveria.Forms.Models.Profile;
 using Lanveria.Forms.Services;
 using Lanveria.Forms.ViewModels.Shared;

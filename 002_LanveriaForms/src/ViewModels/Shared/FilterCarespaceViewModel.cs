@@ -1,6 +1,6 @@
 namespace Lanveria.Forms.ViewModels.Shared
 {
-    public class FilterCarespaceViewModel
+    public class FilterCarespaceViewModel : BaseViewModel
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace Lanveria.Forms.ViewModels.Shared
 {
-    public class SearchParticipantsViewModel
+    public class SearchParticipantsViewModel : BaseViewModel
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace Lanveria.Forms.ViewModels.Shared
 {
-    public class SearchPhoneContactsViewModel
+    public class SearchPhoneContactsViewModel : BaseViewModel
     {
     }
 }

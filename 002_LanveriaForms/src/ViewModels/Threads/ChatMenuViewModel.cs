@@ -1,6 +1,6 @@
 namespace Lanveria.Forms.ViewModels.Threads
 {
-    public class ChatMenuViewModel
+    public class ChatMenuViewModel : BaseViewModel
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace Lanveria.Forms.ViewModels.Threads
 {
-    public class FormsSelectorViewModel
+    public class FormsSelectorViewModel : BaseViewModel
     {
     }
 }

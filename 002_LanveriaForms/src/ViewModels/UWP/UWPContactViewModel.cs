@@ -1,6 +1,6 @@
 namespace Lanveria.Forms.ViewModels.UWP
 {
-    public class UWPContactViewModel
+    public class UWPContactViewModel : BaseViewModel
     {
     }
 }

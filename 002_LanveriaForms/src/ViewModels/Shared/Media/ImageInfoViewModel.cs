@@ -1,6 +1,6 @@
 namespace Lanveria.Forms.ViewModels.Shared.Media
 {
-    public class ImageInfoViewModel
+    public class ImageInfoViewModel : BaseViewModel
     {
     }
 }

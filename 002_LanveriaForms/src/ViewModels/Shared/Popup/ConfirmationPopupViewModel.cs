@@ -1,6 +1,6 @@
 namespace Lanveria.Forms.ViewModels.Shared.Popup
 {
-    public class ConfirmationPopupViewModel
+    public class ConfirmationPopupViewModel : BaseViewModel
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace Lanveria.Forms.ViewModels.Shared.Popup
 {
-    public class NotificationPopupViewModel
+    public class NotificationPopupViewModel : BaseViewModel
     {
     }
 }
