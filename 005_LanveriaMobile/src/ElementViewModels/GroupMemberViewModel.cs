@@ -1,4 +1,4 @@
-namespace Lanveria.Mobile.ViewModels {
+namespace Lanveria.Mobile.ElementViewModels {
     public class GroupMemberViewModel {
         public string Handle { get; set;}
         public bool IsSelected { get; set; }

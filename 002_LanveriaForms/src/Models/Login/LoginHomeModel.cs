@@ -1,6 +1,5 @@
 using System;
 using Lanveria.Mobile.Mothership.Infrastructure.Validation;
-using Lanveria.Mobile.ViewModels;
 using Xamarin.Forms;
 
 namespace Lanveria.Forms.Models.Login

@@ -1,6 +1,5 @@
 using System;
 using Lanveria.Mobile.Mothership.Domain.Registration;
-using Lanveria.Mobile.ViewModels;
 
 namespace Lanveria.Forms.Models.Login
 {
