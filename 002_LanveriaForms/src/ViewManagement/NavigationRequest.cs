@@ -1,6 +1,6 @@
 namespace Lanveria.Forms.ViewManagement
 {
-    public class NavigationRequest
+    public abstract class NavigationRequest
     {
     }
 }

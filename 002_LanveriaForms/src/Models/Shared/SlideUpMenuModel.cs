@@ -1,6 +1,13 @@
+using System.Windows.Input;
+
 namespace Lanveria.Forms.Models.Shared
 {
-    public class SlideUpMenuModel
+    public class SlideUpMenuModel : BaseModel
     {
+        public string MenuIcon { get; set; }
+
+        public string Name { get; set; }
+
+        public ICommand Command { get; set; }
     }
 }

@@ -1,6 +1,223 @@
-namespace Lanveria.Forms.Models.Shared
+using System;
+using Lanveria.Forms.Models.Shared;
+using Lanveria.Mobile.Mothership.Application;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Text;
+using Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup;
+using Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup;
+using Lanveria.Mobile.Mothership.Domain.Channels.PrivateMessage;
+using Lanveria.Mobile.Mothership.Domain.Channels.PublicGroup;
+using Lanveria.Forms.Resources.Localization;
+using Xamarin.Forms;
+
+namespace Lanveria.Forms.Models
 {
-    public class ThreadModel
+    /// <summary>
+    /// One thread (channel) as the lists and the chat screen show it: its ids, its name, the care
+    /// space it belongs to and, for the message list, its last message.
+    /// </summary>
+    public class ThreadModel : BaseModel
     {
+        /// <summary>
+        /// A thread from the channel menu, for the care and forward lists.
+        /// </summary>
+        public ThreadModel(ChannelMenuChannelModel channel, CarespaceFilterModel carespace, bool isCareThread, Color imageBackgroundColor)
+        {
+            ChannelId = channel.ChannelId;
+            ServerChannelId = channel.ServerChannelId;
+            NetworkId = channel.NetworkId;
+            ThreadName = channel.ChannelHeader;
+            ChannelType = channel.ChannelType;
+            IsMuted = channel.IsMuted;
+            Flag = channel.Flag;
+            Flagged = channel.Flag == PatientCasePriorityFlags.High;
+            UnreadCount = channel.UnReadMessageCount;
+            Carespace = carespace;
+            IsCareThread = isCareThread;
+            ImageBackgroundColor = imageBackgroundColor;
+        }
+
+        /// <summary>
+        /// A thread from the channel menu with its last message, for the message lists. Without a
+        /// last message the thread is dated by its local creation time.
+        /// </summary>
+        public ThreadModel(ChannelMenuChannelModel channel, ChannelMessage lastMessage, string senderName, CarespaceFilterModel carespace, Color imageBackgroundColor)
+            : this(channel, carespace, false, imageBackgroundColor)
+        {
+            SenderName = senderName;
+            if (lastMessage != null)
+            {
+                Date = lastMessage.TimeSent;
+                LastMessageText = (lastMessage as ChannelTextMessage)?.Content ?? channel.UnreadMessageContent;
+            }
+            else
+            {
+                Date = new DateTime(channel.LocalCreationTimeToken);
+            }
+        }
+
+        /// <summary>
+        /// A private group just opened, before the channel menu lists it.
+        /// </summary>
+        public ThreadModel(PrivateGroupChannel channel, CarespaceFilterModel carespace)
+        {
+            ChannelId = channel.Id;
+            ServerChannelId = channel.ServerChannelId;
+            NetworkId = channel.NetworkId;
+            ThreadName = channel.GroupName;
+            ChannelType = typeof(PrivateGroupChannel);
+            IsMuted = channel.IsMuted;
+            Carespace = carespace;
+            ImageBackgroundColor = carespace?.CareSpaceColor ?? Color.Default;
+        }
+
+        /// <summary>
+        /// A private message channel just opened with a user, named after that user.
+        /// </summary>
+        public ThreadModel(PrivateMessageChannel channel, CarespaceFilterModel carespace, string userName)
+        {
+            ChannelId = channel.Id;
+            ServerChannelId = channel.ServerChannelId;
+            NetworkId = channel.NetworkId;
+            ThreadName = userName;
+            ChannelType = typeof(PrivateMessageChannel);
+            IsMuted = channel.IsMuted;
+            Carespace = carespace;
+            ImageBackgroundColor = carespace?.CareSpaceColor ?? Color.Default;
+        }
+
+        public string ChannelId { get; set; }
+
+        public string ServerChannelId { get; set; }
+
+        public string NetworkId { get; set; }
+
+        public Type ChannelType { get; set; }
+
+        public CarespaceFilterModel Carespace { get; set; }
+
+        public bool IsCareThread { get; set; }
+
+        public Color ImageBackgroundColor { get; set; }
+
+        public string SenderName { get; set; }
+
+        public string LastMessageText { get; set; }
+
+        public int UnreadCount { get; set; }
+
+        private string _threadName;
+        public string ThreadName
+        {
+            get => _threadName;
+            set
+            {
+                _threadName = value;
+                OnPropertyChanged(nameof(ThreadName));
+            }
+        }
+
+        private DateTime _date;
+        public DateTime Date
+        {
+            get => _date;
+            set
+            {
+                _date = value;
+                OnPropertyChanged(nameof(Date));
+                OnPropertyChanged(nameof(DisplayDate));
+            }
+        }
+
+        /// <summary>
+        /// Today shows the time, yesterday shows "Yesterday", older dates show the day.
+        /// </summary>
+        public string DisplayDate
+        {
+            get
+            {
+                if (Date == DateTime.MinValue)
+                {
+                    return string.Empty;
+                }
+                if (Date.Date == DateTime.Now.Date)
+                {
+                    return Date.ToString("h:mm tt");
+                }
+                if (Date.Date == DateTime.Now.Date.AddDays(-1))
+                {
+                    return AppResource.Models_MessageThreadModel_DisplayDateYesterday;
+                }
+                return Date.ToString("d MMM yyyy");
+            }
+        }
+
+        private bool _isMuted;
+        public bool IsMuted
+        {
+            get => _isMuted;
+            set
+            {
+                _isMuted = value;
+                OnPropertyChanged(nameof(IsMuted));
+            }
+        }
+
+        public PatientCasePriorityFlags Flag { get; set; }
+
+        private bool _flagged;
+        public bool Flagged
+        {
+            get => _flagged;
+            set
+            {
+                _flagged = value;
+                OnPropertyChanged(nameof(Flagged));
+            }
+        }
+
+        /// <summary>
+        /// Patient threads are patient; private and public groups are groups; private messages are
+        /// person to person chats.
+        /// </summary>
+        public MessageCategory MessageCategory
+        {
+            get
+            {
+                if (ChannelType == typeof(PatientGroupChannel))
+                {
+                    return MessageCategory.Patient;
+                }
+                if (ChannelType == typeof(PrivateGroupChannel))
+                {
+                    return MessageCategory.PrivateGroup;
+                }
+                if (ChannelType == typeof(PublicGroupChannel))
+                {
+                    return MessageCategory.PublicGroup;
+                }
+                return MessageCategory.Person_to_person;
+            }
+        }
+
+        /// <summary>
+        /// Icon glyph per category: a patient, a group, or a person.
+        /// </summary>
+        public string MessageCategoryIcon
+        {
+            get
+            {
+                switch (MessageCategory)
+                {
+                    case MessageCategory.Patient:
+                        return "\uF2E3";
+                    case MessageCategory.PrivateGroup:
+                    case MessageCategory.PublicGroup:
+                        return "\uF848";
+                    default:
+                        return "\uF368";
+                }
+            }
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using Lanveria.Forms.Models;
 using Lanveria.Forms.Models.Profile;
+using Lanveria.Forms.Models.Shared;
 using Lanveria.Forms.Services;
 using Lanveria.Forms.ViewModels.Shared;
 using Lanveria.Forms.ViewModels.Threads;

@@ -11,7 +11,7 @@ namespace Lanveria.Forms.Views.Shared.Popup
 	{
 		private readonly Action<bool> setResultAction;
 		private string _error;
-		private IList<Lanveria.Forms.TelephoneNumbers> _numbers;
+		private IList<TelephoneNumbers> _numbers;
 
 		public string Error
 		{
@@ -25,7 +25,7 @@ namespace Lanveria.Forms.Views.Shared.Popup
 			}
 		}
 
-		public IList<Lanveria.Forms.TelephoneNumbers> Numbers
+		public IList<TelephoneNumbers> Numbers
 		{
 			get => _numbers;
 			set
@@ -85,7 +85,7 @@ namespace Lanveria.Forms.Views.Shared.Popup
 			// which this check ignores; clearing it lets the same number be tapped twice.
 			if (e.SelectedItem.IsNull())
 				return;
-			OnSelectedNumber((Lanveria.Forms.TelephoneNumbers)e.SelectedItem);
+			OnSelectedNumber((TelephoneNumbers)e.SelectedItem);
 			((ListView)sender).SelectedItem = null;
 		}
 	}
