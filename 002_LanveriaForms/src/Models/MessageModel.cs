@@ -83,6 +83,21 @@ namespace Lanveria.Forms.Models
 
         public string ThreadName { get; set; }
 
+        /// <summary>
+        /// Puts a renamed channel's new name after the "Patient Thread: " or "Group: " label; a row
+        /// without a thread label is left as it is.
+        /// </summary>
+        public void UpdateChannelName(string channelName)
+        {
+            var labelEnd = ThreadName?.IndexOf(": ") ?? -1;
+            if (labelEnd < 0)
+            {
+                return;
+            }
+            ThreadName = ThreadName.Substring(0, labelEnd + 2) + channelName;
+            OnPropertyChanged(nameof(ThreadName));
+        }
+
         public bool IsInMentionsList { get; set; }
 
         public bool IsHomeUser { get; set; }

@@ -57,7 +57,7 @@ namespace Lanveria.Forms.Controls.Helpers
                 loadMoreMessagesTemplate.SetValue(LoadMoreMessagesViewCell.ParentContextProperty, container.BindingContext);
                 return loadMoreMessagesTemplate;
             }
-            else if (message.MessageOrigin == MessageOrigin.UnreadBar)
+            else if (message.MessageOrigin == MessageOrigin.Unread)
             {
                 unreadTemplate.SetValue(UnreadViewCell.ParentContextProperty, container.BindingContext);
                 return unreadTemplate;

@@ -31,7 +31,7 @@ namespace Lanveria.Forms.Models
             IsMuted = channel.IsMuted;
             Flag = channel.Flag;
             Flagged = channel.Flag == PatientCasePriorityFlags.High;
-            UnreadCount = channel.UnReadMessageCount;
+            UnreadMessagesCount = channel.UnReadMessageCount;
             Carespace = carespace;
             IsCareThread = isCareThread;
             ImageBackgroundColor = imageBackgroundColor;
@@ -44,6 +44,23 @@ namespace Lanveria.Forms.Models
         public ThreadModel(ChannelMenuChannelModel channel, ChannelMessage lastMessage, string senderName, CarespaceFilterModel carespace, Color imageBackgroundColor)
             : this(channel, carespace, false, imageBackgroundColor)
         {
+            UpdateDetails(channel, lastMessage, senderName, carespace, imageBackgroundColor);
+        }
+
+        /// <summary>
+        /// Takes the channel's current name, flag, unread count and last message. Without a last
+        /// message the thread is dated by its local creation time.
+        /// </summary>
+        public void UpdateDetails(ChannelMenuChannelModel channel, ChannelMessage lastMessage, string senderName, CarespaceFilterModel carespace, Color imageBackgroundColor)
+        {
+            ServerChannelId = channel.ServerChannelId;
+            ThreadName = channel.ChannelHeader;
+            IsMuted = channel.IsMuted;
+            Flag = channel.Flag;
+            Flagged = channel.Flag == PatientCasePriorityFlags.High;
+            UnreadMessagesCount = channel.UnReadMessageCount;
+            Carespace = carespace;
+            ImageBackgroundColor = imageBackgroundColor;
             SenderName = senderName;
             if (lastMessage != null)
             {
@@ -54,6 +71,10 @@ namespace Lanveria.Forms.Models
             {
                 Date = new DateTime(channel.LocalCreationTimeToken);
             }
+            OnPropertyChanged(nameof(SenderName));
+            OnPropertyChanged(nameof(LastMessageText));
+            OnPropertyChanged(nameof(Carespace));
+            OnPropertyChanged(nameof(ImageBackgroundColor));
         }
 
         /// <summary>
@@ -104,7 +125,16 @@ namespace Lanveria.Forms.Models
 
         public string LastMessageText { get; set; }
 
-        public int UnreadCount { get; set; }
+        private int _unreadMessagesCount;
+        public int UnreadMessagesCount
+        {
+            get => _unreadMessagesCount;
+            set
+            {
+                _unreadMessagesCount = value;
+                OnPropertyChanged(nameof(UnreadMessagesCount));
+            }
+        }
 
         private string _threadName;
         public string ThreadName

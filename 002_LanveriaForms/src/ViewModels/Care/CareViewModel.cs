@@ -269,7 +269,7 @@ namespace Lanveria.Forms.ViewModels.Care
                 {
                     threads = _channelMenuManager.Channels
                                   .Where(x => x.ChannelType == typeof(PatientGroupChannel)
-                                  && x.Flag == PatientCasePriorityFlags.Flagged
+                                  && x.Flag == PatientCasePriorityFlags.High
                                   && Carespaces.FirstOrDefault(y => y.Id == x.NetworkId) != null)
                                   .ToList()
                                   .ConvertAll(x => new ThreadModel(x,
@@ -365,12 +365,12 @@ namespace Lanveria.Forms.ViewModels.Care
 
                     if (!createPrivateGroup)
                     {
-                        createPrivateGroup = networkContext.Permissions.Any(n => n.Permission == Mobile.Mothership.Domain.Security.NetworkPermissions.CreatePrivateGroups && n.HasPermission);
+                        createPrivateGroup = networkContext.Permissions.Any(n => n.Permission == Mobile.Mothership.Domain.Security.NetworkPermissions.OpenPrivateGroup && n.HasPermission);
                     }
 
                     if (!createPatientGroup)
                     {
-                        createPatientGroup = networkContext.Permissions.Any(n => n.Permission == Mobile.Mothership.Domain.Security.NetworkPermissions.CreatePatientGroups && n.HasPermission);
+                        createPatientGroup = networkContext.Permissions.Any(n => n.Permission == Mobile.Mothership.Domain.Security.NetworkPermissions.OpenPatientGroup && n.HasPermission);
                     }
                 }
             }
@@ -498,7 +498,7 @@ namespace Lanveria.Forms.ViewModels.Care
                                 }
                             }
 
-                            if (TabFilter == MessageCategory.FlaggedCare && channelChange.Channel.Flag != PatientCasePriorityFlags.Flagged)
+                            if (TabFilter == MessageCategory.FlaggedCare && channelChange.Channel.Flag != PatientCasePriorityFlags.High)
                             {
                                 addchannel = false;
                             }
@@ -523,14 +523,14 @@ namespace Lanveria.Forms.ViewModels.Care
                         ThreadModel current = ThreadLists.FirstOrDefault(x => x.ChannelId == channelChange.Channel.ChannelId);
                         if (current != null)
                         {
-                            if ( TabFilter == MessageCategory.FlaggedCare && channelChange.Channel.Flag == PatientCasePriorityFlags.None)
+                            if ( TabFilter == MessageCategory.FlaggedCare && channelChange.Channel.Flag == PatientCasePriorityFlags.Normal)
                             {
                                 RemoveCarespace(current);
                             }
                             else
                             {
                                 current.Flag = channelChange.Channel.Flag;
-                                current.Flagged = channelChange.Channel.Flag == PatientCasePriorityFlags.Flagged;
+                                current.Flagged = channelChange.Channel.Flag == PatientCasePriorityFlags.High;
                             }
                             
                         }
@@ -538,7 +538,7 @@ namespace Lanveria.Forms.ViewModels.Care
                         {
                             // a newly flagged patient is added when only flagged cases are shown
                             if ( TabFilter == MessageCategory.FlaggedCare 
-                                && channelChange.Channel.Flag == PatientCasePriorityFlags.Flagged)
+                                && channelChange.Channel.Flag == PatientCasePriorityFlags.High)
                             {
                                 List<CarespaceFilterModel> Carespaces = _channelMenuManager.Networks
                                 .ConvertAll(x => new CarespaceFilterModel(x)).ToList();

@@ -370,11 +370,11 @@ namespace Lanveria.Forms.ViewModels.Messages
 
                     if (!privateGroupPrivilages)
                     {
-                        privateGroupPrivilages = networkContext.Permissions.Any(n => n.Permission == NetworkPermissions.CreateGroupChannels && n.HasPermission);
+                        privateGroupPrivilages = networkContext.Permissions.Any(n => n.Permission == NetworkPermissions.OpenPrivateGroup && n.HasPermission);
                     }
                     if (!patientThreadPrivilages)
                     {
-                        patientThreadPrivilages = networkContext.Permissions.Any(n => n.Permission == NetworkPermissions.CreatePatientCase && n.HasPermission);
+                        patientThreadPrivilages = networkContext.Permissions.Any(n => n.Permission == NetworkPermissions.OpenPatientGroup && n.HasPermission);
                     }
                 }
             }
@@ -616,7 +616,7 @@ namespace Lanveria.Forms.ViewModels.Messages
                                 if (message != null)
                                 {
                                     message.Flag = channelChange.Channel.Flag;
-                                    message.Flagged = channelChange.Channel.Flag == PatientCasePriorityFlags.PinMessage;
+                                    message.Flagged = channelChange.Channel.Flag == PatientCasePriorityFlags.High;
                                 }
                             }
                             break;

@@ -232,7 +232,7 @@ namespace Lanveria.Forms.ViewModels.PatientCase
             PatientCase = patientCaseModel;
 
             PopulateCase();
-            Flagged = PatientCase.PatientGroupChannel.Flag == PatientCasePriorityFlags.FLAGGED;
+            Flagged = PatientCase.PatientGroupChannel.Flag == PatientCasePriorityFlags.High;
             SetTitle();
             PopulateButtons();
 
@@ -458,15 +458,15 @@ namespace Lanveria.Forms.ViewModels.PatientCase
             try
             {
                 IsBusy = true;
-                PatientCasePriorityFlags priorityFlag = PatientCasePriorityFlags.NORMAL;
+                PatientCasePriorityFlags priorityFlag = PatientCasePriorityFlags.Normal;
 
                 if (Flagged == true)
                 {
-                    priorityFlag = PatientCasePriorityFlags.FLAGGED;
+                    priorityFlag = PatientCasePriorityFlags.High;
                 }
                 else
                 {
-                    priorityFlag = PatientCasePriorityFlags.NORMAL;
+                    priorityFlag = PatientCasePriorityFlags.Normal;
                 }
 
                 PatientGroupChannel channel = _patientGroupChannelRepository.GetById(ThreadModel.ChannelId);

@@ -75,7 +75,7 @@ namespace Lanveria.Forms.ViewModels.PrivateGroups
                 var ns = _securityContext.Networks.FirstOrDefault(n => n.NetworkId == carespace.Id);
                 if (ns.IsNotNull())
                 {
-                    if (ns.Permissions.Any(n => n.Permission == NetworkPermissions.CanCreatePrivateGroup && n.HasPermission))
+                    if (ns.Permissions.Any(n => n.Permission == NetworkPermissions.OpenPrivateGroup && n.HasPermission))
                     {
                         Carespaces.Add(carespace);
                     }

@@ -94,7 +94,7 @@ namespace Lanveria.Forms.ViewModels.Profile
             // NetworkId and an Invite permission whose HasPermission is true. The list is sorted
             // by name. If no network qualifies, the list is empty and nothing is preselected.
             Carespaces = allNetworks
-                .Where(c => securityContext.Networks.FirstOrDefault(nn => c.NetworkId == nn.NetworkId && nn.Permissions.Any(p => p.Permission == NetworkPermissions.Invite && p.HasPermission)) != null)
+                .Where(c => securityContext.Networks.FirstOrDefault(nn => c.NetworkId == nn.NetworkId && nn.Permissions.Any(p => p.Permission == NetworkPermissions.InviteNetwork && p.HasPermission)) != null)
                 .Select(x => new CarespaceFilterModel(x))
                 .OrderBy(x => x.Name)
                 .ToList();

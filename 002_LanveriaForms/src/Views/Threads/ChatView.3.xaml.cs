@@ -6,6 +6,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Device = Xamarin.Forms.Device;
 using Lanveria.Forms.ViewModels.Shared;
+using Lanveria.Forms.Models;
 using Lanveria.Forms.Models.Shared;
 using Lanveria.Forms.Services;
 
