@@ -1,5 +1,6 @@
 using System;
 using Lanveria.Mobile.Mothership.Infrastructure.Validation;
+using Lanveria.Mobile.ViewModels;
 using Xamarin.Forms;
 
 namespace Lanveria.Forms.Models.Login

@@ -1,6 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
 using Lanveria.Mobile.Mothership.Infrastructure.Validation;
+using Lanveria.Mobile.ViewModels;
 using Xamarin.Forms;
 
 namespace Lanveria.Forms.Models.Login

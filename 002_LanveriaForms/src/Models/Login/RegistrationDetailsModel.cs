@@ -1,5 +1,6 @@
 using System;
 using Lanveria.Mobile.Mothership.Domain.Registration;
+using Lanveria.Mobile.ViewModels;
 
 namespace Lanveria.Forms.Models.Login
 {

@@ -5,7 +5,6 @@ using Lanveria.Mobile.Infrastructure;
 using Lanveria.Mobile.Infrastructure.PatientCase;
 using Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup;
 using Xamarin.Essentials;
-using static Lanveria.Mobile.Shared.Constants.Enums;
 
 namespace Lanveria.Forms.Models.PatientCase
 {

@@ -3,7 +3,6 @@ using Rg.Plugins.Popup.Contracts;
 using Lanveria.Mobile.Infrastructure;
 using Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup;
 using Xamarin.Essentials;
-using static Lanveria.Mobile.Shared.Constants.Enums;
 
 namespace Lanveria.Forms.Models.PatientCase
 {

@@ -21,7 +21,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
-using static Lanveria.Mobile.Mothership.Domain.ChannelMessages.MessageStatuses.OutboundMessageEventStatusMonitor;
 
 namespace Lanveria.Forms.ViewModels.Shared
 {

@@ -1,0 +1,6 @@
+namespace Lanveria.Forms.Helpers.ImageCropper
+{
+    public class ImageCropper
+    {
+    }
+}
