@@ -130,7 +130,7 @@ namespace Lanveria.Forms.Models.Login
                 {
                     if (DisplayEmailEntry)
                     {
-                        return !IsNotValidEmailAddress;
+                        return new RegexValidationUtilities().IsValidEmail(_emailAddress);
                     }
                     return DisplayPhoneNumberEntry && IsValidPhoneNumber;
                 }

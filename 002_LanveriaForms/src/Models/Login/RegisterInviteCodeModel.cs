@@ -135,7 +135,7 @@ namespace Lanveria.Forms.Models.Login
             {
                 if (InviteCode.IsNotNullOrEmpty())
                 {
-                    if (Regex.Replace(InviteCode, "[^0-9]", "").Length == 6)
+                    if (Regex.Replace(InviteCode, "[^0-9A-Za-z]", "").Length == 6)
                     {
                         return true;
                     }

@@ -74,7 +74,7 @@ namespace Lanveria.Forms.ViewModels.Login
                 }
                 IsBusy = false;
                 
-                if (result.Result == ValidateLoginTokenResult.ValidationResult.AppVersionNotSupported)
+                if (result.Result == ValidateLoginTokenResult.ValidationResult.RequiresUpdate)
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
@@ -82,7 +82,7 @@ namespace Lanveria.Forms.ViewModels.Login
                     });
                     return;
                 }
-                if (result.Result == ValidateLoginTokenResult.ValidationResult.NotAuthenticated)
+                if (result.Result == ValidateLoginTokenResult.ValidationResult.FailedValidation)
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
@@ -90,7 +90,7 @@ namespace Lanveria.Forms.ViewModels.Login
                     });
                     return;
                 }
-                if (result.Result == ValidateLoginTokenResult.ValidationResult.Invalid)
+                if (result.Result == ValidateLoginTokenResult.ValidationResult.TooManyAttempts)
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
@@ -98,7 +98,7 @@ namespace Lanveria.Forms.ViewModels.Login
                     });
                     return;
                 }
-                if (result.Result == ValidateLoginTokenResult.ValidationResult.ConnectionError)
+                if (result.Result == ValidateLoginTokenResult.ValidationResult.CouldNotConnect)
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
@@ -106,7 +106,7 @@ namespace Lanveria.Forms.ViewModels.Login
                     });
                     return;
                 }
-                if (result.Result == ValidateLoginTokenResult.ValidationResult.NewPasswordRequired)
+                if (result.Result == ValidateLoginTokenResult.ValidationResult.DifferentUser)
                 {
                     await StartupNavigationService.NavigateTo(new Lanveria.Forms.UI.Login.Views.ExistingUserView());
                 }
@@ -164,10 +164,10 @@ namespace Lanveria.Forms.ViewModels.Login
                     var reason = "Could not authenticate";
                     switch (result.Reason)
                     {
-                        case GenerateLoginTokenResult.FailureReason.IncorrectAccount:
+                        case GenerateLoginTokenResult.FailureReason.AccessDenied:
                             reason = "Account details incorrect";
                             break;
-                        case GenerateLoginTokenResult.FailureReason.LockedOut:
+                        case GenerateLoginTokenResult.FailureReason.ThresholdExceeded:
                             reason = "Too many codes requested. Your account has been locked. Please contact Lanveria support at support@helpdesk.example";
                             break;
                     }

@@ -92,14 +92,14 @@ namespace Lanveria.Forms.ViewModels.Login
                         {
                             switch (result.Reason)
                             {
-                                case GenerateLoginTokenResult.FailureReason.NotFound:
+                                case GenerateLoginTokenResult.FailureReason.AccessDenied:
                                     Device.BeginInvokeOnMainThread(async () =>
                                     {
                                         await ShowMessage("Account details incorrect",
                                             "Your login details are not recognized. Please confirm and retry or contact us at support@helpdesk.example");
                                     });
                                     break;
-                                case GenerateLoginTokenResult.FailureReason.Locked:
+                                case GenerateLoginTokenResult.FailureReason.ThresholdExceeded:
                                     Device.BeginInvokeOnMainThread(async () =>
                                     {
                                         await ShowMessage("Account locked",
@@ -119,7 +119,7 @@ namespace Lanveria.Forms.ViewModels.Login
                 }
                 catch(Exception ex)
                 {
-                    LogManager.Error(message: ex.Message, exception: ex, category: "Login");
+                    LogManager.Error(message: ex.Message, ex: ex, objectId: "Login");
                     SentrySdk.CaptureException(ex);
                 }
                 finally

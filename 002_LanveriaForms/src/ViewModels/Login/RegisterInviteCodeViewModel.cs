@@ -81,7 +81,7 @@ namespace Lanveria.Forms.ViewModels.Login
                         IsBusy = false;
                     });
 
-                    if (verification.Result == ValidateRegistrationTokenResult.ValidationResult.Success)
+                    if (verification.Result == ValidateRegistrationTokenResult.ValidationResult.SucceededValidation)
                     {
                         if (registerInviteCode.EmailAddress != null)
                         {
@@ -96,10 +96,10 @@ namespace Lanveria.Forms.ViewModels.Login
                     }
                     else
                     {
-                        if (verification.Result == ValidateRegistrationTokenResult.ValidationResult.Expired)
+                        if (verification.Result == ValidateRegistrationTokenResult.ValidationResult.FailedValidationTokenExpired)
                         {
                             await ShowAlertAsync(ValidateRegistrationTokenExpiredHeader, ValidateRegistrationTokenExpiredMessage, "Ok");
-                        } else if (verification.Result == ValidateRegistrationTokenResult.ValidationResult.Invalid)
+                        } else if (verification.Result == ValidateRegistrationTokenResult.ValidationResult.FailedValidationInvalidToken)
                         {
                             await ShowAlertAsync(ValidateRegistrationTokenInvalidHeader, ValidateRegistrationTokenInvalidMessage, "Ok");
                         }
@@ -111,7 +111,7 @@ namespace Lanveria.Forms.ViewModels.Login
                 }
                 catch (System.Exception ex)
                 {
-                    LogManager.Error(message: ex.Message, exception: ex, category: "ValidateRegistration");
+                    LogManager.Error(message: ex.Message, ex: ex, objectId: "ValidateRegistration");
                 }
                 finally
                 {

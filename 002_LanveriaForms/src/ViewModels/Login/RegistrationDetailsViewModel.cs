@@ -110,7 +110,7 @@ namespace Lanveria.Forms.ViewModels.Login
                 return await securityManager.Register((SmsRegistration) Registration);
             }
 
-            return RegistrationResult.Error;
+            return RegistrationResult.FailedRegistrationConnection;
         }
 
 
@@ -130,10 +130,10 @@ namespace Lanveria.Forms.ViewModels.Login
                 Device.BeginInvokeOnMainThread(async () => { IsBusy = false; });
                 switch (result)
                 {
-                    case RegistrationResult.OkNoLdap:
+                    case RegistrationResult.SucceededRegistrationFailedAuth:
                         StartupNavigationService.DisplayLoginHome();
                         break;
-                    case RegistrationResult.ExistingEmailAddress:
+                    case RegistrationResult.FailedRegistrationExistingEmail:
                         Device.BeginInvokeOnMainThread(async () =>
                         {
                             await BaseViewModel.ShowMessage("Existing email",
@@ -141,7 +141,7 @@ namespace Lanveria.Forms.ViewModels.Login
                                 ContactSupportFooter);
                         });
                         break;
-                    case RegistrationResult.ExistingMobileNumber:
+                    case RegistrationResult.FailedRegistrationExistingMobile:
                         Device.BeginInvokeOnMainThread(async () =>
                         {
                             await BaseViewModel.ShowMessage("Existing mobile number",
@@ -149,14 +149,14 @@ namespace Lanveria.Forms.ViewModels.Login
                                 ContactSupportFooter);
                         });
                         break;
-                    case RegistrationResult.Error:
+                    case RegistrationResult.FailedRegistrationConnection:
                         Device.BeginInvokeOnMainThread(async () =>
                         {
                             await BaseViewModel.ShowMessage("Failed",
                                 "Could not register, please try again later or contact us at support@helpdesk.example");
                         });
                         break;
-                    case RegistrationResult.InvalidInvite:
+                    case RegistrationResult.FailedRegistrationTokenInvalid:
                         Device.BeginInvokeOnMainThread(async () =>
                         {
                             await BaseViewModel.ShowMessage("Invalid Code",

@@ -239,13 +239,13 @@ namespace Lanveria.Forms.ViewModels.Profile
           _orgloginMethod = "No Login(Less Secure)";
           break;
 
-        case AuthenticationMethod.Pin:
+        case AuthenticationMethod.PinEntry:
           _loginMethod = "Pin Entry";
           LoginMethod = "Pin Entry";
           _orgloginMethod = "Pin Entry";
           break;
 
-        case AuthenticationMethod.System:
+        case AuthenticationMethod.Automatic:
           _loginMethod = "Automatic (Requires Internet)";
           LoginMethod = "Automatic (Requires Internet)";
           _orgloginMethod = "Automatic (Requires Internet)";
@@ -259,7 +259,7 @@ namespace Lanveria.Forms.ViewModels.Profile
       switch (loginMethod)
       {
         case "Automatic (Requires Internet)":
-          wasSuccessfull = await _securityManager.SetAuthenticationMethodAsync(AuthenticationMethod.System, null);
+          wasSuccessfull = await _securityManager.SetAuthenticationMethodAsync(AuthenticationMethod.Automatic, null);
           break;
         case "Pin Entry":          
             await NavigationService.NavigateModallyToAsync<PinNumberView>(new PinNumberView(allowNavigation: true), true);

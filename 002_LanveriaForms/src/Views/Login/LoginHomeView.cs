@@ -7,6 +7,10 @@ namespace Lanveria.Forms.Views.Login {
 	
 	public partial class LoginHomeView : ContentPage {
 		
+		private Label titlelabel;
+		private EntryControl Entry_EmailAddress;
+		private PhoneNumberControl Entry_PhoneNumber;
+		
 		private void InitializeComponent() {
 			ControlTemplate = GetResource<ControlTemplate>("FullScreenLoadingTemplate");
 

@@ -10,11 +10,13 @@ namespace Lanveria.Forms.Views.Shared {
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PinNumberView : ContentPage {
-        public PinNumberView(bool setLoginPin = false) {
+        public PinNumberView(bool setLoginPin = false, bool allowNavigation = false) {
             this.InitializeComponent();
+            this.InitializeBindings();
 
             this.BindingContext = Lanveria.Mobile.Mothership.Application.Ioc.Get<PinNumberViewModel>(
-                                          new ConstructorArgument(nameof(setLoginPin), setLoginPin)
+                                          new ConstructorArgument(nameof(setLoginPin), setLoginPin),
+                                          new ConstructorArgument(nameof(allowNavigation), allowNavigation)
                                       );
         }
     }

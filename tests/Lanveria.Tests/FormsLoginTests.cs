@@ -1,0 +1,71 @@
+using System.Threading.Tasks;
+using Lanveria.Forms.Models.Login;
+using Lanveria.Forms.ViewModels.Login;
+using Xunit;
+using Invite = Lanveria.Mobile.Mothership.Application.ValidateRegistrationTokenResult.ValidationResult;
+
+namespace Lanveria.Tests
+{
+    /// <summary>002's login and registration input checks: the chosen method's entry must be filled and well formed before the screens call the core.</summary>
+    public class FormsLoginTests : IClassFixture<ServerFixture>
+    {
+        private readonly ServerFixture _fixture;
+
+        public FormsLoginTests(ServerFixture fixture) => _fixture = fixture;
+
+        [Fact]
+        public void LoginAcceptsOnlyAWellFormedEntryForTheChosenMethod()
+        {
+            var login = new LoginHomeModel { EmailAddress = "ada.mokoena@lanveria.test", CountryCode = "27" };
+            Assert.False(login.IsValid);
+            login.DisplayEmailEntry = true;
+            Assert.True(login.IsValid);
+            login.EmailAddress = "ada.mokoena@";
+            Assert.False(login.IsValid);
+
+            login.DisplayEmailEntry = false;
+            login.DisplayPhoneNumberEntry = true;
+            login.LineNumber = "0821-23x001";
+            Assert.False(login.IsValid);
+            login.LineNumber = "0821230001";
+            Assert.True(login.IsValid);
+            Assert.Equal("+27821230001", login.PhoneNumber);
+        }
+
+        [Fact]
+        public void LoginCommandWithTheChosenFieldEmptyMakesNoCall()
+        {
+            var viewModel = new LoginHomeViewModel();
+            viewModel.ViaMobileCommand.Execute(null);
+            viewModel.loginHomeModel.CountryCode = "27";
+            viewModel.loginHomeModel.LineNumber = "0821230001";
+            viewModel.OnChangeCommand.Execute(null);
+
+            viewModel.LoginUserCommand.Execute(null);
+
+            Assert.Empty(_fixture.Server.State.LoginCodes);
+        }
+
+        [Fact]
+        public async Task RegistrationNeedsAWellFormedCodeAndEntryThenValidatesTheInvite()
+        {
+            var email = new RegisterInviteCodeViewModel();
+            email.registerInviteCode.EmailAddress = "dan.pillay@lanveria.test";
+            email.registerInviteCode.InviteCode = "EM-4821";
+            Assert.False(email.registerInviteCode.IsValid);
+            email.ViaEmailCommand.Execute(null);
+            Assert.True(email.registerInviteCode.IsValid);
+            Assert.Equal(Invite.SucceededValidation, (await email.VerifyCode()).Result);
+
+            var sms = new RegisterInviteCodeViewModel();
+            sms.ViaMobileCommand.Execute(null);
+            sms.registerInviteCode.CountryCode = "27";
+            sms.registerInviteCode.InviteCode = "sm-7395";
+            sms.registerInviteCode.LineNumber = "0821-23x005";
+            Assert.False(sms.registerInviteCode.IsValid);
+            sms.registerInviteCode.LineNumber = "0821230005";
+            Assert.True(sms.registerInviteCode.IsValid);
+            Assert.Equal(Invite.SucceededValidation, (await sms.VerifyCode()).Result);
+        }
+    }
+}
