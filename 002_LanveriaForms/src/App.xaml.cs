@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Ninject;
 using Sentry;
-using Sentry.Protocol;
 using Lanveria.Forms.Helpers;
 using Lanveria.Forms.Models;
 using Lanveria.Forms.Models.Enum;
@@ -200,7 +199,7 @@ namespace Lanveria.Forms
 
             Console.WriteLine("Navigate to ChatView");
             // Callers cannot observe failures here because this method is async void.
-            await NavigationService.NavigateModallyOffHomeStackAsync(new ChatView(threadModel), false);
+            await NavigationService.NavigateModallyOffHomeStackAsync(new ChatView(threadModel, threadModel.MessageCategory == MessageCategory.Patient), false);
         }
 
         public static void NavigateLoginIfPendingRequest()

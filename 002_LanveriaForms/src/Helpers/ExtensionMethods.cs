@@ -62,5 +62,13 @@ namespace Lanveria.Forms
             }
             collection.Add(item);
         }
+
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (var item in items)
+            {
+                action(item);
+            }
+        }
     }
 }

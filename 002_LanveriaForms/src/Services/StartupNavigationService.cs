@@ -120,20 +120,20 @@ namespace Lanveria.Forms.Services
                         NavigateHomeOrPendingRequest();
                         break;
 
-                    case SecurityContext.ContextState.RequiresCredentails:
-                    case SecurityContext.ContextState.Terminated:
+                    case SecurityContext.ContextState.RequiresLogin:
+                    case SecurityContext.ContextState.NotEstablished:
                         NavigateLoginIfPendingRequest();
                         break;
 
-                    case SecurityContext.ContextState.Unable:
+                    case SecurityContext.ContextState.CouldNotEstablish:
                         DisplayCannotLoginView();
                         break;
 
-                    case SecurityContext.ContextState.RequiresPin:
+                    case SecurityContext.ContextState.RequiresPinEntry:
                         DisplayPinLogin();
                         break;
 
-                    case SecurityContext.ContextState.UpdateRequired:
+                    case SecurityContext.ContextState.RequiresUpdate:
                         DisplayRequiresUpdate();
                         break;
                 }

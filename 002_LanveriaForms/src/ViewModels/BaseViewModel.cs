@@ -266,5 +266,13 @@ namespace Lanveria.Forms.ViewModels
                 LogManager.Error(e.Message, e);
             }
         }
+
+        /// <summary>
+        /// Tells the bindings that every property may have changed.
+        /// </summary>
+        public void OnPropertyChangedAll()
+        {
+            OnPropertyChanged(string.Empty);
+        }
     }
 }

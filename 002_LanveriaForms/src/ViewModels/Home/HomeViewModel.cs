@@ -151,9 +151,9 @@ namespace Lanveria.Forms.ViewModels.Home
             Messages = new ObservableCollection<MessageModel>();
             LoadMentions();
             _channelMenuManager.OnChannelsChanged += _channelMenuManager_OnChannelsChanged;
-            dsg.Subscribe<ChannelTextMessageReceived>(Handler);
-            dsg.Subscribe<ChannelDeleteMessageReceived>(Handler);
-            dsg.Subscribe<ChannelCommunicationServiceStateChanged>(Handler);
+            _eventBus.Subscribe<ChannelTextMessageReceived>(Handler);
+            _eventBus.Subscribe<ChannelDeleteMessageReceived>(Handler);
+            _eventBus.Subscribe<ChannelCommunicationServiceStateChanged>(Handler);
         }
 
         /// <summary>
@@ -168,9 +168,9 @@ namespace Lanveria.Forms.ViewModels.Home
             if (disposing)
             {
                 _channelMenuManager.OnChannelsChanged -= _channelMenuManager_OnChannelsChanged;
-                dsg.Unsubscribe<ChannelTextMessageReceived>(Handler);
-                dsg.Unsubscribe<ChannelDeleteMessageReceived>(Handler);
-                dsg.Unsubscribe<ChannelCommunicationServiceStateChanged>(Handler);
+                _eventBus.Unsubscribe<ChannelTextMessageReceived>(Handler);
+                _eventBus.Unsubscribe<ChannelDeleteMessageReceived>(Handler);
+                _eventBus.Unsubscribe<ChannelCommunicationServiceStateChanged>(Handler);
             }
 
             disposed = true;
@@ -496,8 +496,8 @@ namespace Lanveria.Forms.ViewModels.Home
         void Handler(ChannelCommunicationServiceStateChanged evt)
         {
             ShowConnectingMessage = (_channelCommunicationService.State != ChannelCommunicationServiceStates.Connected
-                && (_channelCommunicationService.CurrentActivity == ChannelCommunicationServiceActivities.Initializing
-                    || _channelCommunicationService.CurrentActivity == ChannelCommunicationServiceActivities.Connecting));
+                && (_channelCommunicationService.CurrentActivity == ChannelCommunicationServiceActivities.PreloadingHistory
+                    || _channelCommunicationService.CurrentActivity == ChannelCommunicationServiceActivities.SubscribingToPubnub));
         }
 
     }

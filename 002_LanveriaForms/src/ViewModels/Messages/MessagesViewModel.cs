@@ -191,7 +191,7 @@ namespace Lanveria.Forms.ViewModels.Messages
 
         void Handler(ChannelCommunicationServiceStateChanged evt)
         {
-            ShowConnectingMessage = _channelCommunicationService.State != ChannelCommunicationServiceStates.Ready && (_channelCommunicationService.CurrentActivity == ChannelCommunicationServiceActivities.Initializing || _channelCommunicationService.CurrentActivity == ChannelCommunicationServiceActivities.Connecting);
+            ShowConnectingMessage = _channelCommunicationService.State != ChannelCommunicationServiceStates.Connected && (_channelCommunicationService.CurrentActivity == ChannelCommunicationServiceActivities.PreloadingHistory || _channelCommunicationService.CurrentActivity == ChannelCommunicationServiceActivities.SubscribingToPubnub);
         }
 
         async void Handler(PatientGroupRemoved evt)

@@ -4,7 +4,6 @@ using Lanveria.Forms.Models;
 using Lanveria.Forms.ViewModels;
 using PubNubMessaging.Core;
 using Sentry;
-using Sentry.Protocol;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

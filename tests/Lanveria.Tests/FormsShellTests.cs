@@ -1,0 +1,137 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using Lanveria.Forms;
+using Lanveria.Forms.Models;
+using Lanveria.Forms.Services;
+using Lanveria.Forms.ViewModels.Messages;
+using Lanveria.Forms.Views.Login;
+using Lanveria.Forms.Views.Messages;
+using Lanveria.Forms.Views.Shared;
+using Lanveria.Mobile.Mothership.Application;
+using Lanveria.Mobile.Mothership.Domain.Channels;
+using Lanveria.Mobile.Mothership.Domain.Channels.PrivateMessage;
+using Lanveria.Mobile.Mothership.Domain.Channels.PublicGroup;
+using Lanveria.Mobile.Mothership.Domain.Communication;
+using Lanveria.Mobile.Mothership.Domain.Config;
+using Lanveria.Mobile.Mothership.Domain.Security;
+using Lanveria.Mobile.Mothership.Infrastructure.Encryption;
+using Lanveria.Mobile.Mothership.Infrastructure.Protocol;
+using Newtonsoft.Json;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xunit;
+
+namespace Lanveria.Tests
+{
+    /// <summary>
+    /// The Forms shell on 004's container: the app with its resources, pages made from their XAML, on a
+    /// platform stand-in that runs main-thread work at once.
+    /// </summary>
+    public class FormsShellTests : IDisposable
+    {
+        private readonly CoreFixture _core = new CoreFixture();
+
+        public FormsShellTests()
+        {
+            Device.PlatformServices = new Platform();
+            DependencyService.Register<ISystemResourcesProvider, NoSystemResources>();
+            Application.Current = new App();
+        }
+
+        public void Dispose() => _core.Dispose();
+
+        private static Page Top() => Application.Current.MainPage.Navigation.NavigationStack.Last();
+
+        [Fact]
+        public void StartupNavigationShowsTheScreenForEachSecurityStateAndGate()
+        {
+            var context = _core.Get<SecurityContext>();
+            context.FailedAuthentication();
+
+            StartupNavigationService.Start();
+            Assert.IsType<LoginLandingView>(Top());
+
+            context.CouldNotEstablish();
+            Assert.IsType<LoginCannotAuthenticateView>(Top());
+            context.AppRequiresUpdate();
+            Assert.IsType<LoginUpdateRequiredView>(Top());
+            context.BeginPinLogin();
+            Assert.IsType<PinNumberView>(Top());
+            context.Establishing();
+            Assert.IsType<LoggingInView>(Top());
+
+            // established: the terms replace the whole stack, then a network not yet initialized
+            App.NavigateHomeOrPendingRequest();
+            Assert.IsType<TermsandConditionsView>(Assert.Single(Application.Current.MainPage.Navigation.NavigationStack));
+            _core.Get<AppConfigRepository>().SetHasAgreedTerms(true);
+            App.NavigateHomeOrPendingRequest();
+            Assert.IsType<InitializingView>(Top());
+        }
+
+        [Fact]
+        public async Task ThreadListFiltersByTabAndShowsUnreadCounts()
+        {
+            var menu = _core.Start<ChannelMenuManager>();
+            _core.Start<PrivateMessageChannelManager>();
+            _core.Start<PublicGroupChannelManager>();
+            var keys = LanveriaRsaEncryption.CreateRsaKeyPair();
+            var keyFields = "'cnl_enc_private_key':" + JsonConvert.ToString(keys.PrivateKey) + ",'cnl_enc_public_key':" + JsonConvert.ToString(keys.PublicKey);
+            var forwarder = _core.Get<ChannelMessageForwarder>();
+            forwarder.ForwardMessageAsEvent(typeof(OpenPrivateMessageChannelResponseMessage), ("{'payload':{'cnl_id':'pm1','net_id':'net1','user_id1':'bob','user_id2':'me','cnl_ack_id':'pm1ack'," + keyFields + "}}").Replace('\'', '"').DecodeMessage<OpenPrivateMessageChannelResponseMessage>());
+            forwarder.ForwardMessageAsEvent(typeof(OpenPublicGroupChannelResponseMessage), ("{'payload':{'cnl_id':'b1','grp_name':'News','net_id':'net1','topic':'t'," + keyFields + "}}").Replace('\'', '"').DecodeMessage<OpenPublicGroupChannelResponseMessage>());
+            CoreFixture.Until(() => menu.Channels.Count, n => n == 2);
+            menu.Channels.Single(n => n.ServerChannelId == "pm1").UnReadMessageCount = 120;
+
+            var threads = _core.Get<MessagesViewModel>();
+            await threads.LoadMessagesThreads();
+            Assert.Equal(2, threads.Messages.Count);
+            threads.TabFilter = MessageCategory.Person_to_person;
+            await threads.LoadMessagesThreads();
+            var chat = Assert.Single(threads.Messages);
+            threads.TabFilter = MessageCategory.PrivateGroup;
+            await threads.LoadMessagesThreads();
+            var group = Assert.Single(threads.Messages);
+
+            Assert.Equal(("pm1", 120), (chat.ServerChannelId, chat.UnreadMessagesCount));
+            Assert.Equal(("b1", 0), (group.ServerChannelId, group.UnreadMessagesCount));
+            Assert.Equal("99+", new UnreadMessagesFormatConverter().Convert(chat.UnreadMessagesCount, typeof(string), null, null));
+            Assert.Equal((true, false), ((bool)new UnreadMessagesVisibleNonZeroConverter().Convert(chat.UnreadMessagesCount, typeof(bool), null, null),
+                (bool)new UnreadMessagesVisibleNonZeroConverter().Convert(group.UnreadMessagesCount, typeof(bool), null, null)));
+        }
+
+        private sealed class Platform : IPlatformServices
+        {
+            public bool IsInvokeRequired => false;
+            public string RuntimePlatform => Device.Android;
+            public OSAppTheme RequestedTheme => OSAppTheme.Unspecified;
+            public void BeginInvokeOnMainThread(Action action) => action();
+            public Ticker CreateTicker() => new NoTicker();
+            public Assembly[] GetAssemblies() => new Assembly[0];
+            public string GetHash(string input) => input;
+            public string GetMD5Hash(string input) => input;
+            public Color GetNamedColor(string name) => Color.Default;
+            public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => 14;
+            public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest();
+            public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => Task.FromResult<Stream>(new MemoryStream());
+            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+            public void OpenUriAction(Uri uri) { }
+            public void QuitApplication() { }
+            public void StartTimer(TimeSpan interval, Func<bool> callback) { }
+        }
+
+        private sealed class NoTicker : Ticker
+        {
+            protected override void EnableTimer() { }
+            protected override void DisableTimer() { }
+        }
+
+        private sealed class NoSystemResources : ISystemResourcesProvider
+        {
+            public IResourceDictionary GetSystemResources() => new ResourceDictionary();
+        }
+    }
+}
