@@ -418,7 +418,7 @@ namespace Lanveria.Forms.Controllers
             int currentLocation = 0;
             FormattedString messageresult = new FormattedString();
             string htmlmessageresult = string.Empty;
-            if (matches.Count > 1)
+            if (matches.Count > 0)
             {
                 foreach (Match match in matches)
                 {

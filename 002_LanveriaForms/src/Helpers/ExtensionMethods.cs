@@ -62,5 +62,10 @@ namespace Lanveria.Forms
             }
             collection.Add(item);
         }
+
+        public static string ReplaceAt(this string value, int index, int length, string replacement)
+        {
+            return value.Remove(index, length).Insert(index, replacement);
+        }
     }
 }

@@ -2,5 +2,6 @@ namespace Lanveria.Forms.Models.Shared
 {
     public class ImageModel
     {
+        public MessageType MessageType { get; set; }
     }
 }

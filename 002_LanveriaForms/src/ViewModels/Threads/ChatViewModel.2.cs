@@ -68,19 +68,7 @@ namespace Lanveria.Forms.ViewModels.Threads
                     if (contactSharingDetails != null)
                     {
                         await Task.Delay(300);
-                        await NavigationService.NavigateModallyToAsync(new ContactSharingDetailSelectionView(contactSharingDetails, (ContactSharingDetail contact) =>
-                        {
-                            var msgContent = _channelManager.InternalContacttoExternalContact(contact);
-
-                            var request = new ChannelContactSharingMessageRequest()
-                            {
-                                ChannelId = Thread.ChannelId,
-                                Contact = msgContent
-                            };
-
-                            Services.IApiMsgService _service = Xamarin.Forms.DependencyService.Get<Services.IApiMsgService>();
-                            _service.SendContactToOrchestrator(request);
-                        }), true);
+                        await NavigationService.NavigateModallyToAsync(new ContactSharingDetailSelectionView(contactSharingDetails, HandleContactSelect), true);
                     }
 
                     break;
@@ -147,7 +135,7 @@ namespace Lanveria.Forms.ViewModels.Threads
                                 UserIsInModal = true;
                                 await NavigationService.NavigateModallyToAsync(new ImageInfoView(ImageInfoTypes.New, ImageSourceHelper.GetImageSourceFromByteArray(sourceMedia), mimeType.MimeString, async (string caption) =>
                                 {
-                                    var thumbnail = ImageUtils.Thumbnail(sourceMedia);
+                                    var thumbnail = ImageUtils.Thumbnail(sourceMedia, false);
                                     if (string.IsNullOrWhiteSpace(Filename) && !string.IsNullOrWhiteSpace(caption))
                                     {
                                         Filename = caption.Length > 30 ? caption.Substring(0, 30) : caption;
@@ -193,7 +181,7 @@ namespace Lanveria.Forms.ViewModels.Threads
                                                     var mediaFilename = media.SendMediaDataModel.Filename;
                                                     if (media.SendMediaDataModel.MimeType.IsImage())
                                                     {
-                                                        thumbnail = ImageUtils.Thumbnail(mediaData);
+                                                        thumbnail = ImageUtils.Thumbnail(mediaData, false);
                                                     }
 
                                                     if (string.IsNullOrWhiteSpace(mediaFilename) && !string.IsNullOrWhiteSpace(media.Caption))
@@ -296,7 +284,7 @@ namespace Lanveria.Forms.ViewModels.Threads
                         UserIsInModal = true;
                         await NavigationService.NavigateModallyToAsync(new ImageInfoView(ImageInfoTypes.New, sourceMedia, mimeType.MimeString, async (string caption) =>
                         {
-                            var thumbnail = ImageUtils.Thumbnail(sourceMedia);
+                            var thumbnail = ImageUtils.Thumbnail(sourceMedia, false);
                             if (string.IsNullOrWhiteSpace(Filename) && !string.IsNullOrWhiteSpace(caption))
                             {
                                 Filename = caption.Length > 30 ? caption.Substring(0, 30) : caption;

@@ -65,7 +65,7 @@ namespace Lanveria.Forms.ViewModels.Threads
             }
             catch (Exception ex)
             {
-                LogManager.Error(ex.Message, ex, source: "Handler");
+                LogManager.Error(ex.Message, ex, callerMemberName: "Handler");
             }
         }
 
@@ -99,7 +99,7 @@ namespace Lanveria.Forms.ViewModels.Threads
             }
             catch (Exception ex)
             {
-                LogManager.Error(ex.Message, ex, source: "Handler");
+                LogManager.Error(ex.Message, ex, callerMemberName: "Handler");
             }
         }
 
@@ -117,7 +117,7 @@ namespace Lanveria.Forms.ViewModels.Threads
             }
             catch (Exception ex)
             {
-                LogManager.Error(ex.Message, ex, source: "Handler");
+                LogManager.Error(ex.Message, ex, callerMemberName: "Handler");
             }
         }
 
@@ -138,7 +138,7 @@ namespace Lanveria.Forms.ViewModels.Threads
             }
             catch (Exception ex)
             {
-                LogManager.Error(ex.Message, ex, source: "Handler");
+                LogManager.Error(ex.Message, ex, callerMemberName: "Handler");
             }
         }
 
@@ -166,7 +166,7 @@ namespace Lanveria.Forms.ViewModels.Threads
             }
             catch (Exception ex)
             {
-                LogManager.Error(ex.Message, ex, source: "Handler");
+                LogManager.Error(ex.Message, ex, callerMemberName: "Handler");
             }
         }
 
@@ -188,7 +188,7 @@ namespace Lanveria.Forms.ViewModels.Threads
             }
             catch (Exception ex)
             {
-                LogManager.Error(ex.Message, ex, source: "Handler");
+                LogManager.Error(ex.Message, ex, callerMemberName: "Handler");
             }
         }
 
@@ -206,7 +206,7 @@ namespace Lanveria.Forms.ViewModels.Threads
             catch (Exception ex)
             {
                 LogManager.Debug($"GroupChannelMessageDelivered.MessageId = {e?.MessageId}, GroupChannelMessageDelivered is null = {e == null}");
-                LogManager.Error(ex.Message, ex, source: "Handler");
+                LogManager.Error(ex.Message, ex, callerMemberName: "Handler");
             }
         }
 
@@ -223,7 +223,7 @@ namespace Lanveria.Forms.ViewModels.Threads
             catch (Exception ex)
             {
                 LogManager.Info($"GroupChannelMessageRead contents::GroupChannelMessageRead is null={e == null}::MessageId={e?.MessageId}");
-                LogManager.Error(ex.Message, ex, source: "Handler");
+                LogManager.Error(ex.Message, ex, callerMemberName: "Handler");
             }
         }
 
@@ -239,7 +239,7 @@ namespace Lanveria.Forms.ViewModels.Threads
             }
             catch (Exception ex)
             {
-                LogManager.Error(ex.Message, ex, source: "Handler");
+                LogManager.Error(ex.Message, ex, callerMemberName: "Handler");
             }
         }
 
@@ -255,7 +255,7 @@ namespace Lanveria.Forms.ViewModels.Threads
             }
             catch (Exception ex)
             {
-                LogManager.Error(ex.Message, ex, source: "Handler");
+                LogManager.Error(ex.Message, ex, callerMemberName: "Handler");
             }
         }
 
@@ -267,7 +267,7 @@ namespace Lanveria.Forms.ViewModels.Threads
             }
             catch (Exception ex)
             {
-                LogManager.Error(ex.Message, ex, source: "IsImageMessage");
+                LogManager.Error(ex.Message, ex, callerMemberName: "IsImageMessage");
                 return false;
             }
         }
@@ -647,7 +647,7 @@ namespace Lanveria.Forms.ViewModels.Threads
                         }
                         catch (Exception ex)
                         {
-                            LogManager.Error(ex.Message, ex, source: "DownloadMessage");
+                            LogManager.Error(ex.Message, ex, callerMemberName: "DownloadMessage");
                         }
                     }
                 );
@@ -676,7 +676,7 @@ namespace Lanveria.Forms.ViewModels.Threads
             }
             catch (Exception ex)
             {
-                LogManager.Error(ex.Message, ex, source: "Handler");
+                LogManager.Error(ex.Message, ex, callerMemberName: "Handler");
             }
         }
     }

@@ -293,8 +293,11 @@ namespace Lanveria.Forms.ViewModels.Threads
                 });
 
             MessagingCenter.Subscribe<ChecklistsSelectorExpanderViewModel, ChecklistSelectorModel>(
-                this, "selectedchecklist", async (sender, args) =>
-            {
+                this, "selectedchecklist", (sender, args) => HandleChecklistSelect(args));
+        }
+
+        private async void HandleChecklistSelect(ChecklistSelectorModel args)
+        {
 
                 if (!_isPageVisibile)
                     return;
@@ -376,7 +379,6 @@ namespace Lanveria.Forms.ViewModels.Threads
 
                 }
 
-            });
         }
 
         private void Handler(MediaMessageWasSentExternally evt)

@@ -25,13 +25,11 @@ using Xamarin.Forms;
 using UserModel = Lanveria.Forms.Models.UserModel;
 using Lanveria.Forms.Views.Threads;
 
-using DocumentControlModel = Lanveria.Forms.Models.Media.DocumentControlModel;
-
 namespace Lanveria.Forms.ViewModels.Threads
 {
     public partial class ChatViewModel : BaseViewModel
     {
-        private async void SendPictures(List<JpegMakerFile> filelist, string caption)
+        private async void SendPictures(List<FileSelectorResult> filelist, string caption)
         {
             try
             {
@@ -40,7 +38,7 @@ namespace Lanveria.Forms.ViewModels.Threads
 
 
                 await _channelManager.SendMediaMessage(Thread.ChannelId, filelist[0].Data, null, filelist[0].Filename, caption, filelist[0].MimeType,
-                    msg => { _messageController.BuildMessage(Thread, msg, _securityContext.UserId); });
+                    msg => { AddHandlerMessage(BuildReceivedMessage(msg)); });
 
                 UserIsInModal = false;
             }
@@ -62,7 +60,7 @@ namespace Lanveria.Forms.ViewModels.Threads
                         genericcaption = sendMediaDataListItem.Caption.Length > 30 ? sendMediaDataListItem.Caption.Substring(0, 30) : sendMediaDataListItem.Caption;
 
                     await _channelManager.SendMediaMessage(Thread.ChannelId, sendMediaDataListItem.SendMediaDataModel.MediaData, null, genericcaption, sendMediaDataListItem.Caption, sendMediaDataListItem.SendMediaDataModel.MimeType,
-                        msg => { _messageController.BuildMessage(Thread, msg, _securityContext.UserId); });
+                        msg => { AddHandlerMessage(BuildReceivedMessage(msg)); });
                 }
             }
             catch (Exception ex)
@@ -88,7 +86,7 @@ namespace Lanveria.Forms.ViewModels.Threads
 
                     var response = _channelManager.SendContactSharingMessage(Thread.ChannelId, content);
 
-                    var message = _messageController.BuildMessage(Thread, new ChannelContactSharingMessage(response.Id, Thread.ChannelId, Thread.ServerChannelId, response.SenderUserId, response.Content, response.TimeSent, response.TimeReceived, response.State.ToString()), _userDirectory.GetUserHandle(Thread.NetworkId, response.SenderUserId), response.SenderUserId == _securityContext.UserId, response.SenderUserId == null);
+                    var message = _messageController.BuildMessage(Thread, new ChannelContactSharingMessage(response.Id, Thread.ChannelId, Thread.ServerChannelId, response.SenderUserId, response.Content, response.TimeSent, response.TimeReceived, response.State.ToString()), dus.GetUserHandle(Thread.NetworkId, response.SenderUserId), response.SenderUserId == _securityContext.UserId, response.SenderUserId == null);
                     AddHandlerMessage(message);
 
 
@@ -110,7 +108,7 @@ namespace Lanveria.Forms.ViewModels.Threads
 
                 var metrics = Metrics.StartLocalRecording("Requesting checklists for Patient");
 
-                var requestResult = await _checklistManager.GetChecklistList(Thread.NetworkId, Thread.ServerChannelId);
+                (List<ChecklistDataItem> checklistsMobile, List<ChecklistDataItem> checklistsStaff) requestResult = await _checklistManager.GetChecklistList(Thread.NetworkId, Thread.ServerChannelId);
 
                 if (requestResult.checklistsMobile == null && requestResult.checklistsStaff == null)
                 {

@@ -23,6 +23,11 @@ using Lanveria.Mobile.Mothership.Domain.Channels.PrivateMessage;
 using Lanveria.Mobile.Mothership.Domain.Channels.PublicGroup;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Media;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Text;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages.PinnedMedia;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages.InteractiveMessage;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages.ContactSharing;
+using Lanveria.Mobile.ViewManagement;
 using Lanveria.Mobile.Mothership.Domain.Communication;
 using Lanveria.Mobile.Mothership.Domain.Config;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
@@ -598,7 +603,7 @@ namespace Lanveria.Forms.ViewModels.Threads
                 if(filelist.Count == 1)
                 {
                     UserIsInModal = true;
-                    await NavigationService.NavigateModallyToAsync(new ImageInfoView(ImageInfoTypes.New, filelist[0].Data, filelist[0].MimeType.MimeString, file => SendMediaMessage(new List<string> { file }, true), true), true);
+                    await NavigationService.NavigateModallyToAsync(new ImageInfoView(ImageInfoTypes.New, filelist[0].Data, filelist[0].MimeType.MimeString, caption => SendPictures(filelist, caption), true), true);
                 }
                 else{
                     var itemList = new List<SendMediaDataModel>();
@@ -611,7 +616,7 @@ namespace Lanveria.Forms.ViewModels.Threads
 
                     if(itemList.Count > 0) {
                         try {
-                            await NavigationService.NavigateModallyToAsync(new MultiImageInfoView(itemList, infoModel => SendMedia(infoModel), true), true);
+                            await NavigationService.NavigateModallyToAsync(new MultiImageInfoView(itemList, infoModel => SendMediaDataListItems(infoModel), true), true);
                         } catch (Exception e) {
                             LogManager.Error(e.Message, e);
                         }
@@ -619,6 +624,201 @@ namespace Lanveria.Forms.ViewModels.Threads
                 }
             }
         }
+        #endregion
+
+        #region Messages
+
+        public ICommand RequestChecklistCommand => new Command<object>(_ => UploadChecklistAction());
+
+        private void AddHandlerMessage(MessageModel message)
+        {
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                if (message == null || Messages.Any(n => n.Id == message.Id))
+                    return;
+
+                if (message is ReplyToMessageModel reply)
+                    reply.ReplyToModel = Messages.FirstOrDefault(x => x.Id == reply.ReplyToId);
+
+                Messages.AddSorted(message, DoCompare);
+                _loadedMessages++;
+                _totalMessages++;
+
+                if (LastMessageVisible)
+                    HandleMoveToLastMessage();
+            });
+        }
+
+        private void ReadChannel()
+        {
+            if (_isPageVisibile)
+                _channelManager.ReadChannel(Thread.ChannelId);
+        }
+
+        private void PopulateMessages(List<ChannelMessage> messages, bool isLoadingFromRepo)
+        {
+            var messageModels = messages.ConvertAll(x => _messageController.BuildMessage(Thread, x,
+                x.SenderUserId != null ? dus.GetUserHandle(Thread.NetworkId, x.SenderUserId) : "Lanveria",
+                x.SenderUserId == _securityContext.UserId, x.SenderUserId == null));
+
+            _loadedMessages += messageModels.Count;
+
+            if (messages.Count > 0)
+            {
+                var earliest = messages.Min(n => n.TimeSent);
+                DateTime EarliestOf<T>() => messages.OfType<T>().Cast<ChannelMessage>().Select(n => n.TimeSent).DefaultIfEmpty(earliest).Min();
+                _earliestTextMessage = EarliestOf<ChannelTextMessage>();
+                _earliestImageMessage = EarliestOf<ChannelMediaMessage>();
+                _earliestPinnedImageMessage = EarliestOf<ChannelPinnedMediaMessage>();
+                _earliestPinnedImageRemovedMessage = EarliestOf<ChannelPinnedMediaRemovedMessage>();
+                _earliestInteractiveMessage = EarliestOf<ChannelInteractiveMessage>();
+                _earliestContactSharingMessage = EarliestOf<ChannelContactSharingMessage>();
+            }
+
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                if (!isLoadingFromRepo)
+                {
+                    messageModels.Sort(DoCompare);
+                    Messages = new ObservableCollection<MessageModel>(messageModels);
+                }
+                else
+                {
+                    messageModels.ForEach(x => Messages.AddSorted(x, DoCompare));
+                }
+
+                foreach (var reply in Messages.OfType<ReplyToMessageModel>().Where(x => x.ReplyToModel == null))
+                    reply.ReplyToModel = Messages.FirstOrDefault(x => x.Id == reply.ReplyToId);
+
+                OnPropertyChanged(nameof(MessagesNotLoaded));
+
+                if (!isLoadingFromRepo)
+                {
+                    PendingHistoryReload = (_channelDataView.GetById(Thread.ChannelId) as UserChannel)?.PendingHistoryReload ?? PendingHistoryReload;
+                    ShowLoadEarlierMessagesIfNecessary();
+                    ReadChannel();
+                }
+
+                if (!string.IsNullOrEmpty(_displayMentionsMessageId) && !isLoadingFromRepo)
+                {
+                    var index = Messages.IndexOf(Messages.FirstOrDefault(x => x.Id == _displayMentionsMessageId));
+                    if (index != -1)
+                        MovetoIndexMessage?.Invoke(index);
+                }
+            });
+        }
+
+        protected void ShowLoadEarlierMessagesIfNecessary()
+        {
+            if (PendingHistoryReload == 2 && !HasEarlierMessages())
+                ShowRetrieveMessages();
+        }
+
+        private Task LoadEarlierMessagesAsync()
+        {
+            if (IsBusyLoadingFromRepo || !HasEarlierMessages())
+                return Task.CompletedTask;
+
+            IsBusyLoadingFromRepo = true;
+
+            return Task.Run(() =>
+            {
+                try
+                {
+                    var messages = _channelMessageDataView.GetHistoryByLocalIdBeforeDate(Thread.ChannelId, _messageHistoryCount,
+                        _earliestTextMessage, _earliestImageMessage, _earliestPinnedImageMessage, _earliestPinnedImageRemovedMessage,
+                        _earliestContactSharingMessage, _earliestInteractiveMessage, _hideSystemMessages);
+
+                    PopulateMessages(messages, true);
+
+                    if (!HasEarlierMessages())
+                        Device.BeginInvokeOnMainThread(ShowLoadEarlierMessagesIfNecessary);
+                }
+                catch (Exception ex)
+                {
+                    LogManager.Error(ex.Message, ex);
+                }
+                finally
+                {
+                    IsBusyLoadingFromRepo = false;
+                }
+            });
+        }
+
+        private void Handler(ChannelTextMessageReceived msg)
+        {
+            try
+            {
+                if (msg.ChannelId != Thread.ChannelId)
+                    return;
+
+                var textMessage = new ChannelTextMessage(msg.Id, msg.ChannelId, Thread.ServerChannelId, msg.SenderUserId, msg.Content,
+                    msg.TimeSent, msg.TimeSent, msg.State.ToString(), false, msg.FormattedContent, msg.ReplyToId, msg.IsMentioned);
+
+                AddHandlerMessage(BuildReceivedMessage(textMessage));
+                ReadChannel();
+            }
+            catch (Exception ex)
+            {
+                LogManager.Error(ex.Message, ex);
+            }
+        }
+
+        private void Handler(ChannelMediaMessageReceived msg)
+        {
+            if (msg.ChannelId == Thread.ChannelId)
+                AddStoredMessage(msg.Id);
+        }
+
+        private void Handler(ChannelInteractiveMessageReceived msg)
+        {
+            if (msg.ChannelId == Thread.ChannelId)
+                AddStoredMessage(msg.Id);
+        }
+
+        private void Handler(ChannelContactSharingMessageReceived msg)
+        {
+            if (msg.ChannelId == Thread.ChannelId)
+                AddStoredMessage(msg.Id);
+        }
+
+        private void Handler(ChannelPinnedMediaRemovedMessageReceived msg)
+        {
+            if (msg.ChannelId == Thread.ChannelId)
+                AddStoredMessage(msg.MessageId);
+        }
+
+        private void Handler(ChannelVisibilityChanged e)
+        {
+            _isPageVisibile = e.IsVisible;
+            if (e.IsVisible && !Messages.IsNullOrEmpty())
+                ReadChannel();
+        }
+
+        private void AddStoredMessage(string messageId)
+        {
+            try
+            {
+                var message = _channelManager.GetChannelMessage(messageId);
+                if (message == null)
+                    return;
+
+                AddHandlerMessage(BuildReceivedMessage(message));
+                ReadChannel();
+            }
+            catch (Exception ex)
+            {
+                LogManager.Error(ex.Message, ex);
+            }
+        }
+
+        private MessageModel BuildReceivedMessage(ChannelMessage message)
+        {
+            return _messageController.BuildMessage(Thread, message,
+                message.SenderUserId != null ? dus.GetUserHandle(Thread.NetworkId, message.SenderUserId) : "Lanveria",
+                message.SenderUserId == _securityContext.UserId, message.SenderUserId == null);
+        }
+
         #endregion
     }
 

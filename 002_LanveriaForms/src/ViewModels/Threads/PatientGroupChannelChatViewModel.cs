@@ -115,11 +115,11 @@ namespace Lanveria.Forms.ViewModels.Threads
 
         private void Handler(PatientGroupChannelChanged e)
         {
-            if (e.Operation == PatientGroupChannelOperation.ChannelOpened &&
+            if (e.Operation == PatientGroupChannelOperation.OpenedOnServer &&
                 e.GetLocalChannelIdFromChannelOpenedOnServer() == Thread.ChannelId
                 ||
-                e.Operation == PatientGroupChannelOperation.MemberAdded ||
-                e.Operation == PatientGroupChannelOperation.MemberRemoved)
+                e.Operation == PatientGroupChannelOperation.MemberJoined ||
+                e.Operation == PatientGroupChannelOperation.MemberLeft)
             {
                 GetChannelMembers(true);
             }

@@ -89,8 +89,8 @@ namespace Lanveria.Forms.ViewModels.Threads
 
         private void Handler(PrivateGroupChannelChanged e)
         {
-            if (e.Operation == PrivateGroupChannelOperation.PromoteToAdmin && e.GetLocalChannelIdFromChannelOpenedOnServer() == Thread.ChannelId
-                || e.Operation == PrivateGroupChannelOperation.UsersAdded || e.Operation == PrivateGroupChannelOperation.UserRemoval)
+            if (e.Operation == PrivateGroupChannelOperation.AdminPromoted && e.GetLocalChannelIdFromChannelOpenedOnServer() == Thread.ChannelId
+                || e.Operation == PrivateGroupChannelOperation.MemberJoined || e.Operation == PrivateGroupChannelOperation.MemberLeft)
             {
                 GetChannelMembers(true);
             }

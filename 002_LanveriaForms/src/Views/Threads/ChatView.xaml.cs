@@ -40,9 +40,15 @@ namespace Lanveria.Forms.Views.Threads
         Type channelType;
         bool v;
 
+        public ChatView(ThreadModel threadModel) : this(threadModel, threadModel.MessageCategory == MessageCategory.Patient)
+        {
+        }
+
         public ChatView(ThreadModel threadModel, bool isPatientCare, string mentionsMessageId = "")
         {
             InitializeComponent();
+            ApplyBindings();
+            mentionListView.ItemTemplate = CreateUserTemplate();
 
             LogManager.Debug($"Entering Chatview for thread {threadModel.ServerChannelId}");
 
@@ -123,7 +129,7 @@ namespace Lanveria.Forms.Views.Threads
         /// Returns null unless the security context is in the Basic state. Callers use ?. so that
         /// visibility events are skipped in that case.
         /// </summary>
-        private EventBus eventBus() => Ioc.Get<SecurityContext>().State == SecurityContext.ContextState.Basic ? Ioc.Get<EventBus>() : null;
+        private EventBus eventBus() => Ioc.Get<SecurityContext>().State == SecurityContext.ContextState.Established ? Ioc.Get<EventBus>() : null;
 
         protected override void OnAppearing()
         {

@@ -8,6 +8,11 @@ namespace Lanveria.Forms.Views.Threads
 {
     public partial class ChecklistsSelectorExpanderView : ContentPage
     {
+        private Grid DisplayGrid;
+        private Expander OpenExpander;
+        private Expander CompletedExpander;
+        private Expander NewExpander;
+
         public ChecklistsSelectorExpanderView()
         {
             InitializeComponent();
@@ -47,7 +52,7 @@ namespace Lanveria.Forms.Views.Threads
             openList.SetBinding(ListView.ItemsSourceProperty, "FilteredIssuedChecklists");
             openList.SetBinding(ListView.SelectedItemProperty, "SelectedIssuedChecklist", BindingMode.TwoWay);
             var openContent = CreateExpanderContent(openList);
-            var openLoader = new ag { root = this };
+            var openLoader = new ChecklistItemTemplate { root = this };
             var openTemplate = new DataTemplate(openLoader.LoadDataTemplate);
             openLoader.parentValues = new object[] { openTemplate, openList, openContent, OpenExpander, openFrame, DisplayGrid, rootGrid, this };
             openList.ItemTemplate = openTemplate;
@@ -71,7 +76,7 @@ namespace Lanveria.Forms.Views.Threads
             completedList.SetBinding(ListView.ItemsSourceProperty, "FilteredCompletedChecklists");
             completedList.SetBinding(ListView.SelectedItemProperty, "SelectedIssuedChecklist", BindingMode.TwoWay);
             var completedContent = CreateExpanderContent(completedList);
-            var completedLoader = new ah { root = this };
+            var completedLoader = new ChecklistItemTemplate { root = this };
             var completedTemplate = new DataTemplate(completedLoader.LoadDataTemplate);
             completedLoader.parentValues = new object[] { completedTemplate, completedList, completedContent, CompletedExpander, completedFrame, DisplayGrid, rootGrid, this };
             completedList.ItemTemplate = completedTemplate;
@@ -94,8 +99,8 @@ namespace Lanveria.Forms.Views.Threads
             newList.SetBinding(ListView.ItemsSourceProperty, "FilteredNewChecklists");
             newList.SetBinding(ListView.SelectedItemProperty, "SelectedChecklist");
             var newContent = CreateExpanderContent(newList);
-            var newLoader = new ai { root = this };
-            var newTemplate = new DataTemplate(newLoader.LoadDataTemplate);
+            var newLoader = new ChecklistItemTemplate { root = this };
+            var newTemplate = new DataTemplate(newLoader.LoadCheckboxDataTemplate);
             newLoader.parentValues = new object[] { newTemplate, newList, newContent, NewExpander, newFrame, DisplayGrid, rootGrid, this };
             newList.ItemTemplate = newTemplate;
             NewExpander.Content = newContent;

@@ -13,6 +13,10 @@ namespace Lanveria.Forms.Views.Threads
 
 				private sealed partial class ChecklistItemTemplate
 				{
+								internal object[] parentValues;
+
+								internal ChecklistsSelectorExpanderView root;
+
 								internal object LoadDataTemplate()
 								{
 												ColumnDefinition columnDefinition = new ColumnDefinition();
@@ -77,13 +81,6 @@ namespace Lanveria.Forms.Views.Threads
 												}
 												return null;
 								}
-				}
-
-				private sealed partial class ChecklistTemplateScope
-				{
-								internal object[] parentValues;
-
-								internal ChecklistsSelectorExpanderView root;
 				}
     }
 }

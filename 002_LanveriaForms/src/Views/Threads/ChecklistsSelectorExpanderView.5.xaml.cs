@@ -10,7 +10,7 @@ namespace Lanveria.Forms.Views.Threads
     {
         private sealed partial class ChecklistItemTemplate
         {
-            internal object LoadDataTemplate()
+            internal object LoadCheckboxDataTemplate()
             {
                 var checkbox = new CheckboxControl();
                 checkbox.SetBinding(CheckboxControl.IsCheckedProperty, nameof(ChecklistSelectorModel.IsSelected));

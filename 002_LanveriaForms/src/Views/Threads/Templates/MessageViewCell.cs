@@ -1,0 +1,48 @@
+using Xamarin.Forms;
+using Xamarin.CommunityToolkit.Effects;
+
+namespace Lanveria.Forms.Views.Threads.Templates
+{
+    public class MessageViewCell : ContentView
+    {
+        public MessageViewCell()
+        {
+            Rotation = 180;
+            var view = new Grid { Padding = new Thickness(10, 5) };
+            view.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            view.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            view.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            view.ColumnDefinitions.Add(new ColumnDefinition { Width = 20 });
+            var sender = new Label { FontAttributes = FontAttributes.Bold };
+            sender.SetBinding(Label.TextProperty, "SenderName");
+            var date = new Label { HorizontalOptions = LayoutOptions.End, FontSize = 11 };
+            date.SetBinding(Label.TextProperty, "DisplayDate");
+            view.Children.Add(new StackLayout { Orientation = StackOrientation.Horizontal, Children = { sender, date } });
+            var text = new Label { LineBreakMode = LineBreakMode.WordWrap };
+            text.SetBinding(Label.TextProperty, "MessageText");
+            text.SetBinding(VisualElement.IsVisibleProperty, "HasMessageText");
+            var formatted = new Label { LineBreakMode = LineBreakMode.WordWrap };
+            formatted.SetBinding(Label.FormattedTextProperty, "FormattedMessageText");
+            formatted.SetBinding(VisualElement.IsVisibleProperty, "NotMessageText");
+            view.Children.Add(new StackLayout { Children = { text, formatted } }, 0, 1);
+            var state = new Label { FontSize = 11 };
+            state.SetBinding(Label.TextProperty, "MessageState");
+            state.SetBinding(Label.TextColorProperty, "MessageSentColor");
+            state.SetBinding(VisualElement.IsVisibleProperty, "IsHomeUser");
+            view.Children.Add(state, 1, 1);
+            view.SetBinding(TouchEffect.CommandParameterProperty, ".");
+            view.SetBinding(TouchEffect.LongPressCommandParameterProperty, ".");
+            view.SetBinding(TouchEffect.CommandProperty, new Binding("ParentContext.TapPressCommand", source: this));
+            view.SetBinding(TouchEffect.LongPressCommandProperty, new Binding("ParentContext.LongPressCommand", source: this));
+            Content = view;
+        }
+
+        public static readonly BindableProperty ParentContextProperty = BindableProperty.Create("ParentContext", typeof(object), typeof(MessageViewCell));
+
+        public object ParentContext
+        {
+            get => GetValue(ParentContextProperty);
+            set => SetValue(ParentContextProperty, value);
+        }
+    }
+}
