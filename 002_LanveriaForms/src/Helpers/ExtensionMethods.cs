@@ -70,5 +70,10 @@ namespace Lanveria.Forms
                 action(item);
             }
         }
+
+        public static string ReplaceAt(this string value, int index, int length, string replacement)
+        {
+            return value.Remove(index, length).Insert(index, replacement);
+        }
     }
 }
