@@ -12,5 +12,13 @@ namespace Lanveria.XamarinForms.Controls.Renderers
             get { return (bool)GetValue(IsScrollingProperty); }
             set { SetValue(IsScrollingProperty, value); }
         }
+
+        /// <summary>
+        /// Closes the on-screen keyboard by taking the focus from the editor.
+        /// </summary>
+        public void CloseiOSKeyboard()
+        {
+            Unfocus();
+        }
     }
 }
