@@ -62,5 +62,19 @@ namespace Lanveria.Forms
             }
             collection.Add(item);
         }
+
+        public static int? IndexAt<T>(this IEnumerable<T> items, Func<T, bool> predicate)
+        {
+            var index = 0;
+            foreach (var item in items)
+            {
+                if (predicate(item))
+                {
+                    return index;
+                }
+                index++;
+            }
+            return null;
+        }
     }
 }

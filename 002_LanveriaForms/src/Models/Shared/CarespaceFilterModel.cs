@@ -1,4 +1,5 @@
 using Lanveria.Mobile.Mothership.Application;
+using Lanveria.Mobile.Mothership.Domain.Networks;
 using Lanveria.XamarinForms.Controls.Helpers;
 using Xamarin.Forms;
 
@@ -40,6 +41,12 @@ namespace Lanveria.Forms.Models.Shared
                 _favourite = value;
                 OnPropertyChanged(nameof(Favourite));
             }
+        }
+
+        public CarespaceFilterModel(Network network)
+        {
+            Id = network.NetworkId;
+            Name = network.NetworkName;
         }
     }
 }

@@ -190,7 +190,7 @@ namespace Lanveria.Forms.ViewModels.Profile
                     {
                         foreach (var network in CareFilters)
                         {
-                            var userResults = await _directoryManager.RetrieveList(network.Id);
+                            var userResults = await _directoryManager.RetrieveList(network.Id, string.Empty);
 
                             if (userResults.IsNullOrEmpty())
                             {
@@ -220,7 +220,7 @@ namespace Lanveria.Forms.ViewModels.Profile
 
                         foreach (var network in networks)
                         {
-                            var userResults = await _directoryManager.RetrieveList(network.Id);
+                            var userResults = await _directoryManager.RetrieveList(network.Id, string.Empty);
 
                             if (userResults.IsNullOrEmpty())
                             {

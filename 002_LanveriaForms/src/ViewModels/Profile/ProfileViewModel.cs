@@ -129,6 +129,11 @@ namespace Lanveria.Forms.ViewModels.Profile
 
         #region Methods
 
+        public void OnPropertyChangedAll()
+        {
+            OnPropertyChanged(null);
+        }
+
         private async Task PopulateRecord()
         {
             // Step 1: Check if user profile is available.

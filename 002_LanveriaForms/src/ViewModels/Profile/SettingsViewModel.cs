@@ -262,7 +262,7 @@ namespace Lanveria.Forms.ViewModels.Profile
           wasSuccessfull = await _securityManager.SetAuthenticationMethodAsync(AuthenticationMethod.System, null);
           break;
         case "Pin Entry":          
-            await NavigationService.NavigateModallyToAsync<PinNumberView>(new PinNumberView(allowNavigation: true), true);
+            await NavigationService.NavigateModallyToAsync(new PinNumberView(allowNavigation: true), true);
           wasSuccessfull = true;
           break;
         case "No Login(Less Secure)":
@@ -319,7 +319,7 @@ namespace Lanveria.Forms.ViewModels.Profile
       _appConfigRepository.SetDisplay12HourClock(onoff);
       UpdateDisplay12HourClock();
 
-      EventBus.Publish(new Display12HourClockChanged());
+      _eventBus.Publish(new Display12HourClockChanged());
     }
 
     private void SetShowUnreadCounter(bool onoff)
@@ -330,7 +330,7 @@ namespace Lanveria.Forms.ViewModels.Profile
 
     private async Task GoToPinEntry()
     {
-      await NavigationService.NavigateModallyToAsync<PinNumberView>(new PinNumberView(false), true);
+      await NavigationService.NavigateModallyToAsync(new PinNumberView(false), true);
     }
 
     private Task ResetFontSize()

@@ -138,7 +138,7 @@ namespace Lanveria.Forms.ViewModels.Profile
 
       if (string.IsNullOrEmpty(userProfileString))
       {
-        UserProfile = await _directoryManager.RetrieveProfileInfo(_securityContext.UserId);
+        UserProfile = await _directoryManager.RetrieveProfileInfo(_securityContext.UserId, null);
         Model = new ProfileUserModel(UserProfile);
         _appConfigRepository.SetUserProfile(JsonConvert.SerializeObject(UserProfile));
       }
@@ -198,7 +198,7 @@ namespace Lanveria.Forms.ViewModels.Profile
           _appConfigRepository.SetUserProfile(JsonConvert.SerializeObject(newUserProfile));
           if (imageChangedSuccessfully)
           {
-            UserProfile = await _directoryManager.RetrieveProfileInfo(_securityContext.UserId);
+            UserProfile = await _directoryManager.RetrieveProfileInfo(_securityContext.UserId, null);
             Model = new ProfileUserModel(UserProfile);
             _appConfigRepository.SetUserProfile(JsonConvert.SerializeObject(UserProfile));
           }
@@ -239,7 +239,7 @@ namespace Lanveria.Forms.ViewModels.Profile
 
     private async Task GoCountryCodes()
     {
-      await NavigationService.NavigateModallyToAsync<CountryCodeView>(new CountryCodeView(this.ToString()), true);
+      await NavigationService.NavigateModallyToAsync(new CountryCodeView(this.ToString()), true);
     }
 
     [SuppressMessage("ReSharper", "AsyncVoidMethod")]

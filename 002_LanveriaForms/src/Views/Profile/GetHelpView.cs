@@ -1,6 +1,16 @@
+using Lanveria.Forms.ViewModels.Profile;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
 namespace Lanveria.Forms.Views.Profile
 {
-    public class GetHelpView : Xamarin.Forms.ContentPage
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class GetHelpView : ContentPage
     {
+        public GetHelpView(bool fromLogin = false)
+        {
+            InitializeComponent();
+            BindingContext = new GetHelpViewModel(fromLogin);
+        }
     }
 }

@@ -16,7 +16,7 @@ namespace Lanveria.Forms.Views.Profile
 
             // Resolved from the Ninject container; compiled XAML bindings expect exactly a
             // SettingsViewModel here.
-            viewModel = Mothership.Application.Ioc.Get<SettingsViewModel>();
+            viewModel = Lanveria.Mobile.Mothership.Application.Ioc.Get<SettingsViewModel>();
             BindingContext = viewModel;
         }
     }
