@@ -75,5 +75,19 @@ namespace Lanveria.Forms
         {
             return value.Remove(index, length).Insert(index, replacement);
         }
+
+        public static int? IndexAt<T>(this IEnumerable<T> items, Func<T, bool> predicate)
+        {
+            var index = 0;
+            foreach (var item in items)
+            {
+                if (predicate(item))
+                {
+                    return index;
+                }
+                index++;
+            }
+            return null;
+        }
     }
 }
