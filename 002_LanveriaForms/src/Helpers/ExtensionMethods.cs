@@ -75,5 +75,10 @@ namespace Lanveria.Forms
         {
             return value.Remove(index, length).Insert(index, replacement);
         }
+
+        public static DateTime EpochToDateTime(this long value)
+        {
+            return Lanveria.Mobile.Mothership.Helpers.DateTimeHelper.UnixTimestampToDateTimeLong(value);
+        }
     }
 }

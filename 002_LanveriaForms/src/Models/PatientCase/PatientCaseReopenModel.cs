@@ -86,6 +86,7 @@ namespace Lanveria.Forms.Models.PatientCase
             {
                 _selectedCarespace = value;
                 OnPropertyChanged(nameof(SelectedCarespace));
+                OnPropertyChanged(nameof(IsValid));
             }
         }
 
@@ -98,7 +99,10 @@ namespace Lanveria.Forms.Models.PatientCase
             {
                 _selectedPatientCase = value;
                 OnPropertyChanged(nameof(SelectedPatientCase));
+                OnPropertyChanged(nameof(IsValid));
             }
         }
+
+        public bool IsValid => SelectedCarespace != null && SelectedPatientCase != null;
     }
 }

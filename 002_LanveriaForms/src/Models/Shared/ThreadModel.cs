@@ -249,5 +249,20 @@ namespace Lanveria.Forms.Models
                 }
             }
         }
+
+        public ThreadModel(PatientGroupChannel channel, CarespaceFilterModel carespace)
+        {
+            ChannelId = channel.Id;
+            ServerChannelId = channel.ServerChannelId;
+            NetworkId = channel.NetworkId;
+            ThreadName = channel.GroupName;
+            ChannelType = typeof(PatientGroupChannel);
+            IsMuted = channel.IsMuted;
+            Flag = channel.Flag;
+            Flagged = channel.Flag == PatientCasePriorityFlags.High;
+            Carespace = carespace;
+            IsCareThread = true;
+            ImageBackgroundColor = carespace?.CareSpaceColor ?? Color.Default;
+        }
     }
 }

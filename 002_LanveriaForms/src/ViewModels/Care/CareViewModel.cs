@@ -188,8 +188,8 @@ namespace Lanveria.Forms.ViewModels.Care
         private void Handler(ChannelCommunicationServiceStateChanged evt)
         {
             ShowConnectingMessage = _channelCommunicationService.State !=  ChannelCommunicationServiceStates.Connected && (
-                _channelCommunicationService.CurrentActivity == ChannelCommunicationServiceActivities.Connecting
-                || _channelCommunicationService.CurrentActivity == ChannelCommunicationServiceActivities.Disconnecting
+                _channelCommunicationService.CurrentActivity == ChannelCommunicationServiceActivities.PreloadingHistory
+                || _channelCommunicationService.CurrentActivity == ChannelCommunicationServiceActivities.SubscribingToPubnub
                 );
         }
 

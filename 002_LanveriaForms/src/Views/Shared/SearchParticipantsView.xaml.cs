@@ -28,7 +28,7 @@ public partial class SearchParticipantsView
         InitializeComponent();
         // Ninject matches each ConstructorArgument to a view model constructor parameter by name,
         // so renaming a parameter there breaks resolution at runtime, not at compile time.
-        BindingContext = Application.Ioc.Get<SearchParticipantsViewModel>(
+        BindingContext = Lanveria.Mobile.Mothership.Application.Ioc.Get<SearchParticipantsViewModel>(
             new ConstructorArgument("participants", participants),
             new ConstructorArgument("networkId", networkId),
             new ConstructorArgument("includePrivateGroups", includePrivateGroups));

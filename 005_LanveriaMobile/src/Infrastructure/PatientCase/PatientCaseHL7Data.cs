@@ -170,5 +170,41 @@ namespace Lanveria.Mobile.Infrastructure.PatientCase
             components[component - 1] = value ?? string.Empty;
             segment[field] = string.Join("^", components).TrimEnd('^');
         }
+
+        /// <summary>
+        /// Writes the next of kin into the NK1 segment, adding the segment when the text has none.
+        /// </summary>
+        public void UpdateNextOfKinDetails(string lastName, string firstName, string relationship, string phoneNumber,
+            string emailAddress, string addressLine1, string addressLine2, string addressCity)
+        {
+            Set("NK1", 2, 1, lastName);
+            Set("NK1", 2, 2, firstName);
+            Set("NK1", 3, 1, relationship);
+            Set("NK1", 4, 1, addressLine1);
+            Set("NK1", 4, 2, addressLine2);
+            Set("NK1", 4, 3, addressCity);
+            Set("NK1", 5, 1, phoneNumber);
+            Set("NK1", 5, 4, emailAddress);
+        }
+
+        /// <summary>
+        /// Writes the funder (IN1), the ICD-10 code (DG1) and the length of stay (PV1); a date of
+        /// DateTime.MinValue is written as empty.
+        /// </summary>
+        public void UpdateFunderDetails(string funderName, string funderPlan, string funderNumber, string mainMemberName,
+            string mainMemberIDNumber, string dependantCode, string icd10Code, string authReference,
+            DateTime lengthOfStayStartDate, DateTime lengthOfStayEndDate)
+        {
+            Set("IN1", 2, 1, funderPlan);
+            Set("IN1", 4, 1, funderName);
+            Set("IN1", 14, 1, authReference);
+            Set("IN1", 16, 1, mainMemberName);
+            Set("IN1", 17, 1, dependantCode);
+            Set("IN1", 36, 1, funderNumber);
+            Set("IN1", 49, 1, mainMemberIDNumber);
+            Set("DG1", 3, 1, icd10Code);
+            Set("PV1", 44, 1, lengthOfStayStartDate == DateTime.MinValue ? string.Empty : lengthOfStayStartDate.ToString(DateFormat, CultureInfo.InvariantCulture));
+            Set("PV1", 45, 1, lengthOfStayEndDate == DateTime.MinValue ? string.Empty : lengthOfStayEndDate.ToString(DateFormat, CultureInfo.InvariantCulture));
+        }
     }
 }

@@ -1,9 +1,0 @@
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-
-namespace Lanveria.Forms.Views.PatientCase
-{
-    public partial class PatientCaseProfileView : ContentPage
-    {
-    }
-}
