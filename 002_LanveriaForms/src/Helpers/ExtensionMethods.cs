@@ -89,5 +89,10 @@ namespace Lanveria.Forms
             }
             return null;
         }
+
+        public static DateTime EpochToDateTime(this long value)
+        {
+            return Lanveria.Mobile.Mothership.Helpers.DateTimeHelper.UnixTimestampToDateTimeLong(value);
+        }
     }
 }
