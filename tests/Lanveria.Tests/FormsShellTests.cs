@@ -20,6 +20,7 @@ using Lanveria.Mobile.Mothership.Domain.Config;
 using Lanveria.Mobile.Mothership.Domain.Security;
 using Lanveria.Mobile.Mothership.Infrastructure.Encryption;
 using Lanveria.Mobile.Mothership.Infrastructure.Protocol;
+using Lanveria.Mobile.Mothership.Infrastructure.PubNub;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -86,6 +87,7 @@ namespace Lanveria.Tests
             CoreFixture.Until(() => menu.Channels.Count, n => n == 2);
             menu.Channels.Single(n => n.ServerChannelId == "pm1").UnReadMessageCount = 120;
 
+            Ioc.Kernel.Bind<ChannelSubscriberService>().To<IdleSubscriber>();
             var threads = _core.Get<MessagesViewModel>();
             await threads.LoadMessagesThreads();
             Assert.Equal(2, threads.Messages.Count);
@@ -121,6 +123,17 @@ namespace Lanveria.Tests
             public void OpenUriAction(Uri uri) { }
             public void QuitApplication() { }
             public void StartTimer(TimeSpan interval, Func<bool> callback) { }
+        }
+
+        private sealed class IdleSubscriber : ChannelSubscriberService
+        {
+            public Action OnConnected { get; set; }
+            public Action OnConnecting { get; set; }
+            public Action OnDisconnected { get; set; }
+            public Action<PubNubMessage> OnMessageReceived { get; set; }
+            public SubscriberState State => SubscriberState.Disconnected;
+            public void Connect() { }
+            public void Disconnect() { }
         }
 
         private sealed class NoTicker : Ticker
