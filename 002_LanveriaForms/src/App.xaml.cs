@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Ninject;
 using Sentry;
-using Sentry.Protocol;
 using Lanveria.Forms.Helpers;
 using Lanveria.Forms.Models;
 using Lanveria.Forms.Models.Enum;
@@ -21,7 +20,6 @@ using Lanveria.Forms.Views.Threads;
 using Lanveria.Forms.Views.UWP;
 using Lanveria.Mobile.Mothership.Domain.Channels;
 using Lanveria.Mobile.Mothership.Domain.Media;
-using Lanveria.Mobile.Mothership.Domain.Messages;
 using Lanveria.Mobile.ViewManagement;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -201,7 +199,7 @@ namespace Lanveria.Forms
 
             Console.WriteLine("Navigate to ChatView");
             // Callers cannot observe failures here because this method is async void.
-            await NavigationService.NavigateModallyOffHomeStackAsync(new ChatView(threadModel), false);
+            await NavigationService.NavigateModallyOffHomeStackAsync(new ChatView(threadModel, threadModel.MessageCategory == MessageCategory.Patient), false);
         }
 
         public static void NavigateLoginIfPendingRequest()

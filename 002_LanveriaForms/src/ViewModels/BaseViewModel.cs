@@ -8,11 +8,8 @@ using Lanveria.Forms.Services;
 using Lanveria.Forms.Views.Shared.Popup;
 using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Application.EventManagement;
-using Lanveria.Mobile.Mothership.Domain.CareSpace;
-using Lanveria.Mobile.Mothership.Domain.Health;
 using Lanveria.Mobile.Mothership.Domain.System;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
-using Lanveria.Mobile.Shared.ExtensionMethods;
 using Lanveria.XamarinForms.Controls.Extensions;
 using Lanveria.XamarinForms.Controls.Stylesheets;
 using Xamarin.Essentials;
@@ -268,6 +265,14 @@ namespace Lanveria.Forms.ViewModels
             {
                 LogManager.Error(e.Message, e);
             }
+        }
+
+        /// <summary>
+        /// Tells the bindings that every property may have changed.
+        /// </summary>
+        public void OnPropertyChangedAll()
+        {
+            OnPropertyChanged(string.Empty);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using Lanveria.Forms.Infrastructure;
 using Lanveria.Mobile.Mothership.Infrastructure.Validation;
 using Lanveria.Mobile.ViewModels;
 using Xamarin.Forms;
@@ -131,7 +130,7 @@ namespace Lanveria.Forms.Models.Login
                 {
                     if (DisplayEmailEntry)
                     {
-                        return !IsNotValidEmailAddress;
+                        return new RegexValidationUtilities().IsValidEmail(_emailAddress);
                     }
                     return DisplayPhoneNumberEntry && IsValidPhoneNumber;
                 }

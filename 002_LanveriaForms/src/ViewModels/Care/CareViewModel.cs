@@ -25,7 +25,6 @@ using Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup;
 using Lanveria.Mobile.Mothership.Domain.Communication;
 using Lanveria.Mobile.Mothership.Domain.Security;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
-using Lanveria.XamarinForms.Controls.Controls;
 using Lanveria.XamarinForms.Controls.Helpers;
 using Xamarin.Forms;
 
@@ -189,8 +188,8 @@ namespace Lanveria.Forms.ViewModels.Care
         private void Handler(ChannelCommunicationServiceStateChanged evt)
         {
             ShowConnectingMessage = _channelCommunicationService.State !=  ChannelCommunicationServiceStates.Connected && (
-                _channelCommunicationService.CurrentActivity == ChannelCommunicationServiceActivities.Connecting
-                || _channelCommunicationService.CurrentActivity == ChannelCommunicationServiceActivities.Disconnecting
+                _channelCommunicationService.CurrentActivity == ChannelCommunicationServiceActivities.PreloadingHistory
+                || _channelCommunicationService.CurrentActivity == ChannelCommunicationServiceActivities.SubscribingToPubnub
                 );
         }
 
@@ -270,7 +269,7 @@ namespace Lanveria.Forms.ViewModels.Care
                 {
                     threads = _channelMenuManager.Channels
                                   .Where(x => x.ChannelType == typeof(PatientGroupChannel)
-                                  && x.Flag == PatientCasePriorityFlags.Flagged
+                                  && x.Flag == PatientCasePriorityFlags.High
                                   && Carespaces.FirstOrDefault(y => y.Id == x.NetworkId) != null)
                                   .ToList()
                                   .ConvertAll(x => new ThreadModel(x,
@@ -366,12 +365,12 @@ namespace Lanveria.Forms.ViewModels.Care
 
                     if (!createPrivateGroup)
                     {
-                        createPrivateGroup = networkContext.Permissions.Any(n => n.Permission == Mobile.Mothership.Domain.Security.NetworkPermissions.CreatePrivateGroups && n.HasPermission);
+                        createPrivateGroup = networkContext.Permissions.Any(n => n.Permission == Mobile.Mothership.Domain.Security.NetworkPermissions.OpenPrivateGroup && n.HasPermission);
                     }
 
                     if (!createPatientGroup)
                     {
-                        createPatientGroup = networkContext.Permissions.Any(n => n.Permission == Mobile.Mothership.Domain.Security.NetworkPermissions.CreatePatientGroups && n.HasPermission);
+                        createPatientGroup = networkContext.Permissions.Any(n => n.Permission == Mobile.Mothership.Domain.Security.NetworkPermissions.OpenPatientGroup && n.HasPermission);
                     }
                 }
             }
@@ -499,7 +498,7 @@ namespace Lanveria.Forms.ViewModels.Care
                                 }
                             }
 
-                            if (TabFilter == MessageCategory.FlaggedCare && channelChange.Channel.Flag != PatientCasePriorityFlags.Flagged)
+                            if (TabFilter == MessageCategory.FlaggedCare && channelChange.Channel.Flag != PatientCasePriorityFlags.High)
                             {
                                 addchannel = false;
                             }
@@ -524,14 +523,14 @@ namespace Lanveria.Forms.ViewModels.Care
                         ThreadModel current = ThreadLists.FirstOrDefault(x => x.ChannelId == channelChange.Channel.ChannelId);
                         if (current != null)
                         {
-                            if ( TabFilter == MessageCategory.FlaggedCare && channelChange.Channel.Flag == PatientCasePriorityFlags.None)
+                            if ( TabFilter == MessageCategory.FlaggedCare && channelChange.Channel.Flag == PatientCasePriorityFlags.Normal)
                             {
                                 RemoveCarespace(current);
                             }
                             else
                             {
                                 current.Flag = channelChange.Channel.Flag;
-                                current.Flagged = channelChange.Channel.Flag == PatientCasePriorityFlags.Flagged;
+                                current.Flagged = channelChange.Channel.Flag == PatientCasePriorityFlags.High;
                             }
                             
                         }
@@ -539,7 +538,7 @@ namespace Lanveria.Forms.ViewModels.Care
                         {
                             // a newly flagged patient is added when only flagged cases are shown
                             if ( TabFilter == MessageCategory.FlaggedCare 
-                                && channelChange.Channel.Flag == PatientCasePriorityFlags.Flagged)
+                                && channelChange.Channel.Flag == PatientCasePriorityFlags.High)
                             {
                                 List<CarespaceFilterModel> Carespaces = _channelMenuManager.Networks
                                 .ConvertAll(x => new CarespaceFilterModel(x)).ToList();

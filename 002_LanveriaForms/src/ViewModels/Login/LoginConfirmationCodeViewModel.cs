@@ -6,7 +6,6 @@ using Lanveria.Forms.Models.Login;
 using Lanveria.Forms.Services;
 using Lanveria.Forms.UI.Login.Views;
 using Lanveria.Mobile.Mothership.Application;
-using Lanveria.Mobile.Mothership.Application.Helpers;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
 using Lanveria.XamarinForms.Controls.Helpers;
 using Xamarin.Forms;
@@ -75,7 +74,7 @@ namespace Lanveria.Forms.ViewModels.Login
                 }
                 IsBusy = false;
                 
-                if (result.Result == ValidateLoginTokenResult.ValidationResult.AppVersionNotSupported)
+                if (result.Result == ValidateLoginTokenResult.ValidationResult.RequiresUpdate)
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
@@ -83,7 +82,7 @@ namespace Lanveria.Forms.ViewModels.Login
                     });
                     return;
                 }
-                if (result.Result == ValidateLoginTokenResult.ValidationResult.NotAuthenticated)
+                if (result.Result == ValidateLoginTokenResult.ValidationResult.FailedValidation)
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
@@ -91,7 +90,7 @@ namespace Lanveria.Forms.ViewModels.Login
                     });
                     return;
                 }
-                if (result.Result == ValidateLoginTokenResult.ValidationResult.Invalid)
+                if (result.Result == ValidateLoginTokenResult.ValidationResult.TooManyAttempts)
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
@@ -99,7 +98,7 @@ namespace Lanveria.Forms.ViewModels.Login
                     });
                     return;
                 }
-                if (result.Result == ValidateLoginTokenResult.ValidationResult.ConnectionError)
+                if (result.Result == ValidateLoginTokenResult.ValidationResult.CouldNotConnect)
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
@@ -107,7 +106,7 @@ namespace Lanveria.Forms.ViewModels.Login
                     });
                     return;
                 }
-                if (result.Result == ValidateLoginTokenResult.ValidationResult.NewPasswordRequired)
+                if (result.Result == ValidateLoginTokenResult.ValidationResult.DifferentUser)
                 {
                     await StartupNavigationService.NavigateTo(new Lanveria.Forms.UI.Login.Views.ExistingUserView());
                 }
@@ -165,10 +164,10 @@ namespace Lanveria.Forms.ViewModels.Login
                     var reason = "Could not authenticate";
                     switch (result.Reason)
                     {
-                        case GenerateLoginTokenResult.FailureReason.IncorrectAccount:
+                        case GenerateLoginTokenResult.FailureReason.AccessDenied:
                             reason = "Account details incorrect";
                             break;
-                        case GenerateLoginTokenResult.FailureReason.LockedOut:
+                        case GenerateLoginTokenResult.FailureReason.ThresholdExceeded:
                             reason = "Too many codes requested. Your account has been locked. Please contact Lanveria support at support@helpdesk.example";
                             break;
                     }

@@ -7,19 +7,14 @@ using Rg.Plugins.Popup.Services;
 using Sentry;
 using Lanveria.Forms.Helpers;
 using Lanveria.Forms.Models.Login;
-using Lanveria.Forms.Models.Navigation;
 using Lanveria.Forms.Services;
 using Lanveria.Forms.ViewModels.Shared;
-using Lanveria.Forms.Views.Hierarchy;
 using Lanveria.Forms.Views.Shared;
 using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Domain;
-using Lanveria.Mobile.Mothership.Domain.Organization;
 using Lanveria.Mobile.Mothership.Domain.Registration;
 using Lanveria.Mobile.Mothership.Infrastructure.Encryption;
-using Lanveria.Mobile.Mothership.Infrastructure.Limits;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
-using Lanveria.Mobile.Mothership.Infrastructure.Organizations;
 using Lanveria.Mobile.Mothership.Infrastructure.Validation;
 using Lanveria.XamarinForms.Controls.Helpers;
 using Xamarin.Forms;
@@ -97,14 +92,14 @@ namespace Lanveria.Forms.ViewModels.Login
                         {
                             switch (result.Reason)
                             {
-                                case GenerateLoginTokenResult.FailureReason.NotFound:
+                                case GenerateLoginTokenResult.FailureReason.AccessDenied:
                                     Device.BeginInvokeOnMainThread(async () =>
                                     {
                                         await ShowMessage("Account details incorrect",
                                             "Your login details are not recognized. Please confirm and retry or contact us at support@helpdesk.example");
                                     });
                                     break;
-                                case GenerateLoginTokenResult.FailureReason.Locked:
+                                case GenerateLoginTokenResult.FailureReason.ThresholdExceeded:
                                     Device.BeginInvokeOnMainThread(async () =>
                                     {
                                         await ShowMessage("Account locked",
@@ -124,7 +119,7 @@ namespace Lanveria.Forms.ViewModels.Login
                 }
                 catch(Exception ex)
                 {
-                    LogManager.Error(message: ex.Message, exception: ex, category: "Login");
+                    LogManager.Error(message: ex.Message, ex: ex, objectId: "Login");
                     SentrySdk.CaptureException(ex);
                 }
                 finally

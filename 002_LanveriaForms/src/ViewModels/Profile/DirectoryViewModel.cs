@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using Lanveria.Forms.Models;
 using Lanveria.Forms.Models.Profile;
+using Lanveria.Forms.Models.Shared;
 using Lanveria.Forms.Services;
 using Lanveria.Forms.ViewModels.Shared;
 using Lanveria.Forms.ViewModels.Threads;
@@ -10,11 +11,9 @@ using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Application.EventManagement;
 using Lanveria.Mobile.Mothership.Domain.Channels.PrivateMessage;
 using Lanveria.Mobile.Mothership.Domain.Config;
-using Lanveria.Mobile.Mothership.Domain.Connectivity;
 using Lanveria.Mobile.Mothership.Domain.Directory;
 using Lanveria.Mobile.Mothership.Domain.Security;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
-using Lanveria.mobilen.Helpers;
 using Lanveria.XamarinForms.Controls.Helpers;
 using Xamarin.Forms;
 using System.Linq;
@@ -191,7 +190,7 @@ namespace Lanveria.Forms.ViewModels.Profile
                     {
                         foreach (var network in CareFilters)
                         {
-                            var userResults = await _directoryManager.RetrieveList(network.Id);
+                            var userResults = await _directoryManager.RetrieveList(network.Id, string.Empty);
 
                             if (userResults.IsNullOrEmpty())
                             {
@@ -221,7 +220,7 @@ namespace Lanveria.Forms.ViewModels.Profile
 
                         foreach (var network in networks)
                         {
-                            var userResults = await _directoryManager.RetrieveList(network.Id);
+                            var userResults = await _directoryManager.RetrieveList(network.Id, string.Empty);
 
                             if (userResults.IsNullOrEmpty())
                             {

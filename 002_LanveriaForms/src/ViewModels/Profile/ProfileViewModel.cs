@@ -13,14 +13,12 @@ using Lanveria.Forms.Models;
 using Lanveria.Forms.Models.Profile;
 using Lanveria.Forms.Models.Threads;
 using Lanveria.Forms.Models.Shared;
-using Lanveria.Forms.Models.Users;
 using Lanveria.Forms.Services;
 using Lanveria.Forms.UI.Profile.Views;
 using Lanveria.Forms.ViewModels.Profile;
 using Lanveria.Forms.Views;
 using Lanveria.Forms.Views.Profile;
 using Lanveria.Forms.Views.Threads;
-using Lanveria.Forms.Views.Users;
 using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Application.EventManagement;
 using Lanveria.Mobile.Mothership.Domain.Config;
@@ -130,6 +128,11 @@ namespace Lanveria.Forms.ViewModels.Profile
         #endregion
 
         #region Methods
+
+        public void OnPropertyChangedAll()
+        {
+            OnPropertyChanged(null);
+        }
 
         private async Task PopulateRecord()
         {

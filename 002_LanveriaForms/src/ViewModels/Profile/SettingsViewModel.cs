@@ -4,7 +4,7 @@ using Lanveria.Mobile.Mothership.Domain.Security;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Lanveria.Forms.Constants;
+using static Lanveria.Forms.Constants;
 using Lanveria.Forms.Models.Enum;
 using Lanveria.Forms.Services;
 using Lanveria.Forms.ViewModels.Shared;
@@ -13,7 +13,6 @@ using Lanveria.Mobile.Mothership.Application.EventManagement;
 using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Domain.Config;
 using Lanveria.Mobile.Mothership.Domain.System;
-using Lanveria.Mobile.Shared.Dependencies;
 using Lanveria.XamarinForms.Controls.Helpers;
 using Ninject;
 using Xamarin.Essentials;
@@ -240,13 +239,13 @@ namespace Lanveria.Forms.ViewModels.Profile
           _orgloginMethod = "No Login(Less Secure)";
           break;
 
-        case AuthenticationMethod.Pin:
+        case AuthenticationMethod.PinEntry:
           _loginMethod = "Pin Entry";
           LoginMethod = "Pin Entry";
           _orgloginMethod = "Pin Entry";
           break;
 
-        case AuthenticationMethod.System:
+        case AuthenticationMethod.Automatic:
           _loginMethod = "Automatic (Requires Internet)";
           LoginMethod = "Automatic (Requires Internet)";
           _orgloginMethod = "Automatic (Requires Internet)";
@@ -260,10 +259,10 @@ namespace Lanveria.Forms.ViewModels.Profile
       switch (loginMethod)
       {
         case "Automatic (Requires Internet)":
-          wasSuccessfull = await _securityManager.SetAuthenticationMethodAsync(AuthenticationMethod.System, null);
+          wasSuccessfull = await _securityManager.SetAuthenticationMethodAsync(AuthenticationMethod.Automatic, null);
           break;
         case "Pin Entry":          
-            await NavigationService.NavigateModallyToAsync<PinNumberView>(new PinNumberView(allowNavigation: true), true);
+            await NavigationService.NavigateModallyToAsync(new PinNumberView(allowNavigation: true), true);
           wasSuccessfull = true;
           break;
         case "No Login(Less Secure)":
@@ -320,7 +319,7 @@ namespace Lanveria.Forms.ViewModels.Profile
       _appConfigRepository.SetDisplay12HourClock(onoff);
       UpdateDisplay12HourClock();
 
-      EventBus.Publish(new Display12HourClockChanged());
+      _eventBus.Publish(new Display12HourClockChanged());
     }
 
     private void SetShowUnreadCounter(bool onoff)
@@ -331,7 +330,7 @@ namespace Lanveria.Forms.ViewModels.Profile
 
     private async Task GoToPinEntry()
     {
-      await NavigationService.NavigateModallyToAsync<PinNumberView>(new PinNumberView(false), true);
+      await NavigationService.NavigateModallyToAsync(new PinNumberView(false), true);
     }
 
     private Task ResetFontSize()

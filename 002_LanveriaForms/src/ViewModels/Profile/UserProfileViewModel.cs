@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
-using Lanveria.Forms.Constants;
+using static Lanveria.Forms.Constants;
 using Lanveria.Forms.Models.Profile;
 using Lanveria.Forms.Services;
 using Lanveria.Forms.ViewModels.Shared;
@@ -16,7 +16,6 @@ using Lanveria.Mobile.Mothership.Domain.Directory;
 using Lanveria.Mobile.Mothership.Domain.Security;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
 using Lanveria.Mobile.Mothership.Infrastructure.Validation;
-using Lanveria.Mobile.Shared.Dependencies;
 using Lanveria.XamarinForms.Controls.Helpers;
 using Xamarin.Forms;
 
@@ -139,7 +138,7 @@ namespace Lanveria.Forms.ViewModels.Profile
 
       if (string.IsNullOrEmpty(userProfileString))
       {
-        UserProfile = await _directoryManager.RetrieveProfileInfo(_securityContext.UserId);
+        UserProfile = await _directoryManager.RetrieveProfileInfo(_securityContext.UserId, null);
         Model = new ProfileUserModel(UserProfile);
         _appConfigRepository.SetUserProfile(JsonConvert.SerializeObject(UserProfile));
       }
@@ -199,7 +198,7 @@ namespace Lanveria.Forms.ViewModels.Profile
           _appConfigRepository.SetUserProfile(JsonConvert.SerializeObject(newUserProfile));
           if (imageChangedSuccessfully)
           {
-            UserProfile = await _directoryManager.RetrieveProfileInfo(_securityContext.UserId);
+            UserProfile = await _directoryManager.RetrieveProfileInfo(_securityContext.UserId, null);
             Model = new ProfileUserModel(UserProfile);
             _appConfigRepository.SetUserProfile(JsonConvert.SerializeObject(UserProfile));
           }
@@ -240,7 +239,7 @@ namespace Lanveria.Forms.ViewModels.Profile
 
     private async Task GoCountryCodes()
     {
-      await NavigationService.NavigateModallyToAsync<CountryCodeView>(new CountryCodeView(this.ToString()), true);
+      await NavigationService.NavigateModallyToAsync(new CountryCodeView(this.ToString()), true);
     }
 
     [SuppressMessage("ReSharper", "AsyncVoidMethod")]

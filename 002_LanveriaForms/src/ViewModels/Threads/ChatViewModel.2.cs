@@ -11,11 +11,9 @@ using Lanveria.Forms.Controllers;
 using Lanveria.Forms.Helpers;
 using Lanveria.Forms.Models;
 using Lanveria.Forms.Models.Enum;
-using Lanveria.Forms.Models.Health;
 using Lanveria.Forms.Models.PatientCase;
 using Lanveria.Forms.Models.Shared;
 using Lanveria.Forms.Models.Threads;
-using Lanveria.Forms.Repository;
 using Lanveria.Forms.Services;
 using Lanveria.Forms.Views;
 using Lanveria.Forms.Views.PatientCase;
@@ -70,19 +68,7 @@ namespace Lanveria.Forms.ViewModels.Threads
                     if (contactSharingDetails != null)
                     {
                         await Task.Delay(300);
-                        await NavigationService.NavigateModallyToAsync(new ContactSharingDetailSelectionView(contactSharingDetails, (ContactSharingDetail contact) =>
-                        {
-                            var msgContent = _channelManager.InternalContacttoExternalContact(contact);
-
-                            var request = new ChannelContactSharingMessageRequest()
-                            {
-                                ChannelId = Thread.ChannelId,
-                                Contact = msgContent
-                            };
-
-                            Services.IApiMsgService _service = Xamarin.Forms.DependencyService.Get<Services.IApiMsgService>();
-                            _service.SendContactToOrchestrator(request);
-                        }), true);
+                        await NavigationService.NavigateModallyToAsync(new ContactSharingDetailSelectionView(contactSharingDetails, HandleContactSelect), true);
                     }
 
                     break;
@@ -149,7 +135,7 @@ namespace Lanveria.Forms.ViewModels.Threads
                                 UserIsInModal = true;
                                 await NavigationService.NavigateModallyToAsync(new ImageInfoView(ImageInfoTypes.New, ImageSourceHelper.GetImageSourceFromByteArray(sourceMedia), mimeType.MimeString, async (string caption) =>
                                 {
-                                    var thumbnail = ImageUtils.Thumbnail(sourceMedia);
+                                    var thumbnail = ImageUtils.Thumbnail(sourceMedia, false);
                                     if (string.IsNullOrWhiteSpace(Filename) && !string.IsNullOrWhiteSpace(caption))
                                     {
                                         Filename = caption.Length > 30 ? caption.Substring(0, 30) : caption;
@@ -195,7 +181,7 @@ namespace Lanveria.Forms.ViewModels.Threads
                                                     var mediaFilename = media.SendMediaDataModel.Filename;
                                                     if (media.SendMediaDataModel.MimeType.IsImage())
                                                     {
-                                                        thumbnail = ImageUtils.Thumbnail(mediaData);
+                                                        thumbnail = ImageUtils.Thumbnail(mediaData, false);
                                                     }
 
                                                     if (string.IsNullOrWhiteSpace(mediaFilename) && !string.IsNullOrWhiteSpace(media.Caption))
@@ -298,7 +284,7 @@ namespace Lanveria.Forms.ViewModels.Threads
                         UserIsInModal = true;
                         await NavigationService.NavigateModallyToAsync(new ImageInfoView(ImageInfoTypes.New, sourceMedia, mimeType.MimeString, async (string caption) =>
                         {
-                            var thumbnail = ImageUtils.Thumbnail(sourceMedia);
+                            var thumbnail = ImageUtils.Thumbnail(sourceMedia, false);
                             if (string.IsNullOrWhiteSpace(Filename) && !string.IsNullOrWhiteSpace(caption))
                             {
                                 Filename = caption.Length > 30 ? caption.Substring(0, 30) : caption;

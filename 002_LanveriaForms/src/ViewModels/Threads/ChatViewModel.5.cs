@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
-using Lanveria.Forms.Enums;
 using Lanveria.Forms.Helpers;
 using Lanveria.Forms.Models;
 using Lanveria.Forms.Models.Enum;
@@ -8,13 +7,11 @@ using Lanveria.Forms.Models.Shared;
 using Lanveria.Forms.Models.Threads;
 using Lanveria.Forms.Services;
 using Lanveria.Forms.ViewModels.Shared;
-using Lanveria.Forms.Views.Filtering;
 using Lanveria.Forms.Views.Profile;
 using Lanveria.Forms.Views.Shared;
 using Lanveria.Forms.Views.Threads;
 using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Application.EventManagement;
-using Lanveria.Mobile.Mothership.Application.SecureStoring;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.ContactSharing;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Delete;
@@ -296,8 +293,11 @@ namespace Lanveria.Forms.ViewModels.Threads
                 });
 
             MessagingCenter.Subscribe<ChecklistsSelectorExpanderViewModel, ChecklistSelectorModel>(
-                this, "selectedchecklist", async (sender, args) =>
-            {
+                this, "selectedchecklist", (sender, args) => HandleChecklistSelect(args));
+        }
+
+        private async void HandleChecklistSelect(ChecklistSelectorModel args)
+        {
 
                 if (!_isPageVisibile)
                     return;
@@ -379,7 +379,6 @@ namespace Lanveria.Forms.ViewModels.Threads
 
                 }
 
-            });
         }
 
         private void Handler(MediaMessageWasSentExternally evt)

@@ -5,55 +5,31 @@ using System.Timers;
 using PubNubMessaging.Core;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
-using Lanveria.Forms.Events;
-using Lanveria.Forms.Helpers.Dependencies;
 using Lanveria.Forms.Models;
-using Lanveria.Forms.Models.Checklists;
-using Lanveria.Forms.Models.Media;
-using Lanveria.Forms.Models.Notifications;
 using Lanveria.Forms.Models.Shared;
-using Lanveria.Forms.Models.Tasks;
 using Lanveria.Forms.Models.Threads;
-using Lanveria.Forms.ReverbModals;
 using Lanveria.Forms.Services;
-using Lanveria.Forms.Support;
 using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.ContactSharing;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Media;
-using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Message;
-using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Polls;
-using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Task;
 using Lanveria.Mobile.Mothership.Domain.Channels;
-using Lanveria.Mobile.Mothership.Domain.Channels.BranchChannel;
 using Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup;
 using Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup;
 using Lanveria.Mobile.Mothership.Domain.Channels.PrivateMessage;
-using Lanveria.Mobile.Mothership.Domain.Channels.RoomChannel;
-using Lanveria.Mobile.Mothership.Domain.Channels.RoundsFolder;
-using Lanveria.Mobile.Mothership.Domain.ChatMessages;
 using Lanveria.Mobile.Mothership.Domain.Checklists;
 using Lanveria.Mobile.Mothership.Domain.ContactSharing;
 using Lanveria.Mobile.Mothership.Domain.Media;
-using Lanveria.Mobile.Mothership.Domain.Polls;
-using Lanveria.Mobile.Mothership.Domain.Tasks;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
-using Lanveria.Mobile.Shared.Messages.Tasks;
-using Lanveria.XamarinForms.Controls.PopUps.Builders.Base;
-using Lanveria.XamarinForms.Controls.Tasks.Models;
-using Lanveria.XamarinForms.Controls.Tasks.Views.TaskListEditor;
 using Xamarin.Forms;
 using UserModel = Lanveria.Forms.Models.UserModel;
-using Lanveria.Forms.UI.UI.Carespaces.Views;
 using Lanveria.Forms.Views.Threads;
-
-using DocumentControlModel = Lanveria.Forms.Models.Media.DocumentControlModel;
 
 namespace Lanveria.Forms.ViewModels.Threads
 {
     public partial class ChatViewModel : BaseViewModel
     {
-        private async void SendPictures(List<JpegMakerFile> filelist, string caption)
+        private async void SendPictures(List<FileSelectorResult> filelist, string caption)
         {
             try
             {
@@ -62,7 +38,7 @@ namespace Lanveria.Forms.ViewModels.Threads
 
 
                 await _channelManager.SendMediaMessage(Thread.ChannelId, filelist[0].Data, null, filelist[0].Filename, caption, filelist[0].MimeType,
-                    msg => { _messageController.BuildMessage(Thread, msg, _securityContext.UserId); });
+                    msg => { AddHandlerMessage(BuildReceivedMessage(msg)); });
 
                 UserIsInModal = false;
             }
@@ -84,7 +60,7 @@ namespace Lanveria.Forms.ViewModels.Threads
                         genericcaption = sendMediaDataListItem.Caption.Length > 30 ? sendMediaDataListItem.Caption.Substring(0, 30) : sendMediaDataListItem.Caption;
 
                     await _channelManager.SendMediaMessage(Thread.ChannelId, sendMediaDataListItem.SendMediaDataModel.MediaData, null, genericcaption, sendMediaDataListItem.Caption, sendMediaDataListItem.SendMediaDataModel.MimeType,
-                        msg => { _messageController.BuildMessage(Thread, msg, _securityContext.UserId); });
+                        msg => { AddHandlerMessage(BuildReceivedMessage(msg)); });
                 }
             }
             catch (Exception ex)
@@ -110,7 +86,7 @@ namespace Lanveria.Forms.ViewModels.Threads
 
                     var response = _channelManager.SendContactSharingMessage(Thread.ChannelId, content);
 
-                    var message = _messageController.BuildMessage(Thread, new ChannelContactSharingMessage(response.Id, Thread.ChannelId, Thread.ServerChannelId, response.SenderUserId, response.Content, response.TimeSent, response.TimeReceived, response.State.ToString()), _userDirectory.GetUserHandle(Thread.NetworkId, response.SenderUserId), response.SenderUserId == _securityContext.UserId, response.SenderUserId == null);
+                    var message = _messageController.BuildMessage(Thread, new ChannelContactSharingMessage(response.Id, Thread.ChannelId, Thread.ServerChannelId, response.SenderUserId, response.Content, response.TimeSent, response.TimeReceived, response.State.ToString()), dus.GetUserHandle(Thread.NetworkId, response.SenderUserId), response.SenderUserId == _securityContext.UserId, response.SenderUserId == null);
                     AddHandlerMessage(message);
 
 
@@ -132,7 +108,7 @@ namespace Lanveria.Forms.ViewModels.Threads
 
                 var metrics = Metrics.StartLocalRecording("Requesting checklists for Patient");
 
-                var requestResult = await _checklistManager.GetChecklistList(Thread.NetworkId, Thread.ServerChannelId);
+                (List<ChecklistDataItem> checklistsMobile, List<ChecklistDataItem> checklistsStaff) requestResult = await _checklistManager.GetChecklistList(Thread.NetworkId, Thread.ServerChannelId);
 
                 if (requestResult.checklistsMobile == null && requestResult.checklistsStaff == null)
                 {

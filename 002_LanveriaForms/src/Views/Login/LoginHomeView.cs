@@ -5,8 +5,11 @@ namespace Lanveria.Forms.Views.Login {
 	using Xamarin.Forms;
 	using Xamarin.Forms.Xaml;
 	
-	[XamlCompilation (XamlCompilationOptions.Compile)]
 	public partial class LoginHomeView : ContentPage {
+		
+		private Label titlelabel;
+		private EntryControl Entry_EmailAddress;
+		private PhoneNumberControl Entry_PhoneNumber;
 		
 		private void InitializeComponent() {
 			ControlTemplate = GetResource<ControlTemplate>("FullScreenLoadingTemplate");

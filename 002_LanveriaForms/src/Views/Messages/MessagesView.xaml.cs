@@ -4,13 +4,10 @@ using Lanveria.Forms.Models;
 using Lanveria.Forms.ViewModels;
 using PubNubMessaging.Core;
 using Sentry;
-using Sentry.Protocol;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Lanveria.Forms.Views.Misc;
-using Lanveria.Mobile.Shared.Misc;
 namespace Lanveria.Forms.Views.Messages
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]

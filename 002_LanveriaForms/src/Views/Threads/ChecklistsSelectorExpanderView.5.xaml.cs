@@ -6,12 +6,11 @@ using Xamarin.Forms.Xaml;
 
 namespace Lanveria.Forms.Views.Threads
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChecklistsSelectorExpanderView : ContentPage
     {
         private sealed partial class ChecklistItemTemplate
         {
-            internal object LoadDataTemplate()
+            internal object LoadCheckboxDataTemplate()
             {
                 var checkbox = new CheckboxControl();
                 checkbox.SetBinding(CheckboxControl.IsCheckedProperty, nameof(ChecklistSelectorModel.IsSelected));
