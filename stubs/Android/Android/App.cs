@@ -1,6 +1,7 @@
 // Stand-in for Android's API: Android.App (Application, Activity, Service, ActivityManager and the manifest attributes).
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
@@ -75,6 +76,29 @@ namespace Android.App
 
         /// <summary>The application context: the app's Application (one is made if the host made none).</summary>
         public static Context Context => _current ?? new Application();
+
+        private static readonly List<IActivityLifecycleCallbacks> _lifecycleCallbacks = new List<IActivityLifecycleCallbacks>();
+
+        public interface IActivityLifecycleCallbacks
+        {
+            void OnActivityResumed(Activity activity);
+            void OnActivityPaused(Activity activity);
+        }
+
+        public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback)
+        {
+            lock (_lifecycleCallbacks) { _lifecycleCallbacks.Add(callback); }
+        }
+
+        public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback)
+        {
+            lock (_lifecycleCallbacks) { _lifecycleCallbacks.Remove(callback); }
+        }
+
+        internal static IActivityLifecycleCallbacks[] LifecycleCallbacks
+        {
+            get { lock (_lifecycleCallbacks) { return _lifecycleCallbacks.ToArray(); } }
+        }
 
         public virtual void OnCreate()
         {
@@ -194,9 +218,23 @@ namespace Android.App
         /// <summary>The host's part of the life cycle (Android calls these on the activity).</summary>
         public void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
 
-        public void PerformResume() => OnResume();
+        public void PerformResume()
+        {
+            OnResume();
+            foreach (var callback in Application.LifecycleCallbacks)
+            {
+                callback.OnActivityResumed(this);
+            }
+        }
 
-        public void PerformPause() => OnPause();
+        public void PerformPause()
+        {
+            OnPause();
+            foreach (var callback in Application.LifecycleCallbacks)
+            {
+                callback.OnActivityPaused(this);
+            }
+        }
 
         public void PerformDestroy() => OnDestroy();
     }

@@ -14,6 +14,7 @@ namespace Android.Content
         public const string InputMethodService = "input_method";
         public const string ActivityService = "activity";
         public const string NotificationService = "notification";
+        public const string ConnectivityService = "connectivity";
 
         private static readonly List<Intent> _broadcasts = new List<Intent>();
         private static readonly List<Intent> _startedActivities = new List<Intent>();
@@ -47,6 +48,14 @@ namespace Android.Content
 
         public virtual PackageManager PackageManager => new PackageManager();
 
+        public virtual ApplicationInfo ApplicationInfo => new ApplicationInfo { Icon = 1 };
+
+        /// <summary>The app's preferences file of that name, under $HOME/shared_prefs.</summary>
+        public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode)
+        {
+            return new SharedPreferences(name);
+        }
+
         public virtual ContentResolver ContentResolver => _contentResolver ?? (_contentResolver = new ContentResolver(this));
 
         public virtual Java.Lang.Object GetSystemService(string name)
@@ -62,6 +71,9 @@ namespace Android.Content
                             break;
                         case ActivityService:
                             service = new ActivityManager();
+                            break;
+                        case ConnectivityService:
+                            service = new Android.Net.ConnectivityManager();
                             break;
                         default:
                             return null;
@@ -91,10 +103,12 @@ namespace Android.Content
 
     public class Intent : Java.Lang.Object
     {
+        public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionGetContent = "android.intent.action.GET_CONTENT";
         public const string ActionChooser = "android.intent.action.CHOOSER";
         public const string ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE";
         public const string CategoryOpenable = "android.intent.category.OPENABLE";
+        public const string CategoryLauncher = "android.intent.category.LAUNCHER";
         public const string ExtraAllowMultiple = "android.intent.extra.ALLOW_MULTIPLE";
         public const string ExtraIntent = "android.intent.extra.INTENT";
         public const string ExtraTitle = "android.intent.extra.TITLE";
@@ -264,6 +278,17 @@ namespace Android.Content.PM
         {
             return new PackageInfo { PackageName = packageName, VersionName = "1.0.0", VersionCode = 1 };
         }
+
+        /// <summary>The intent that starts the app's launcher activity.</summary>
+        public Intent GetLaunchIntentForPackage(string packageName)
+        {
+            return new Intent(Intent.ActionMain).AddCategory(Intent.CategoryLauncher);
+        }
+    }
+
+    public class ApplicationInfo : Java.Lang.Object
+    {
+        public int Icon { get; set; }
     }
 }
 

@@ -1,4 +1,4 @@
-// Stand-in for Android's API: Android.Net.Uri.
+// Stand-in for Android's API: Android.Net.Uri and ConnectivityManager (the stand-in phone is online).
 using System;
 
 namespace Android.Net
@@ -47,6 +47,36 @@ namespace Android.Net
         public override string ToString()
         {
             return _text;
+        }
+    }
+
+    public class Network : Java.Lang.Object
+    {
+    }
+
+    /// <summary>The stand-in phone is always online: one active network, and a new default-network callback hears of it at once, as on Android.</summary>
+    public class ConnectivityManager : Java.Lang.Object
+    {
+        public Network ActiveNetwork { get; } = new Network();
+
+        public void RegisterDefaultNetworkCallback(NetworkCallback networkCallback)
+        {
+            networkCallback.OnAvailable(ActiveNetwork);
+        }
+
+        public void UnregisterNetworkCallback(NetworkCallback networkCallback)
+        {
+        }
+
+        public class NetworkCallback : Java.Lang.Object
+        {
+            public virtual void OnAvailable(Network network)
+            {
+            }
+
+            public virtual void OnLost(Network network)
+            {
+            }
         }
     }
 }

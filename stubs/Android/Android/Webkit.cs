@@ -76,6 +76,11 @@ namespace Android.Webkit
         {
         }
 
+        public virtual bool ShouldOverrideUrlLoading(WebView view, string url)
+        {
+            return false;
+        }
+
         public virtual void OnReceivedError(WebView view, ClientError errorCode, string description, string failingUrl)
         {
         }

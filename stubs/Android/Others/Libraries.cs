@@ -9,10 +9,19 @@ using Android.OS;
 
 namespace AndroidX.Core.App
 {
+    /// <summary>The phone's notification shade: the notifications shown (by id) and the channels made; each shown one is printed.</summary>
     public class NotificationManagerCompat : Java.Lang.Object
     {
+        private static readonly Dictionary<int, Notification> _shown = new Dictionary<int, Notification>();
+        private static readonly Dictionary<string, NotificationChannel> _channels = new Dictionary<string, NotificationChannel>();
+
         private NotificationManagerCompat()
         {
+        }
+
+        public static IReadOnlyDictionary<int, Notification> Shown
+        {
+            get { lock (_shown) { return new Dictionary<int, Notification>(_shown); } }
         }
 
         public static NotificationManagerCompat From(Context context)
@@ -23,6 +32,64 @@ namespace AndroidX.Core.App
         public bool AreNotificationsEnabled()
         {
             return true;
+        }
+
+        public void CreateNotificationChannel(NotificationChannel channel)
+        {
+            lock (_shown) { _channels[channel.Id] = channel; }
+        }
+
+        public NotificationChannel GetNotificationChannel(string channelId)
+        {
+            lock (_shown) { return _channels.TryGetValue(channelId, out var channel) ? channel : null; }
+        }
+
+        public void Notify(int id, Notification notification)
+        {
+            lock (_shown) { _shown[id] = notification; }
+            Console.WriteLine($"[notification] {notification.Title}: {notification.Text}");
+        }
+
+        public void CancelAll()
+        {
+            lock (_shown) { _shown.Clear(); }
+        }
+    }
+
+    public static class NotificationCompat
+    {
+        public const int DefaultSound = 1;
+
+        public class BigTextStyle : Java.Lang.Object
+        {
+            internal string Text { get; private set; }
+
+            public BigTextStyle BigText(string text)
+            {
+                Text = text;
+                return this;
+            }
+        }
+
+        public class Builder : Java.Lang.Object
+        {
+            private readonly Notification _notification;
+
+            public Builder(Context context, string channelId)
+            {
+                _notification = new Notification { ChannelId = channelId };
+            }
+
+            public Builder SetContentTitle(string title) { _notification.Title = title; return this; }
+            public Builder SetContentText(string text) { _notification.Text = text; return this; }
+            public Builder SetSmallIcon(int icon) { _notification.SmallIcon = icon; return this; }
+            public Builder SetAutoCancel(bool autoCancel) { _notification.AutoCancel = autoCancel; return this; }
+            public Builder SetPriority(int priority) { _notification.Priority = priority; return this; }
+            public Builder SetContentIntent(PendingIntent intent) { _notification.ContentIntent = intent; return this; }
+            public Builder SetDefaults(int defaults) { _notification.DefaultSound = (defaults & DefaultSound) != 0; return this; }
+            public Builder SetStyle(BigTextStyle style) { _notification.Text = style.Text ?? _notification.Text; return this; }
+
+            public Notification Build() => _notification;
         }
     }
 }

@@ -1,5 +1,6 @@
 using Android.Media;
 using Lanveria.Forms.Services;
+using Lanveria.Mobile.Droid.Infrastructure;
 
 namespace Lanveria.Forms.Droid.Services
 {

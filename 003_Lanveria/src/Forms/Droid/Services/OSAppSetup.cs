@@ -60,7 +60,7 @@ namespace Lanveria.Forms.Droid.Services
 
         static OSAppSetup()
         {
-            LogManager.AddLogAppender(new TextFileAppender(), LogManager.Priority.High);
+            LogManager.AddLogAppender(new TextFileAppender(), LogManager.Priority.Error);
         }
 
         /// <summary>
@@ -89,8 +89,8 @@ namespace Lanveria.Forms.Droid.Services
                     IsFirstRun = true;
                 }
 
-                LogManager.AddLogAppender(new TextFileAppender(), LogManager.Priority.High);
-                LogManager.AddLogAppender(new ConsoleLogAppender(), LogManager.Priority.High);
+                LogManager.AddLogAppender(new TextFileAppender(), LogManager.Priority.Error);
+                LogManager.AddLogAppender(new ConsoleLogAppender(), LogManager.Priority.Error);
 
                 LogManager.Debug("App.Start ConfigureContainer");
                 ConfigureContainer();

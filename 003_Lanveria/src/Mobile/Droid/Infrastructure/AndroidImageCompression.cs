@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using Android.Graphics;
+using Lanveria.Forms.Droid.Services;
 using Lanveria.Mobile.Mothership.Infrastructure;
 
 namespace Lanveria.Mobile.Droid.Infrastructure
