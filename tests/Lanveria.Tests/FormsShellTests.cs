@@ -38,8 +38,7 @@ namespace Lanveria.Tests
 
         public FormsShellTests()
         {
-            Device.PlatformServices = new Platform();
-            DependencyService.Register<ISystemResourcesProvider, NoSystemResources>();
+            Xamarin.Forms.Forms.Init(new Android.App.Activity(), null);
             Application.Current = new App();
         }
 
@@ -105,26 +104,6 @@ namespace Lanveria.Tests
                 (bool)new UnreadMessagesVisibleNonZeroConverter().Convert(group.UnreadMessagesCount, typeof(bool), null, null)));
         }
 
-        private sealed class Platform : IPlatformServices
-        {
-            public bool IsInvokeRequired => false;
-            public string RuntimePlatform => Device.Android;
-            public OSAppTheme RequestedTheme => OSAppTheme.Unspecified;
-            public void BeginInvokeOnMainThread(Action action) => action();
-            public Ticker CreateTicker() => new NoTicker();
-            public Assembly[] GetAssemblies() => new Assembly[0];
-            public string GetHash(string input) => input;
-            public string GetMD5Hash(string input) => input;
-            public Color GetNamedColor(string name) => Color.Default;
-            public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => 14;
-            public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest();
-            public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => Task.FromResult<Stream>(new MemoryStream());
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
-            public void OpenUriAction(Uri uri) { }
-            public void QuitApplication() { }
-            public void StartTimer(TimeSpan interval, Func<bool> callback) { }
-        }
-
         private sealed class IdleSubscriber : ChannelSubscriberService
         {
             public Action OnConnected { get; set; }
@@ -134,17 +113,6 @@ namespace Lanveria.Tests
             public SubscriberState State => SubscriberState.Disconnected;
             public void Connect() { }
             public void Disconnect() { }
-        }
-
-        private sealed class NoTicker : Ticker
-        {
-            protected override void EnableTimer() { }
-            protected override void DisableTimer() { }
-        }
-
-        private sealed class NoSystemResources : ISystemResourcesProvider
-        {
-            public IResourceDictionary GetSystemResources() => new ResourceDictionary();
         }
     }
 }
