@@ -36,7 +36,7 @@ namespace Lanveria.Tests
         {
             Directory.CreateDirectory(_folder);
             var kernel = Ioc.ClearDown();
-            kernel.Bind<UserTokenStore>().To<MemoryTokenStore>().InSingletonScope();
+            kernel.Bind<UserTokenStore>().To<ServerFixture.MemoryTokenStore>().InSingletonScope();
             _db = SqlLiteDatabaseConnection.GetDatabaseConnection(Path.Combine(_folder, "lanveria.db"), "test license", "key", "");
             _dbRecipients = SqlLiteDatabaseConnection.GetDatabaseConnection(Path.Combine(_folder, "lanveriamr.db"), "test license", "key", "");
             new InitializeDatabase().Execute(_db, _dbRecipients);
@@ -87,22 +87,6 @@ namespace Lanveria.Tests
             }
         }
 
-        public class MemoryTokenStore : UserTokenStore
-        {
-            private readonly Dictionary<string, string> _entries = new Dictionary<string, string>();
-
-            public string GetPassword() => null;
-            public string GetUsername() => null;
-            public void DeleteCredentials() { }
-            public void SaveToken(string userId, string token) => _entries[userId] = token;
-            public void SaveEntry(string key, string value) => _entries[key] = value;
-            public string GetEntry(string key) => _entries.TryGetValue(key, out var value) ? value : null;
-            public void DeleteEntry(string key) => _entries.Remove(key);
-            public void SaveLargeEntry(string key, string value) => SaveEntry(key, value);
-            public string GetLargeEntry(string key) => GetEntry(key);
-            public void DeleteLargeEntry(string key) => DeleteEntry(key);
-            public bool HasLargeEntry(string key) => _entries.ContainsKey(key);
-        }
 
         public class FolderFileSystem : PlatformFileSystem
         {

@@ -22,7 +22,7 @@ namespace Lanveria.Tests
     /// </summary>
     public sealed class ServerFixture : IDisposable
     {
-        private class MemoryTokenStore : UserTokenStore
+        public class MemoryTokenStore : UserTokenStore
         {
             private readonly Dictionary<string, string> _entries = new Dictionary<string, string>();
             public string GetPassword() => GetEntry("token");
