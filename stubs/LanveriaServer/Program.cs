@@ -4,11 +4,13 @@
 // by printing "[mail] <address>: <code>" or "[sms] <number>: <code>" on its console.
 // Part 1: accounts, sign-in, invitations, profile, directory, network users, small services, checklists
 // and forms, and the file store (PUT and GET of the URLs it hands out).
+// Part 2: channels and their sync lists, pins, media URLs, PubNub's publish, subscribe and time, and history.
 using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
@@ -41,8 +43,12 @@ namespace Lanveria.Server
             State = State.Load(seedPath ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
             var builder = WebApplication.CreateBuilder(args);
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
+            // a PubNub publish carries the message in its path
+            builder.WebHost.ConfigureKestrel(o => (o.Limits.MaxRequestLineSize, o.Limits.MaxRequestHeadersTotalSize) = (64 * 1024, 96 * 1024));
             _app = builder.Build();
             Routes.Map(this);
+            Channels.Map(this);
+            PubNub.Map(this);
             _app.StartAsync().GetAwaiter().GetResult();
             Url = _app.Urls.First();
         }

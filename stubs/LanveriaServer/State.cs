@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Lanveria.Mobile.Mothership.Infrastructure.Encryption;
@@ -128,6 +129,46 @@ namespace Lanveria.Server
             public string IssuedBy { get; set; }
         }
 
+        /// <summary>A channel of one of the families: "p2p" (direct), "grp" (private group), "patient" (case), "brd" (broadcast group).</summary>
+        public class Channel
+        {
+            public string Id { get; set; }
+            public string NetworkId { get; set; }
+            public string Name { get; set; }
+            public string Topic { get; set; }
+            public string Detail { get; set; }
+            public string Hl7 { get; set; }
+            public string ClientId { get; set; }
+            public string UpdateBy { get; set; }
+            public string PriorityFlag { get; set; }
+            public bool Closed { get; set; }
+            public long CreatedTimeToken { get; set; }
+            public KeyPair Keys { get; set; }
+            public List<string> Members { get; } = new List<string>();
+            public List<string> Admins { get; } = new List<string>();
+            public List<string> MutedBy { get; } = new List<string>();
+            public string Kind => Id.Split('.')[0];
+            public string AckId => Kind + "_ack." + Id.Split('.')[1];
+            public string BroadcastId => Kind + "_brd." + Id.Split('.')[1];
+        }
+
+        public class Pin
+        {
+            public string Id { get; set; }
+            public string ChannelId { get; set; }
+            public string NetworkId { get; set; }
+            public string PinnedBy { get; set; }
+            public JObject Request { get; set; }
+        }
+
+        /// <summary>A message published on a channel, kept for the subscribers and the history.</summary>
+        public class Published
+        {
+            public string Channel { get; set; }
+            public long TimeToken { get; set; }
+            public string Message { get; set; }
+        }
+
         public const int MaxCodesSent = 5;
         public const int MaxWrongTries = 5;
 
@@ -142,6 +183,30 @@ namespace Lanveria.Server
         public List<IssuedForm> IssuedForms { get; } = new List<IssuedForm>();
         /// <summary>The file store: PUT and GET of the URLs the server hands out.</summary>
         public ConcurrentDictionary<string, byte[]> Files { get; } = new ConcurrentDictionary<string, byte[]>();
+        public List<Channel> Channels { get; } = new List<Channel>();
+        public List<Pin> Pins { get; } = new List<Pin>();
+        public List<Published> Messages { get; } = new List<Published>();
+        public long LastTimeToken { get; private set; } = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() * 10000;
+        private TaskCompletionSource<bool> _published = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+
+        /// <summary>Completes at the next publish (read it under the lock).</summary>
+        public Task NextPublish => _published.Task;
+
+        /// <summary>Keeps a message on a channel under a new 17-digit time token and wakes the waiting subscribers.</summary>
+        public long Publish(string channel, string message)
+        {
+            LastTimeToken = Math.Max(LastTimeToken + 1, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() * 10000);
+            Messages.Add(new Published { Channel = channel, TimeToken = LastTimeToken, Message = message });
+            var published = _published;
+            _published = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            published.SetResult(true);
+            return LastTimeToken;
+        }
+
+        /// <summary>The channels a user's channel group covers: its user and sync channels and those of its channels, each with its companions.</summary>
+        public HashSet<string> ChannelsOf(User user) => new HashSet<string>(user.Memberships.SelectMany(m => new[] { m.UserChannelId, m.SyncChannelId })
+            .Concat(Channels.Where(c => c.Members.Contains(user.Id)).Select(c => c.Id))
+            .SelectMany(id => new[] { id, id.Split('.')[0] + "_ack." + id.Split('.')[1], id.Split('.')[0] + "_brd." + id.Split('.')[1] }));
 
         public static State Load(string seedPath)
         {
@@ -169,6 +234,13 @@ namespace Lanveria.Server
             }));
             state.Checklists.AddRange(seed["checklists"].Select(c => c.ToObject<Checklist>()));
             state.Forms.AddRange(seed["forms"].Select(f => f.ToObject<Form>()));
+            foreach (var b in seed["broadcast_groups"])
+            {
+                var group = new Channel { Id = "brd." + Guid.NewGuid().ToString("N"), NetworkId = (string)b["network"], Name = (string)b["name"], Topic = (string)b["topic"], Keys = KeyPair.Create() };
+                group.Members.AddRange(state.Members(group.NetworkId).Select(u => u.Id));
+                group.Admins.AddRange(b["admins"].Select(a => (string)a));
+                state.Channels.Add(group);
+            }
             return state;
         }
 

@@ -168,7 +168,7 @@ namespace Lanveria.Mobile.Mothership.Application
 
         public static void InitializeLoginDependentFeatures(SecurityContext context)
         {
-            _privateKernel.Bind<ChannelHistoryService>().To<PubnubChannelHistoryService>();
+            _privateKernel.Rebind<ChannelHistoryService>().To<PubnubChannelHistoryService>();
         }
 
         private static readonly List<Action> ServiceStartDelegates = new List<Action>();
