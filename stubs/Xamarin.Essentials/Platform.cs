@@ -1,13 +1,16 @@
-// Stand-in for Xamarin.Essentials' Platform: the start-up call an Android activity makes (its arguments are Android objects, taken as object).
+// Stand-in for Xamarin.Essentials' Platform (its Android build): the start-up call an Android activity makes, and the current activity.
 namespace Xamarin.Essentials
 {
     public static class Platform
     {
         public static bool IsInitialized { get; private set; }
 
-        // Nothing on the stand-in phone needs the activity or its saved state; the call only marks Essentials ready.
-        public static void Init(object activity, object bundle)
+        /// <summary>The activity Essentials was started with.</summary>
+        public static Android.App.Activity CurrentActivity { get; private set; }
+
+        public static void Init(Android.App.Activity activity, Android.OS.Bundle bundle)
         {
+            CurrentActivity = activity;
             IsInitialized = true;
         }
     }

@@ -5,6 +5,7 @@ using System.IO;
 using Android.App;
 using Android.Content.PM;
 using Android.Database;
+using Android.OS;
 using Android.Views.InputMethods;
 
 namespace Android.Content
@@ -106,6 +107,10 @@ namespace Android.Content
         public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionGetContent = "android.intent.action.GET_CONTENT";
         public const string ActionChooser = "android.intent.action.CHOOSER";
+        public const string ActionSend = "android.intent.action.SEND";
+        public const string ActionSendMultiple = "android.intent.action.SEND_MULTIPLE";
+        public const string CategoryDefault = "android.intent.category.DEFAULT";
+        public const string ExtraStream = "android.intent.extra.STREAM";
         public const string ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE";
         public const string CategoryOpenable = "android.intent.category.OPENABLE";
         public const string CategoryLauncher = "android.intent.category.LAUNCHER";
@@ -170,6 +175,28 @@ namespace Android.Content
         {
             _extras[name] = value;
             return this;
+        }
+
+        public Intent PutExtra(string name, IParcelable value)
+        {
+            _extras[name] = value;
+            return this;
+        }
+
+        public Intent PutParcelableArrayListExtra(string name, IList<IParcelable> value)
+        {
+            _extras[name] = value;
+            return this;
+        }
+
+        public IParcelable GetParcelableExtra(string name)
+        {
+            return _extras.TryGetValue(name, out var value) ? value as IParcelable : null;
+        }
+
+        public IList<IParcelable> GetParcelableArrayListExtra(string name)
+        {
+            return _extras.TryGetValue(name, out var value) ? value as IList<IParcelable> : null;
         }
 
         public bool GetBooleanExtra(string name, bool defaultValue)

@@ -45,6 +45,10 @@ namespace Android.OS
     {
     }
 
+    public interface IParcelable
+    {
+    }
+
     public class Bundle : Java.Lang.Object
     {
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>();

@@ -4,7 +4,6 @@ using Android.Widget;
 using Com.Lormevik.Pdf;
 using Com.Lormevik.Reader;
 using Com.Lormevik.View;
-using Hl7.Fhir.Support;
 using Lanveria.XamarinForms.Controls.Renderers;
 using System.ComponentModel;
 using Xamarin.Forms;
