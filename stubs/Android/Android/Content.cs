@@ -107,6 +107,7 @@ namespace Android.Content
         public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionGetContent = "android.intent.action.GET_CONTENT";
         public const string ActionChooser = "android.intent.action.CHOOSER";
+        public const string ActionInsert = "android.intent.action.INSERT";
         public const string ActionSend = "android.intent.action.SEND";
         public const string ActionSendMultiple = "android.intent.action.SEND_MULTIPLE";
         public const string CategoryDefault = "android.intent.category.DEFAULT";
@@ -329,5 +330,27 @@ namespace Android.Database
         string GetString(int columnIndex);
         long GetLong(int columnIndex);
         void Close();
+    }
+}
+
+namespace Android.Provider
+{
+    /// <summary>The names the phone's "add contact" screen takes.</summary>
+    public static class ContactsContract
+    {
+        public static class Contacts
+        {
+            public const string ContentType = "vnd.android.cursor.dir/contact";
+        }
+
+        public static class Intents
+        {
+            public static class Insert
+            {
+                public const string Name = "name";
+                public const string Phone = "phone";
+                public const string Email = "email";
+            }
+        }
     }
 }

@@ -1,6 +1,8 @@
 // Stand-in for Android's API: Android.Views (views and layouts keep what is set on them), Android.Views.InputMethods.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
 using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
@@ -328,12 +330,13 @@ namespace Android.Views
     }
 
     /// <summary>
-    /// Builds a layout resource. Layout XML is not read here: a layout is what was registered for its
-    /// id with RegisterLayout, or an empty FrameLayout.
+    /// Builds a layout resource from its XML file, Resources/layout/&lt;name&gt;.xml beside the program,
+    /// as Android does: one view per element (a class of Android.Widget), android:id="@+id/x" as the
+    /// app's Resource.Id.x. The layout's name comes from the app's Resource class (aapt's numbers).
     /// </summary>
     public class LayoutInflater : Java.Lang.Object
     {
-        private static readonly Dictionary<int, Func<Context, View>> _layouts = new Dictionary<int, Func<Context, View>>();
+        private static readonly XNamespace _android = "http://schemas.android.com/apk/res/android";
         private readonly Context _context;
 
         internal LayoutInflater(Context context)
@@ -346,28 +349,56 @@ namespace Android.Views
             return new LayoutInflater(context);
         }
 
-        public static void RegisterLayout(int resource, Func<Context, View> build)
-        {
-            lock (_layouts)
-            {
-                _layouts[resource] = build;
-            }
-        }
-
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)
         {
-            Func<Context, View> build;
-            lock (_layouts)
-            {
-                _layouts.TryGetValue(resource, out build);
-            }
-            var view = build != null ? build(_context) : new FrameLayout(_context);
+            var name = ResourceFields("Layout").First(f => (int)f.GetRawConstantValue() == resource).Name;
+            var view = Build(XElement.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "layout", name + ".xml")));
             if (root != null && attachToRoot)
             {
                 root.AddView(view);
                 return root;
             }
             return view;
+        }
+
+        private View Build(XElement element)
+        {
+            var view = (View)Activator.CreateInstance(typeof(FrameLayout).Assembly.GetType("Android.Widget." + element.Name.LocalName), _context);
+            var id = (string)element.Attribute(_android + "id");
+            if (id != null)
+            {
+                var idName = id.Substring(id.IndexOf('/') + 1);
+                view.Id = (int)ResourceFields("Id").First(f => f.Name == idName).GetRawConstantValue();
+            }
+            foreach (var child in element.Elements())
+            {
+                ((ViewGroup)view).AddView(Build(child));
+            }
+            return view;
+        }
+
+        /// <summary>The constants of the app's Resource.&lt;kind&gt; class.</summary>
+        private static IEnumerable<System.Reflection.FieldInfo> ResourceFields(string kind)
+        {
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic))
+            {
+                Type[] types;
+                try
+                {
+                    types = assembly.GetTypes();
+                }
+                catch (System.Reflection.ReflectionTypeLoadException)
+                {
+                    continue;
+                }
+                foreach (var type in types.Where(t => t.Name == kind && t.DeclaringType?.Name == "Resource"))
+                {
+                    foreach (var field in type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+                    {
+                        yield return field;
+                    }
+                }
+            }
         }
     }
 }
