@@ -1,6 +1,21 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Net;
 using System.Text;
+using System.Threading.Tasks;
+using AndroidX.Core.App;
+using Firebase.Messaging;
+using Lanveria.Forms;
+using Lanveria.Mobile.Mothership.Application;
+using Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup;
+using Lanveria.Mobile.Mothership.Domain.Communication;
+using Lanveria.Mobile.Mothership.Infrastructure.Encryption;
+using Lanveria.Mobile.Mothership.Infrastructure.Protocol;
+using Lanveria.Mobile.Mothership.Infrastructure.WebServices;
+using Lanveria.Mobile.ViewManagement;
+using Newtonsoft.Json;
 using Lanveria.Forms.Droid.Services;
 using Lanveria.Mobile.Droid.Infrastructure;
 using SkiaSharp;
@@ -111,6 +126,68 @@ namespace Lanveria.Tests
                 Assert.True(fileSystem.FileExistsWithName("notes.txt"));
                 Assert.False(fileSystem.FileExistsWithName("big.txt"));
             });
+        }
+    
+        [Fact]
+        public void ThumbnailIsOneHundredThirtyPixelsOnItsLongSide()
+        {
+            using var source = new SKBitmap(400, 200);
+            using var data = SKImage.FromBitmap(source).Encode(SKEncodedImageFormat.Jpeg, 90);
+
+            using var thumbnail = SKBitmap.Decode(new ImageUtilsService().Thumbnail(data.ToArray(), false));
+
+            Assert.Equal((130, 65), (thumbnail.Width, thumbnail.Height));
+        }
+
+        [Fact]
+        public async Task PushForAChannelNotOnScreenIsNotifiedAndBadgedButNotForTheChannelOnScreen()
+        {
+            using var core = new CoreFixture();
+            var menu = core.Start<ChannelMenuManager>();
+            core.Api.Reply = (uri, body) => new RestResponse { IsSuccessStatusCode = true, StatusCode = HttpStatusCode.OK, Response = "{\"ok\":true}" };
+            var opened = await core.Start<PrivateGroupChannelManager>().OpenPrivateGroupChannel(CoreFixture.NetworkId, "Ward round", "rounds", new List<string> { "me" }, new List<string> { "me" });
+            var keys = LanveriaRsaEncryption.CreateRsaKeyPair();
+            var reply = "{\"payload\":{\"cnl_id\":\"g1\",\"grp_name\":\"Ward round\",\"net_id\":\"net1\",\"topic\":\"rounds\",\"client_id\":\"" + opened.Channel.Id
+                + "\",\"cnl_ack_id\":\"g1ack\",\"cnl_brd_id\":\"g1brd\",\"cnl_enc_private_key\":" + JsonConvert.ToString(keys.PrivateKey) + ",\"cnl_enc_public_key\":" + JsonConvert.ToString(keys.PublicKey) + "}}";
+            core.Get<ChannelMessageForwarder>().ForwardMessageAsEvent(typeof(OpenPrivateGroupChannelResponseMessage), reply.DecodeMessage<OpenPrivateGroupChannelResponseMessage>());
+            Assert.NotNull(CoreFixture.Until(() => menu.Channels.FirstOrDefault(n => n.ServerChannelId == "g1"), n => n != null));
+            ApplicationViewState.ActivityShown();
+            var service = new LanveriaGcmListenerService();
+            RemoteMessage Push(int badge) => new RemoteMessage(new Dictionary<string, string>
+            {
+                ["cid"] = "g1", ["badge"] = badge.ToString(), ["android_channel_id"] = "lanveria", ["content"] = "Bed 4 needs a review",
+                ["action"] = "message", ["title"] = "Ward round", ["sound"] = "default"
+            });
+
+            App.SetCurrentlyVisibleChannel(opened.Channel.Id);
+            new LocalNotificationManager().ClearNotifications(null);
+            service.OnMessageReceived(Push(2));
+            Assert.Empty(NotificationManagerCompat.Shown);
+            Assert.Equal(2, XamarinShortcutBadger.ShortcutBadger.Count);
+
+            App.ClearCurrentlyVisibleChannel();
+            service.OnMessageReceived(Push(3));
+            Assert.Equal("Bed 4 needs a review", NotificationManagerCompat.Shown.Values.Single().Text);
+            Assert.Equal(3, XamarinShortcutBadger.ShortcutBadger.Count);
+        }
+    }
+
+    public class DroidServerTests : IClassFixture<ServerFixture>
+    {
+        private readonly ServerFixture _fixture;
+
+        public DroidServerTests(ServerFixture fixture) => _fixture = fixture;
+
+        [Fact]
+        public async Task TokenRefreshRegistersTheDeviceWithTheServer()
+        {
+            await _fixture.LoginAs("ada.mokoena@lanveria.test");
+            Ioc.SetDBOpen();
+
+            new LanveriaIdListenerService().OnTokenRefresh();
+
+            var token = "firebase-" + Firebase.Iid.FirebaseInstanceId.Instance.Token;
+            Assert.True(CoreFixture.Until(() => _fixture.Server.State.UserByEmail("ada.mokoena@lanveria.test").DeviceTokens.Contains(token), registered => registered));
         }
     }
 }
