@@ -32,19 +32,7 @@ namespace Lanveria.Tests
         {
             await _fixture.PhoneOf(Ada, true);
             await Ioc.Get<PrivateMessageChannelManager>().OpenPrivateMessageChannel(Network, "user-ada", "user-ben");
-            return Until(() => Ioc.Get<PrivateMessageChannelRepository>().Get(Network, "user-ben"), c => c?.ServerChannelId != null);
-        }
-
-        /// <summary>Waits (up to 15 s) until the condition holds: server messages reach a phone through its subscribe poll.</summary>
-        private static T Until<T>(Func<T> read, Func<T, bool> holds)
-        {
-            var value = read();
-            for (var i = 0; i < 150 && !holds(value); i++)
-            {
-                System.Threading.Thread.Sleep(100);
-                value = read();
-            }
-            return value;
+            return CoreFixture.Until(() => Ioc.Get<PrivateMessageChannelRepository>().Get(Network, "user-ben"), c => c?.ServerChannelId != null);
         }
 
         private List<string> Published(string channel, string type)
@@ -87,10 +75,10 @@ namespace Lanveria.Tests
             var text = new ChannelTextMessage(Guid.NewGuid().ToString("N"), adaChannel.Id, adaChannel.ServerChannelId, "user-ada", "Bed 4 needs review", DateTime.UtcNow, DateTime.UtcNow, "Unsent", false, null, null, false);
             text.Send(new AwayPublisher(), adaChannel.EncryptionKey, State.UserById("user-ada").On(Network).UserChannelKeys.Private);
 
-            var received = Until(() => Ioc.Get<ChannelTextMessageRepository>().Get(text.Id), m => m != null);
+            var received = CoreFixture.Until(() => Ioc.Get<ChannelTextMessageRepository>().Get(text.Id), m => m != null);
             Assert.Equal("Bed 4 needs review", received.Content);
             Ioc.Get<ChannelManager>().ReadChannel(channel.Id);
-            Until(() => Published(channel.ServerAcknowledgementChannelId, "channel_messages_read").Count, n => n > 0);
+            CoreFixture.Until(() => Published(channel.ServerAcknowledgementChannelId, "channel_messages_read").Count, n => n > 0);
             Assert.NotEmpty(Published(channel.ServerAcknowledgementChannelId, "channel_message_ack"));
         }
 
@@ -115,14 +103,14 @@ namespace Lanveria.Tests
             var cases = Ioc.Get<PatientGroupChannelManager>();
             var opened = await cases.OpenPatientGroupChannel(Network, "J. Dube", "MRN 4471", "Chest pain", new List<string> { "user-ben" }, new List<string> { "user-ada" }, null);
             Assert.True(opened.Success);
-            var channel = Until(() => Ioc.Get<PatientGroupChannelRepository>().GetById(opened.Channel.Id), c => c?.ServerChannelId != null);
+            var channel = CoreFixture.Until(() => Ioc.Get<PatientGroupChannelRepository>().GetById(opened.Channel.Id), c => c?.ServerChannelId != null);
             var server = State.Channels.Single(c => c.Id == channel.ServerChannelId);
             Assert.Equal(("user-ben,user-ada", "user-ada", "MRN 4471|Chest pain"), (string.Join(",", server.Members), string.Join(",", server.Admins), server.Detail));
 
             Assert.True(await channel.UpdateFields(Ioc.Get<ApiClient>(), "https://api.carenet.example/api/patients.rename", "https://api.carenet.example/api/patients.set_detail",
                 "Jabu Dube", channel.PatientIdentifiers, channel.PatientDetails, Ioc.Get<Lanveria.Mobile.Mothership.Domain.Security.SecurityContext>().ApiToken, channel.HL7Data));
             Assert.True(await channel.SubmitFlagChange(Ioc.Get<ApiClient>(), "https://api.carenet.example/api/patients.flag_case_priority", Ioc.Get<Lanveria.Mobile.Mothership.Domain.Security.SecurityContext>().ApiToken, PatientCasePriorityFlags.High));
-            Until(() => Ioc.Get<PatientGroupChannelRepository>().GetById(channel.Id).PatientName, n => n == "Jabu Dube");
+            CoreFixture.Until(() => Ioc.Get<PatientGroupChannelRepository>().GetById(channel.Id).PatientName, n => n == "Jabu Dube");
             Assert.Equal(("Jabu Dube", PatientCasePriorityFlags.High.ToString()), (server.Name, server.PriorityFlag));
 
             Assert.True(await cases.CloseGroupAsync(channel.Id));
@@ -137,7 +125,7 @@ namespace Lanveria.Tests
             await _fixture.PhoneOf(Ada, true);
             var opened = await Ioc.Get<PrivateGroupChannelManager>().OpenPrivateGroupChannel(Network, "Night shift", "Handover", new List<string> { "user-ben" }, new List<string> { "user-ada" });
             Assert.True(opened.Success);
-            var serverId = Until(() => Ioc.Get<PrivateGroupChannelRepository>().GetById(opened.Channel.Id)?.ServerChannelId, id => id != null);
+            var serverId = CoreFixture.Until(() => Ioc.Get<PrivateGroupChannelRepository>().GetById(opened.Channel.Id)?.ServerChannelId, id => id != null);
 
             await _fixture.PhoneOf(Ben);
             var group = Ioc.Get<PrivateGroupChannelRepository>().GetByServerId(serverId);
@@ -152,14 +140,14 @@ namespace Lanveria.Tests
             await _fixture.PhoneOf(Ada, true);
             var cases = Ioc.Get<PatientGroupChannelManager>();
             var opened = await cases.OpenPatientGroupChannel(Network, "L. Khoza", "MRN 9", "Fall", new List<string> { "user-ben" }, new List<string> { "user-ada" }, null);
-            var channel = Until(() => Ioc.Get<PatientGroupChannelRepository>().GetById(opened.Channel.Id), c => c?.ServerChannelId != null);
+            var channel = CoreFixture.Until(() => Ioc.Get<PatientGroupChannelRepository>().GetById(opened.Channel.Id), c => c?.ServerChannelId != null);
             var sent = Ioc.Get<ChannelManager>().SendTextMessage(channel.Id, "X-ray done", null, null);
-            Until(() => Published(channel.ServerChannelId, "channel_text_message").Count, n => n == 1);
+            CoreFixture.Until(() => Published(channel.ServerChannelId, "channel_text_message").Count, n => n == 1);
 
             await _fixture.PhoneOf(Ben);
             var theirs = Ioc.Get<PatientGroupChannelRepository>().GetByServerId(channel.ServerChannelId);
             Assert.True(await Ioc.Get<ChannelManager>().ReloadMessageHistory(theirs));
-            Assert.Equal("X-ray done", Until(() => Ioc.Get<ChannelTextMessageRepository>().Get(sent.Id), m => m != null)?.Content);
+            Assert.Equal("X-ray done", CoreFixture.Until(() => Ioc.Get<ChannelTextMessageRepository>().Get(sent.Id), m => m != null)?.Content);
         }
 
         [Fact]
