@@ -1,0 +1,569 @@
+// Stand-in for the phone: does Android's part of the start (MainApplication.OnCreate, then MainActivity's
+// create and resume), shows what is on top as text lines (an alert, the top popup, the top modal page,
+// the navigation's top page, the Shell's tabs) and plays the user's touch: tap, type, pick, back, wait.
+// The console program (Program) and the tests drive it the same way.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Android.Runtime;
+using Lanveria.Forms.Droid;
+using Lanveria.Forms.Droid.Services;
+using Plugin.Media;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xamarin.Forms.Platform.Android;
+using Ioc = Lanveria.Mobile.Mothership.Application.Ioc;
+
+namespace Lanveria.Device
+{
+    public class Phone
+    {
+        private MainActivity _activity;
+        private AlertArguments _alert;
+        private List<Page> _shown = new List<Page>();
+        private readonly List<IVisualElementRenderer> _renderers = new List<IVisualElementRenderer>();
+        private readonly Dictionary<object, Element> _cells = new Dictionary<object, Element>(ReferenceEqualityComparer.Instance);
+        private readonly object _lock = new object();
+
+        /// <summary>Android's part of the start: the app's folders, MainApplication.OnCreate, then the launcher activity created and resumed.</summary>
+        public void Start()
+        {
+            var home = Environment.GetEnvironmentVariable("HOME");
+            Directory.CreateDirectory(Path.Combine(home, "Documents"));
+            Directory.CreateDirectory(Path.Combine(home, ".config"));
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) => _alert = args);
+
+            new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer).OnCreate();
+            _activity = new MainActivity();
+            _activity.PerformCreate(null);
+            _activity.PerformResume();
+            Settle();
+        }
+
+        /// <summary>The process ends: the activity pauses and goes, the app stops, and the static state a new process would not have is cleared.</summary>
+        public void Stop()
+        {
+            _activity?.PerformPause();
+            _activity?.PerformDestroy();
+            OSAppSetup.Stop();
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+            while (PopupNavigation.Instance.PopupStack.Count > 0)
+            {
+                PopupNavigation.Instance.PopAsync(false).Wait();
+            }
+            Ioc.ClearDown();
+            foreach (var field in typeof(Lanveria.Forms.Services.StartupNavigationService).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            {
+                field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            }
+        }
+
+        /// <summary>Runs one command and answers what the screen then shows, after a line "[?] ..." when the command found nothing to act on.</summary>
+        public string Run(string command)
+        {
+            var parts = command.Trim().Split(new[] { ' ' }, 2);
+            var rest = parts.Length > 1 ? parts[1].Trim() : "";
+            string miss = null;
+            switch (parts[0])
+            {
+                case "tap":
+                    miss = Tap(rest);
+                    break;
+                case "type":
+                    miss = Type(rest);
+                    break;
+                case "pick":
+                    var path = Path.GetFullPath(rest);
+                    Android.App.Activity.PickQueue.Enqueue(path);
+                    CrossMedia.Queued.Enqueue(path);
+                    break;
+                case "back":
+                    Back();
+                    break;
+                case "wait":
+                    Thread.Sleep(TimeSpan.FromSeconds(double.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)));
+                    break;
+                case "":
+                    break;
+                default:
+                    miss = $"command {parts[0]}";
+                    break;
+            }
+            Settle();
+            var screen = Screen();
+            return miss == null ? screen : $"[?] {miss}\n{screen}";
+        }
+
+        /// <summary>The screen as text: each layer on top first, with its title line and one line per visible element.</summary>
+        public string Screen()
+        {
+            var text = new StringBuilder();
+            foreach (var line in Compose())
+            {
+                text.AppendLine(line.Text);
+            }
+            return text.ToString().TrimEnd();
+        }
+
+        /// <summary>Waits until the screen stays the same for half a second (at most ten seconds).</summary>
+        private void Settle()
+        {
+            var last = "";
+            var same = 0;
+            for (var i = 0; i < 100 && same < 4; i++)
+            {
+                Thread.Sleep(125);
+                string now;
+                try
+                {
+                    now = Screen();
+                }
+                catch (Exception)
+                {
+                    now = "";
+                }
+                same = now == last ? same + 1 : 0;
+                last = now;
+            }
+        }
+
+        private string Tap(string text)
+        {
+            var lines = Compose().Where(l => l.Tap != null).ToList();
+            var line = lines.FirstOrDefault(l => string.Equals(l.Key, text, StringComparison.OrdinalIgnoreCase))
+                ?? lines.FirstOrDefault(l => l.Key != null && l.Key.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
+            if (line == null)
+            {
+                return $"tap {text}";
+            }
+            line.Tap();
+            return null;
+        }
+
+        private string Type(string rest)
+        {
+            var fields = Compose().Where(l => l.Type != null).ToList();
+            Line field = null;
+            string key = null;
+            foreach (var line in fields)
+            {
+                foreach (var name in line.Names.Where(n => !string.IsNullOrEmpty(n)))
+                {
+                    var fits = rest.StartsWith(name, StringComparison.OrdinalIgnoreCase) && (rest.Length == name.Length || rest[name.Length] == ' ');
+                    if (fits && (key == null || name.Length > key.Length))
+                    {
+                        field = line;
+                        key = name;
+                    }
+                }
+            }
+            if (field == null)
+            {
+                return $"field {rest.Split(' ')[0]}";
+            }
+            field.Type(rest.Substring(key.Length).Trim());
+            return null;
+        }
+
+        private void Back()
+        {
+            var alert = _alert;
+            if (alert != null)
+            {
+                _alert = null;
+                alert.SetResult(false);
+                return;
+            }
+            _activity.OnBackPressed();
+        }
+
+        private class Line
+        {
+            public string Text;
+            public string Key;
+            public Action Tap;
+            public Action<string> Type;
+            public string[] Names = new string[0];
+        }
+
+        /// <summary>What is on top, in order: the top popup, the top modal page, the navigation's top page.</summary>
+        private List<Page> Layers()
+        {
+            var layers = new List<Page>();
+            var popup = PopupNavigation.Instance.PopupStack.LastOrDefault();
+            if (popup != null)
+            {
+                layers.Add(popup);
+            }
+            var main = Application.Current?.MainPage;
+            if (main == null)
+            {
+                return layers;
+            }
+            var modal = main.Navigation.ModalStack.LastOrDefault();
+            if (modal != null)
+            {
+                layers.Add(Top(modal));
+            }
+            layers.Add(Top(main));
+            return layers;
+        }
+
+        private static Page Top(Page page)
+        {
+            switch (page)
+            {
+                case Shell shell:
+                    return shell.CurrentPage ?? shell;
+                case NavigationPage navigation:
+                    return navigation.CurrentPage == null ? navigation : Top(navigation.CurrentPage);
+                case FlyoutPage flyout:
+                    return Top(flyout.Detail);
+                case TabbedPage tabs:
+                    return tabs.CurrentPage == null ? tabs : Top(tabs.CurrentPage);
+                default:
+                    return page;
+            }
+        }
+
+        private List<Line> Compose()
+        {
+            lock (_lock)
+            {
+                var lines = new List<Line>();
+                var alert = _alert;
+                if (alert != null)
+                {
+                    lines.Add(new Line { Text = $"== alert: {alert.Title}" });
+                    lines.Add(new Line { Text = $"label: {alert.Message}", Key = alert.Message });
+                    if (alert.Accept != null)
+                    {
+                        lines.Add(new Line { Text = $"button: {alert.Accept}", Key = alert.Accept, Tap = () => { _alert = null; alert.SetResult(true); } });
+                    }
+                    lines.Add(new Line { Text = $"button: {alert.Cancel}", Key = alert.Cancel, Tap = () => { _alert = null; alert.SetResult(false); } });
+                }
+
+                var layers = Layers();
+                var changed = !layers.SequenceEqual(_shown);
+                if (changed)
+                {
+                    _shown = layers;
+                    _cells.Clear();
+                    _renderers.Clear();
+                }
+                var visited = new List<VisualElement>();
+                foreach (var page in layers)
+                {
+                    lines.Add(new Line { Text = $"== {page.GetType().Name}: {page.Title}" });
+                    var names = Names(page);
+                    Walk(page, names, lines, visited, null);
+                    foreach (var item in page.ToolbarItems)
+                    {
+                        var toolbarItem = item;
+                        lines.Add(new Line { Text = $"toolbar: {item.Text}", Key = item.Text, Tap = () => ((IMenuItemController)toolbarItem).Activate() });
+                    }
+                }
+                var shell = Application.Current?.MainPage as Shell;
+                if (shell?.CurrentItem != null && layers.Count > 0 && Shell.GetTabBarIsVisible(layers.Last()))
+                {
+                    foreach (var section in shell.CurrentItem.Items)
+                    {
+                        var tab = section;
+                        var mark = shell.CurrentItem.CurrentItem == section ? " *" : "";
+                        lines.Add(new Line { Text = $"tab: {section.Title}{mark}", Key = section.Title, Tap = () => shell.CurrentItem.CurrentItem = tab });
+                    }
+                }
+                if (changed)
+                {
+                    ShowOnDevice(visited);
+                }
+                return lines;
+            }
+        }
+
+        /// <summary>As a device does when a page is shown: a renderer for each element that has one registered, and the pages marked as on the platform.</summary>
+        private void ShowOnDevice(List<VisualElement> elements)
+        {
+            foreach (var element in elements)
+            {
+                try
+                {
+                    var renderer = RendererFactory.CreateFor(element);
+                    if (renderer != null)
+                    {
+                        _renderers.Add(renderer);
+                    }
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine($"[renderer] {element.GetType().Name}: {e.Message}");
+                }
+            }
+            var platformEnabled = typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.NonPublic);
+            foreach (var page in _shown)
+            {
+                platformEnabled?.SetValue(page, true);
+            }
+        }
+
+        /// <summary>The page's x:Name fields (found by reflection), by the element they hold.</summary>
+        private static Dictionary<Element, string> Names(Page page)
+        {
+            var names = new Dictionary<Element, string>(ReferenceEqualityComparer.Instance);
+            for (var type = page.GetType(); type != null && type.Assembly != typeof(Page).Assembly; type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                {
+                    if (typeof(Element).IsAssignableFrom(field.FieldType) && field.GetValue(page) is Element element && !names.ContainsKey(element))
+                    {
+                        names[element] = field.Name;
+                    }
+                }
+            }
+            return names;
+        }
+
+        private void Walk(Element element, Dictionary<Element, string> names, List<Line> lines, List<VisualElement> visited, string inherited)
+        {
+            if (element is VisualElement visual)
+            {
+                if (!visual.IsVisible)
+                {
+                    return;
+                }
+                visited.Add(visual);
+            }
+            var name = names.TryGetValue(element, out var own) ? own : inherited;
+            var off = Enabled(element) ? "" : " (disabled)";
+            switch (element)
+            {
+                case Label label:
+                    var text = label.FormattedText?.ToString() ?? label.Text;
+                    if (!string.IsNullOrWhiteSpace(text))
+                    {
+                        var tap = TapOf(label);
+                        lines.Add(new Line { Text = $"label: {text}{(tap == null ? "" : off)}", Key = text, Tap = tap });
+                    }
+                    return;
+                case Button button:
+                    var caption = string.IsNullOrWhiteSpace(button.Text) ? name ?? Icon(button.ImageSource) : button.Text;
+                    lines.Add(new Line { Text = $"button: {caption}{off}", Key = caption, Tap = () => { if (Enabled(button)) { button.SendClicked(); } } });
+                    return;
+                case ImageButton imageButton:
+                    var key = name ?? Icon(imageButton.Source);
+                    lines.Add(new Line { Text = $"button: {key}{off}", Key = key, Tap = () => { if (Enabled(imageButton)) { imageButton.SendClicked(); } } });
+                    return;
+                case Entry entry:
+                    lines.Add(Field("entry", name, entry.Placeholder, entry.Text, value => entry.Text = value));
+                    return;
+                case Editor editor:
+                    lines.Add(Field("editor", name, editor.Placeholder, editor.Text, value => editor.Text = value));
+                    return;
+                case SearchBar search:
+                    lines.Add(Field("search", name, search.Placeholder, search.Text, value => search.Text = value));
+                    return;
+                case Switch toggle:
+                    lines.Add(new Line { Text = $"switch {name}: {(toggle.IsToggled ? "on" : "off")}", Key = name, Tap = () => toggle.IsToggled = !toggle.IsToggled });
+                    return;
+                case CheckBox check:
+                    lines.Add(new Line { Text = $"check {name}: {(check.IsChecked ? "on" : "off")}", Key = name, Tap = () => check.IsChecked = !check.IsChecked });
+                    return;
+                case Picker picker:
+                    var line = Field("picker", name, picker.Title, picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : "", value => picker.SelectedIndex = picker.Items.IndexOf(value));
+                    line.Text += $" [{string.Join(", ", picker.Items)}]";
+                    lines.Add(line);
+                    return;
+                case ListView list:
+                    WalkItems(list, list.ItemsSource, list.IsGroupingEnabled, list.ItemTemplate, list.GroupHeaderTemplate, list.Header, list.Footer, names, lines, visited);
+                    return;
+                case ItemsView items:
+                    var grouped = items is GroupableItemsView groupable && groupable.IsGrouped;
+                    var header = (items as StructuredItemsView)?.Header;
+                    var footer = (items as StructuredItemsView)?.Footer;
+                    var groupTemplate = (items as GroupableItemsView)?.GroupHeaderTemplate;
+                    var any = items.ItemsSource?.Cast<object>().Any() == true;
+                    WalkItems(items, items.ItemsSource, grouped, items.ItemTemplate, groupTemplate, header, any ? footer : items.EmptyView ?? footer, names, lines, visited);
+                    return;
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+            {
+                Walk(child, names, lines, visited, name);
+            }
+        }
+
+        private static string Icon(ImageSource source)
+        {
+            return (source as FileImageSource)?.File ?? "icon";
+        }
+
+        private static Line Field(string kind, string name, string placeholder, string text, Action<string> type)
+        {
+            var label = name != null && !string.IsNullOrEmpty(placeholder) ? $" {name} ({placeholder})" : $" {name ?? placeholder}".TrimEnd();
+            var names = label.Length == 0 ? new[] { kind } : new[] { name, placeholder };
+            return new Line { Text = $"{kind}{label}: {text}", Names = names, Type = type };
+        }
+
+        /// <summary>A list's or collection view's items as their cells show them (one line each, the cell's labels), between its header and footer.</summary>
+        private void WalkItems(View view, System.Collections.IEnumerable source, bool grouped, DataTemplate template, DataTemplate groupTemplate, object header, object footer, Dictionary<Element, string> names, List<Line> lines, List<VisualElement> visited)
+        {
+            AddPart(header, names, lines, visited);
+            var groupIndex = 0;
+            foreach (var entry in (source ?? new object[0]).Cast<object>().ToList())
+            {
+                if (grouped)
+                {
+                    if (groupTemplate != null)
+                    {
+                        lines.Add(new Line { Text = $"group: {CellText(view, entry, groupTemplate, names, visited, out _)}" });
+                    }
+                    var index = 0;
+                    foreach (var item in ((System.Collections.IEnumerable)entry).Cast<object>().ToList())
+                    {
+                        lines.Add(ItemLine(view, item, template, groupIndex, index++, names, visited));
+                    }
+                }
+                else
+                {
+                    lines.Add(ItemLine(view, entry, template, -1, groupIndex, names, visited));
+                }
+                groupIndex++;
+            }
+            AddPart(footer, names, lines, visited);
+        }
+
+        private void AddPart(object part, Dictionary<Element, string> names, List<Line> lines, List<VisualElement> visited)
+        {
+            if (part is Element element)
+            {
+                Walk(element, names, lines, visited, null);
+            }
+            else if (part != null)
+            {
+                lines.Add(new Line { Text = $"label: {part}", Key = part.ToString() });
+            }
+        }
+
+        private Line ItemLine(View view, object item, DataTemplate template, int groupIndex, int index, Dictionary<Element, string> names, List<VisualElement> visited)
+        {
+            var text = CellText(view, item, template, names, visited, out var cell);
+            Action tap;
+            if (view is ListView list)
+            {
+                tap = () =>
+                {
+                    if (groupIndex >= 0)
+                    {
+                        list.NotifyRowTapped(groupIndex, index, cell as Cell);
+                    }
+                    else
+                    {
+                        list.NotifyRowTapped(index, cell as Cell);
+                    }
+                };
+            }
+            else if (view is SelectableItemsView selectable && selectable.SelectionMode != SelectionMode.None)
+            {
+                tap = () =>
+                {
+                    if (selectable.SelectionMode == SelectionMode.Multiple)
+                    {
+                        selectable.SelectedItems.Add(item);
+                    }
+                    else
+                    {
+                        selectable.SelectedItem = item;
+                    }
+                };
+            }
+            else
+            {
+                tap = FirstTap(cell as View) ?? (() => { });
+            }
+            return new Line { Text = $"item: {text}", Key = text, Tap = tap };
+        }
+
+        /// <summary>The cell made from the template (a selector picks one for the item) with the item as its binding context; its labels' text.</summary>
+        private string CellText(View view, object item, DataTemplate template, Dictionary<Element, string> names, List<VisualElement> visited, out Element cell)
+        {
+            if (template == null)
+            {
+                cell = null;
+                return item?.ToString();
+            }
+            if (!_cells.TryGetValue(item, out cell))
+            {
+                var chosen = template is DataTemplateSelector selector ? selector.SelectTemplate(item, view) : template;
+                cell = (Element)chosen.CreateContent();
+                cell.BindingContext = item;
+                cell.Parent = view;
+                _cells[item] = cell;
+            }
+            if (cell is TextCell textCell)
+            {
+                return string.IsNullOrEmpty(textCell.Detail) ? textCell.Text : $"{textCell.Text} | {textCell.Detail}";
+            }
+            var parts = new List<Line>();
+            Walk(cell is ViewCell viewCell ? viewCell.View : cell, names, parts, visited, null);
+            return string.Join(" | ", parts.Where(p => p.Key != null && p.Type == null).Select(p => p.Key));
+        }
+
+        /// <summary>The tap of the nearest view (the element or one around it) with a tap gesture.</summary>
+        private static Action TapOf(Element element)
+        {
+            for (var current = element; current != null && !(current is Page); current = current.Parent)
+            {
+                if (current is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
+                {
+                    return () =>
+                    {
+                        if (Enabled(view))
+                        {
+                            tap.SendTapped(view);
+                        }
+                    };
+                }
+            }
+            return null;
+        }
+
+        /// <summary>A view takes touch only when it and every view around it are enabled.</summary>
+        private static bool Enabled(Element element)
+        {
+            for (var current = element; current != null; current = current.Parent)
+            {
+                if (current is VisualElement visual && !visual.IsEnabled)
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>The first tap gesture in the view or below it.</summary>
+        private static Action FirstTap(View root)
+        {
+            if (root == null)
+            {
+                return null;
+            }
+            if (root.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
+            {
+                return () => tap.SendTapped(root);
+            }
+            foreach (var child in ((IElementController)root).LogicalChildren.OfType<View>())
+            {
+                var found = FirstTap(child);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+    }
+}
