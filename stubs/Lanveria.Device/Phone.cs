@@ -134,7 +134,7 @@ namespace Lanveria.Device
 
         private string Tap(string text)
         {
-            var lines = Compose().Where(l => l.Tap != null).ToList();
+            var lines = TopLayer().Where(l => l.Tap != null).ToList();
             var line = lines.FirstOrDefault(l => string.Equals(l.Key, text, StringComparison.OrdinalIgnoreCase))
                 ?? lines.FirstOrDefault(l => l.Key != null && l.Key.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
             if (line == null)
@@ -147,7 +147,7 @@ namespace Lanveria.Device
 
         private string Type(string rest)
         {
-            var fields = Compose().Where(l => l.Type != null).ToList();
+            var fields = TopLayer().Where(l => l.Type != null).ToList();
             Line field = null;
             string key = null;
             foreach (var line in fields)
@@ -170,6 +170,13 @@ namespace Lanveria.Device
             return null;
         }
 
+        /// <summary>The lines of the layer on top: what covers the rest takes the touch.</summary>
+        private List<Line> TopLayer()
+        {
+            var lines = Compose();
+            return lines.Where(l => l.Layer == lines.FirstOrDefault()?.Layer).ToList();
+        }
+
         private void Back()
         {
             var alert = _alert;
@@ -189,6 +196,7 @@ namespace Lanveria.Device
             public Action Tap;
             public Action<string> Type;
             public string[] Names = new string[0];
+            public int Layer;
         }
 
         /// <summary>What is on top, in order: the top popup, the top modal page, the navigation's top page.</summary>
@@ -259,6 +267,7 @@ namespace Lanveria.Device
                 var visited = new List<VisualElement>();
                 foreach (var page in layers)
                 {
+                    var layer = lines.Count;
                     lines.Add(new Line { Text = $"== {page.GetType().Name}: {page.Title}" });
                     var names = Names(page);
                     Walk(page, names, lines, visited, null);
@@ -266,6 +275,10 @@ namespace Lanveria.Device
                     {
                         var toolbarItem = item;
                         lines.Add(new Line { Text = $"toolbar: {item.Text}", Key = item.Text, Tap = () => ((IMenuItemController)toolbarItem).Activate() });
+                    }
+                    foreach (var line in lines.Skip(layer))
+                    {
+                        line.Layer = layer;
                     }
                 }
                 var shell = Application.Current?.MainPage as Shell;
@@ -275,7 +288,7 @@ namespace Lanveria.Device
                     {
                         var tab = section;
                         var mark = shell.CurrentItem.CurrentItem == section ? " *" : "";
-                        lines.Add(new Line { Text = $"tab: {section.Title}{mark}", Key = section.Title, Tap = () => shell.CurrentItem.CurrentItem = tab });
+                        lines.Add(new Line { Text = $"tab: {section.Title}{mark}", Key = section.Title, Tap = () => shell.CurrentItem.CurrentItem = tab, Layer = lines.Last().Layer });
                     }
                 }
                 if (changed)
@@ -319,7 +332,7 @@ namespace Lanveria.Device
             {
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
                 {
-                    if (typeof(Element).IsAssignableFrom(field.FieldType) && field.GetValue(page) is Element element && !names.ContainsKey(element))
+                    if (typeof(Element).IsAssignableFrom(field.FieldType) && field.GetValue(page) is Element element && element != page && !names.ContainsKey(element))
                     {
                         names[element] = field.Name;
                     }
@@ -343,7 +356,7 @@ namespace Lanveria.Device
             switch (element)
             {
                 case Label label:
-                    var text = label.FormattedText?.ToString() ?? label.Text;
+                    var text = Readable(label.FormattedText?.ToString() ?? label.Text, name);
                     if (!string.IsNullOrWhiteSpace(text))
                     {
                         var tap = TapOf(label);
@@ -351,7 +364,7 @@ namespace Lanveria.Device
                     }
                     return;
                 case Button button:
-                    var caption = string.IsNullOrWhiteSpace(button.Text) ? name ?? Icon(button.ImageSource) : button.Text;
+                    var caption = string.IsNullOrWhiteSpace(button.Text) ? name ?? Icon(button.ImageSource) : Readable(button.Text, name);
                     lines.Add(new Line { Text = $"button: {caption}{off}", Key = caption, Tap = () => { if (Enabled(button)) { button.SendClicked(); } } });
                     return;
                 case ImageButton imageButton:
@@ -398,7 +411,17 @@ namespace Lanveria.Device
 
         private static string Icon(ImageSource source)
         {
-            return (source as FileImageSource)?.File ?? "icon";
+            return (source as FileImageSource)?.File ?? Readable((source as FontImageSource)?.Glyph, null) ?? "icon";
+        }
+
+        /// <summary>An icon font's glyph (private-use characters) shows as the element's name or "icon-" and its code.</summary>
+        private static string Readable(string text, string name)
+        {
+            if (string.IsNullOrEmpty(text) || !text.All(c => c >= '\uE000' && c <= '\uF8FF'))
+            {
+                return text;
+            }
+            return name ?? "icon-" + string.Join("", text.Select(c => ((int)c).ToString("x4")));
         }
 
         private static Line Field(string kind, string name, string placeholder, string text, Action<string> type)
@@ -509,7 +532,7 @@ namespace Lanveria.Device
             }
             var parts = new List<Line>();
             Walk(cell is ViewCell viewCell ? viewCell.View : cell, names, parts, visited, null);
-            return string.Join(" | ", parts.Where(p => p.Key != null && p.Type == null).Select(p => p.Key));
+            return string.Join(" | ", parts.Where(p => !string.IsNullOrWhiteSpace(p.Key) && p.Type == null).Select(p => p.Key));
         }
 
         /// <summary>The tap of the nearest view (the element or one around it) with a tap gesture.</summary>
