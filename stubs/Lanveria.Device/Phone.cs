@@ -19,7 +19,7 @@ using Xamarin.Forms.Internals;
 using Xamarin.Forms.Platform.Android;
 using Ioc = Lanveria.Mobile.Mothership.Application.Ioc;
 
-namespace Lanveria.Device
+namespace LanveriaDevice
 {
     public class Phone
     {

@@ -2,7 +2,7 @@
 // does, prints the screen as text and reads commands from standard input (see Phone).
 using System;
 
-namespace Lanveria.Device
+namespace LanveriaDevice
 {
     public static class Program
     {
