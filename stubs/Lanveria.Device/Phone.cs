@@ -33,6 +33,7 @@ namespace LanveriaDevice
         /// <summary>Android's part of the start: the app's folders, MainApplication.OnCreate, then the launcher activity created and resumed.</summary>
         public void Start()
         {
+            ClearProcessState();
             var home = Environment.GetEnvironmentVariable("HOME");
             Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Directory.CreateDirectory(Path.Combine(home, ".config"));
@@ -52,6 +53,12 @@ namespace LanveriaDevice
             _activity?.PerformDestroy();
             OSAppSetup.Stop();
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+            ClearProcessState();
+        }
+
+        /// <summary>The static state that a new process would not have: popups, the container, the start-up navigation's state.</summary>
+        private static void ClearProcessState()
+        {
             while (PopupNavigation.Instance.PopupStack.Count > 0)
             {
                 PopupNavigation.Instance.PopAsync(false).Wait();
