@@ -585,6 +585,10 @@ namespace LanveriaDevice
             {
                 return () => tap.SendTapped(root);
             }
+            if (Xamarin.CommunityToolkit.Effects.TouchEffect.GetCommand(root) is System.Windows.Input.ICommand touch)
+            {
+                return () => touch.Execute(Xamarin.CommunityToolkit.Effects.TouchEffect.GetCommandParameter(root));
+            }
             foreach (var child in ((IElementController)root).LogicalChildren.OfType<View>())
             {
                 var found = FirstTap(child);

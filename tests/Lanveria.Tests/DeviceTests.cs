@@ -11,7 +11,7 @@ using Ioc = Lanveria.Mobile.Mothership.Application.Ioc;
 namespace Lanveria.Tests
 {
     /// <summary>The start as on a phone: the device in-process with its own HOME against the server replacement on a free port.</summary>
-    public class DeviceTests : IDisposable
+    public partial class DeviceTests : IDisposable
     {
         private const string Email = "ada.mokoena@lanveria.test";
         private readonly LanveriaServer _server;

@@ -112,7 +112,30 @@ namespace Java.Interop
 
         public unsafe void InvokeVirtualVoidMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { _members.Record("virtual", encodedMember); }
         public unsafe bool InvokeVirtualBooleanMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { _members.Record("virtual", encodedMember); return false; }
-        public unsafe int InvokeVirtualInt32Method(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { _members.Record("virtual", encodedMember); return 0; }
+        public unsafe int InvokeVirtualInt32Method(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { _members.Record("virtual", encodedMember + Arguments(encodedMember, parameters)); return 0; }
+
+        /// <summary>The arguments as the Java side sees them (a byte array as Base64), one per type in the signature.</summary>
+        private static unsafe string Arguments(string encodedMember, JniArgumentValue* parameters)
+        {
+            var text = "";
+            var signature = encodedMember.Substring(encodedMember.IndexOf('(') + 1);
+            for (int i = 0, n = 0; parameters != null && signature[i] != ')'; i++)
+            {
+                var raw = parameters[n++].ToString();
+                var reference = signature[i] == '[' || signature[i] == 'L';
+                while (signature[i] == '[')
+                {
+                    i++;
+                }
+                if (signature[i] == 'L')
+                {
+                    i = signature.IndexOf(';', i);
+                }
+                var value = reference ? JavaEngine.Get(new IntPtr(long.Parse(raw)))?.Value : raw;
+                text += " " + (value is byte[] bytes ? Convert.ToBase64String(bytes) : value);
+            }
+            return text;
+        }
         public unsafe long InvokeVirtualInt64Method(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { _members.Record("virtual", encodedMember); return 0; }
         public unsafe float InvokeVirtualSingleMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { _members.Record("virtual", encodedMember); return 0; }
         public unsafe JniObjectReference InvokeVirtualObjectMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { _members.Record("virtual", encodedMember); return default(JniObjectReference); }
