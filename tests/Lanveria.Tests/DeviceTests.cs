@@ -63,6 +63,24 @@ namespace Lanveria.Tests
             Until("tab: Chats *");
         }
 
+        /// <summary>Logs another user in on a second phone, to the Messages tab.</summary>
+        private OtherPhone LogInOther(string email)
+        {
+            var other = new OtherPhone(_server.Url);
+            other.Until("LoginLandingView");
+            other.Run("tap Log in");
+            other.Run("tap via Email");
+            other.Run($"type Entry_EmailAddress {email}");
+            other.Run("tap Log in");
+            other.Until("LoginConfirmationCodeView");
+            other.Run($"type entry {_server.State.LoginCodes["mail:" + email].Code}");
+            other.Run("tap Log In");
+            other.Until("TermsandConditionsView");
+            other.Run("tap Accept");
+            other.Until("tab: Chats *");
+            return other;
+        }
+
         [Fact]
         public void LaunchShowsTheLandingAndAnEmptyEmailIsRefused()
         {
