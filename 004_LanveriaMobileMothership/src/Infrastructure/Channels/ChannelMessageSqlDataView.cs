@@ -358,23 +358,17 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Channels
                 {
                     var messages = new List<ChannelMessage>();
 
-                    messages.AddRange(Latest(_connection.Table<ChannelTextMessageRecord>()
-                            .Where(n => n.ChannelId == channelId), ignoreSystemMessages, textMessageDate, count)
+                    messages.AddRange(Latest<ChannelTextMessageRecord>(channelId, ignoreSystemMessages, textMessageDate, count)
                         .Select(ToMessage));
-                    messages.AddRange(Latest(_connection.Table<ChannelMediaMessageRecord>()
-                            .Where(n => n.ChannelId == channelId), ignoreSystemMessages, mediaMessageDate, count)
+                    messages.AddRange(Latest<ChannelMediaMessageRecord>(channelId, ignoreSystemMessages, mediaMessageDate, count)
                         .Select(ToMessage));
-                    messages.AddRange(Latest(_connection.Table<ChannelPinnedMediaMessageRecord>()
-                            .Where(n => n.ChannelId == channelId), ignoreSystemMessages, pinnedMessageDate, count)
+                    messages.AddRange(Latest<ChannelPinnedMediaMessageRecord>(channelId, ignoreSystemMessages, pinnedMessageDate, count)
                         .Select(ToMessage));
-                    messages.AddRange(Latest(_connection.Table<ChannelPinnedMediaRemovedMessageRecord>()
-                            .Where(n => n.ChannelId == channelId), ignoreSystemMessages, pinnedMessageRemovedDate, count)
+                    messages.AddRange(Latest<ChannelPinnedMediaRemovedMessageRecord>(channelId, ignoreSystemMessages, pinnedMessageRemovedDate, count)
                         .Select(ToMessage));
-                    messages.AddRange(Latest(_connection.Table<ChannelContactSharingMessageRecord>()
-                            .Where(n => n.ChannelId == channelId), ignoreSystemMessages, contactSharingMessageDate, count)
+                    messages.AddRange(Latest<ChannelContactSharingMessageRecord>(channelId, ignoreSystemMessages, contactSharingMessageDate, count)
                         .Select(ToMessage));
-                    messages.AddRange(Latest(_connection.Table<ChannelInteractiveMessageRecord>()
-                            .Where(n => n.ChannelId == channelId), ignoreSystemMessages, interactiveMessageDate, count)
+                    messages.AddRange(Latest<ChannelInteractiveMessageRecord>(channelId, ignoreSystemMessages, interactiveMessageDate, count)
                         .Select(ToMessage));
 
                     // The most recent messages of the channel, oldest first
@@ -388,106 +382,25 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Channels
             }
         }
 
-        private List<ChannelTextMessageRecord> Latest(TableQuery<ChannelTextMessageRecord> query,
-            bool ignoreSystemMessages, DateTime? beforeDate, int count)
+        /// <summary>The newest messages of one table of the channel, before the date when one is given.</summary>
+        private List<T> Latest<T>(string channelId, bool ignoreSystemMessages, DateTime? beforeDate, int count)
+            where T : new()
         {
+            var sql = $"SELECT * FROM {_connection.GetMapping<T>().TableName} WHERE ChannelId = ?";
+            var args = new List<object> { channelId };
             if (ignoreSystemMessages)
             {
-                query = query.Where(n => n.SenderUserId != null);
+                sql += " AND SenderUserId IS NOT NULL";
             }
 
             if (beforeDate.HasValue)
             {
-                var date = beforeDate.Value;
-                query = query.Where(n => n.TimeSent < date);
+                sql += " AND TimeSent < ?";
+                args.Add(beforeDate.Value);
             }
 
-            return query.OrderByDescending(n => n.TimeSent).Take(count).ToList();
-        }
-
-        private List<ChannelMediaMessageRecord> Latest(TableQuery<ChannelMediaMessageRecord> query,
-            bool ignoreSystemMessages, DateTime? beforeDate, int count)
-        {
-            if (ignoreSystemMessages)
-            {
-                query = query.Where(n => n.SenderUserId != null);
-            }
-
-            if (beforeDate.HasValue)
-            {
-                var date = beforeDate.Value;
-                query = query.Where(n => n.TimeSent < date);
-            }
-
-            return query.OrderByDescending(n => n.TimeSent).Take(count).ToList();
-        }
-
-        private List<ChannelPinnedMediaMessageRecord> Latest(TableQuery<ChannelPinnedMediaMessageRecord> query,
-            bool ignoreSystemMessages, DateTime? beforeDate, int count)
-        {
-            if (ignoreSystemMessages)
-            {
-                query = query.Where(n => n.SenderUserId != null);
-            }
-
-            if (beforeDate.HasValue)
-            {
-                var date = beforeDate.Value;
-                query = query.Where(n => n.TimeSent < date);
-            }
-
-            return query.OrderByDescending(n => n.TimeSent).Take(count).ToList();
-        }
-
-        private List<ChannelPinnedMediaRemovedMessageRecord> Latest(TableQuery<ChannelPinnedMediaRemovedMessageRecord> query,
-            bool ignoreSystemMessages, DateTime? beforeDate, int count)
-        {
-            if (ignoreSystemMessages)
-            {
-                query = query.Where(n => n.SenderUserId != null);
-            }
-
-            if (beforeDate.HasValue)
-            {
-                var date = beforeDate.Value;
-                query = query.Where(n => n.TimeSent < date);
-            }
-
-            return query.OrderByDescending(n => n.TimeSent).Take(count).ToList();
-        }
-
-        private List<ChannelContactSharingMessageRecord> Latest(TableQuery<ChannelContactSharingMessageRecord> query,
-            bool ignoreSystemMessages, DateTime? beforeDate, int count)
-        {
-            if (ignoreSystemMessages)
-            {
-                query = query.Where(n => n.SenderUserId != null);
-            }
-
-            if (beforeDate.HasValue)
-            {
-                var date = beforeDate.Value;
-                query = query.Where(n => n.TimeSent < date);
-            }
-
-            return query.OrderByDescending(n => n.TimeSent).Take(count).ToList();
-        }
-
-        private List<ChannelInteractiveMessageRecord> Latest(TableQuery<ChannelInteractiveMessageRecord> query,
-            bool ignoreSystemMessages, DateTime? beforeDate, int count)
-        {
-            if (ignoreSystemMessages)
-            {
-                query = query.Where(n => n.SenderUserId != null);
-            }
-
-            if (beforeDate.HasValue)
-            {
-                var date = beforeDate.Value;
-                query = query.Where(n => n.TimeSent < date);
-            }
-
-            return query.OrderByDescending(n => n.TimeSent).Take(count).ToList();
+            args.Add(count);
+            return _connection.Query<T>(sql + " ORDER BY TimeSent DESC LIMIT ?", args.ToArray());
         }
 
         private void SetStateOfUnreadMessages(List<string> messageIds, string state)
