@@ -49,7 +49,7 @@ namespace Lanveria.Forms.Models
 
         /// <summary>
         /// Takes the channel's current name, flag, unread count and last message. Without a last
-        /// message the thread is dated by its local creation time.
+        /// message the thread is dated by its local creation time (a PubNub time token: 100 ns since the Unix epoch).
         /// </summary>
         public void UpdateDetails(ChannelMenuChannelModel channel, ChannelMessage lastMessage, string senderName, CarespaceFilterModel carespace, Color imageBackgroundColor)
         {
@@ -69,7 +69,7 @@ namespace Lanveria.Forms.Models
             }
             else
             {
-                Date = new DateTime(channel.LocalCreationTimeToken);
+                Date = DateTimeOffset.FromUnixTimeMilliseconds(channel.LocalCreationTimeToken / 10000).LocalDateTime;
             }
             OnPropertyChanged(nameof(SenderName));
             OnPropertyChanged(nameof(LastMessageText));

@@ -198,7 +198,7 @@ namespace Lanveria.Forms.ViewModels.Threads
                 }
                 else
                 {
-                    await GoBack();
+                    BackActionExecute();
                 }
             });
 

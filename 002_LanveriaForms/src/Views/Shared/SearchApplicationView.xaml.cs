@@ -18,7 +18,7 @@ namespace Lanveria.Forms.Views.Shared
         {
             InitializeComponent ();
             
-            this.BindingContext = Ioc.Get<SearchApplicationViewModel>();
+            this.BindingContext = Ioc.Get<SearchApplicationViewModel>(new Ninject.Parameters.ConstructorArgument("selectedCarespace", (object)null));
         }
 
         protected override async void OnAppearing()
