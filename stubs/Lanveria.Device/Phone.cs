@@ -484,7 +484,7 @@ namespace LanveriaDevice
             Action tap;
             if (view is ListView list)
             {
-                tap = () =>
+                tap = EffectTap((cell as ViewCell)?.View) ?? (() =>
                 {
                     if (groupIndex >= 0)
                     {
@@ -494,7 +494,7 @@ namespace LanveriaDevice
                     {
                         list.NotifyRowTapped(index, cell as Cell);
                     }
-                };
+                });
             }
             else if (view is SelectableItemsView selectable && selectable.SelectionMode != SelectionMode.None)
             {
@@ -540,6 +540,21 @@ namespace LanveriaDevice
             var parts = new List<Line>();
             Walk(cell is ViewCell viewCell ? viewCell.View : cell, names, parts, visited, null);
             return string.Join(" | ", parts.Where(p => !string.IsNullOrWhiteSpace(p.Key) && p.Type == null).Select(p => p.Key));
+        }
+
+        /// <summary>The short-tap command of a LongPressedEffect on the view or below it: the effect's platform part takes the row's touch and runs it.</summary>
+        private static Action EffectTap(View root)
+        {
+            if (root == null)
+            {
+                return null;
+            }
+            if (root.Effects.OfType<Lanveria.XamarinForms.Controls.Effects.LongPressedEffect>().Any()
+                && Lanveria.XamarinForms.Controls.Effects.LongPressedEffect.GetTapCommand(root) is System.Windows.Input.ICommand tap)
+            {
+                return () => tap.Execute(Lanveria.XamarinForms.Controls.Effects.LongPressedEffect.GetCommandParameter(root));
+            }
+            return ((IElementController)root).LogicalChildren.OfType<View>().Select(EffectTap).FirstOrDefault(a => a != null);
         }
 
         /// <summary>The tap of the nearest view (the element or one around it) with a tap gesture.</summary>
