@@ -359,6 +359,11 @@ namespace LanveriaDevice
                 visited.Add(visual);
             }
             var name = names.TryGetValue(element, out var own) ? own : inherited;
+            if (own == null && element is Lanveria.XamarinForms.Controls.FieldControl field && !string.IsNullOrEmpty(field.PlaceholderText))
+            {
+                // A form field is known by the caption shown above it.
+                name = field.PlaceholderText;
+            }
             var off = Enabled(element) ? "" : " (disabled)";
             switch (element)
             {

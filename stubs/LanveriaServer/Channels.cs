@@ -32,6 +32,29 @@ namespace Lanveria.Server
             server.Map("/api/patients.reopen", c => Mine(state, c, "patient") is Channel ch ? Reopen(state, c, ch) : Replies.Error("unknown_channel"));
             server.Map("/api/groups.leave", c => Leave(state, c, "private_group"));
             server.Map("/api/patients.leave", c => Leave(state, c, "patient_group"));
+            server.Map("/api/groups.join", c => Mine(state, c, "grp") is Channel ch && ch.Admins.Contains(c.User.Id) ? Join(state, c, ch) : Replies.Error("unknown_channel"));
+            server.Map("/api/groups.rename", c => Mine(state, c, "grp") is Channel ch ? Done(() =>
+            {
+                (ch.Name, ch.UpdateBy) = ((string)c.Body["grp_name"], c.User.Id);
+                Broadcast(state, ch, "change_name_private_group_broadcast", new JObject { ["cnl_id"] = ch.Id, ["net_id"] = ch.NetworkId, ["grp_name"] = ch.Name });
+            }) : Replies.Error("unknown_channel"));
+            server.Map("/api/groups.set_topic", c => Mine(state, c, "grp") is Channel ch ? Done(() =>
+            {
+                (ch.Topic, ch.UpdateBy) = ((string)c.Body["topic"], c.User.Id);
+                Broadcast(state, ch, "set_topic_private_group_broadcast", new JObject { ["cnl_id"] = ch.Id, ["net_id"] = ch.NetworkId, ["topic"] = ch.Topic });
+            }) : Replies.Error("unknown_channel"));
+            foreach (var promote in new[] { true, false })
+            {
+                server.Map(promote ? "/api/groups.promote_admin" : "/api/groups.demote_admin", c => Mine(state, c, "grp") is Channel ch && ch.Admins.Contains(c.User.Id) && ch.Members.Contains((string)c.Body["user_id"]) ? Done(() =>
+                {
+                    ch.Admins.Remove((string)c.Body["user_id"]);
+                    if (promote)
+                    {
+                        ch.Admins.Add((string)c.Body["user_id"]);
+                    }
+                    Broadcast(state, ch, (promote ? "promote" : "demote") + "_admin_private_group_broadcast", new JObject { ["cnl_id"] = ch.Id, ["net_id"] = ch.NetworkId, ["user_id"] = (string)c.Body["user_id"] });
+                }) : Replies.Error("unknown_member"));
+            }
             server.Map("/api/patients.close", c => Mine(state, c, "patient") is Channel ch ? Done(() =>
             {
                 ch.Closed = true;
@@ -224,6 +247,23 @@ namespace Lanveria.Server
             ch.Admins.AddRange(c.Body["admin_ids"].Select(u => (string)u).Where(u => ch.Members.Contains(u) && !ch.Admins.Contains(u)));
             (ch.Closed, ch.ClientId) = (false, (string)c.Body["client_id"]);
             TellJoined(state, ch, ch.Members);
+            return Replies.Ok(new ResponseMessageBase());
+        }
+
+        /// <summary>An admin adds a user of the network (as admin or not) to the channel.</summary>
+        private static string Join(State state, LanveriaServer.Call c, Channel ch)
+        {
+            var userId = (string)c.Body["user_id"];
+            if (ch.Members.Contains(userId) || state.UserById(userId)?.On(ch.NetworkId) == null)
+            {
+                return Replies.Error("unknown_member");
+            }
+            ch.Members.Add(userId);
+            if ((bool?)c.Body["is_admin"] == true)
+            {
+                ch.Admins.Add(userId);
+            }
+            TellJoined(state, ch, new[] { userId });
             return Replies.Ok(new ResponseMessageBase());
         }
 

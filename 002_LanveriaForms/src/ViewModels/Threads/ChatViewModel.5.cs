@@ -196,6 +196,10 @@ namespace Lanveria.Forms.ViewModels.Threads
                         await ShowMessage("Leave Group?", message);
                     }
                 }
+                else if (Thread.ChannelType == typeof(PrivateGroupChannel))
+                {
+                    BackActionExecute();
+                }
                 else
                 {
                     await GoBack();
