@@ -367,6 +367,12 @@ namespace LanveriaDevice
             var off = Enabled(element) ? "" : " (disabled)";
             switch (element)
             {
+                case Entry readOnly when readOnly.InputTransparent && TapOf(readOnly) != null:
+                    // A read-only field lets the touch through to the tap of the control around it.
+                    var passed = Field("entry", name, readOnly.Placeholder, readOnly.Text, null);
+                    (passed.Key, passed.Tap) = (name, TapOf(readOnly));
+                    lines.Add(passed);
+                    return;
                 case Label label:
                     var text = Readable(label.FormattedText?.ToString() ?? label.Text, name);
                     if (!string.IsNullOrWhiteSpace(text))

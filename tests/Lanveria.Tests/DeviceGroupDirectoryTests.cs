@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Lanveria.Server;
 using Xunit;
@@ -78,6 +79,33 @@ namespace Lanveria.Tests
 
             Assert.DoesNotContain("Ward round", Until("== MessagesView"));
             Assert.DoesNotContain(Id(Email), group.Members);
+        }
+
+        [Fact]
+        public void FromTheDirectoryAUsersCardCallsEmailsAndMessagesThem()
+        {
+            LogIn();
+            var opened = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(TextWriter.Synchronized(opened));
+            try
+            {
+                _phone.Run("tap Profile");
+                _phone.Run("tap Directory");
+                _phone.Run("tap Ben Naidoo");
+                _phone.Run("tap Phone Number");
+                _phone.Run("tap Email");
+                _phone.Run("tap Private Message");
+                Until("You are talking to Ben Naidoo");
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            Assert.Contains("[dial] number: +27821230002", opened.ToString());
+            Assert.Contains("[email] to: ben.naidoo@lanveria.test", opened.ToString());
+            Assert.Contains(_server.State.Channels, c => c.Kind == "p2p" && c.Members.Contains(Id("ben.naidoo@lanveria.test")));
         }
     }
 }

@@ -141,6 +141,7 @@ namespace Lanveria.Mobile.Mothership.Application
             try
             {
                 Unsubscribe<TerminateNetwork>(TerminateNetwork);
+                Unsubscribe<NewNetworkAvailable>(NewNetworkAvailable);
                 _started = false;
             }
             catch (Exception e)
