@@ -107,5 +107,19 @@ namespace Lanveria.Tests
             Assert.Contains("[email] to: ben.naidoo@lanveria.test", opened.ToString());
             Assert.Contains(_server.State.Channels, c => c.Kind == "p2p" && c.Members.Contains(Id("ben.naidoo@lanveria.test")));
         }
+
+        [Fact]
+        public void ACareSpaceHeldAndSetAsFavouriteStaysTheHomeOne()
+        {
+            LogIn();
+            _phone.Run("tap Profile");
+            _phone.Run("tap Carespaces");
+            _phone.Run("hold Lanveria General Hospital");
+            _phone.Run("tap Set as favourite");
+            _phone.Run("tap icon-f04d");
+            _phone.Run("tap Carespaces");
+
+            Assert.Contains("item: Lanveria General Hospital | icon-f2d1", Until("== CarespaceView"));
+        }
     }
 }
