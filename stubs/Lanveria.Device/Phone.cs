@@ -81,6 +81,9 @@ namespace LanveriaDevice
                 case "tap":
                     miss = Tap(rest);
                     break;
+                case "hold":
+                    miss = Hold(rest);
+                    break;
                 case "type":
                     miss = Type(rest);
                     break;
@@ -152,6 +155,20 @@ namespace LanveriaDevice
             return null;
         }
 
+        /// <summary>A long press on the list item that shows the text (its cell's long-press command).</summary>
+        private string Hold(string text)
+        {
+            var lines = TopLayer().Where(l => l.Hold != null).ToList();
+            var line = lines.FirstOrDefault(l => string.Equals(l.Key, text, StringComparison.OrdinalIgnoreCase))
+                ?? lines.FirstOrDefault(l => l.Key != null && l.Key.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
+            if (line == null)
+            {
+                return $"hold {text}";
+            }
+            line.Hold();
+            return null;
+        }
+
         private string Type(string rest)
         {
             var fields = TopLayer().Where(l => l.Type != null).ToList();
@@ -201,6 +218,7 @@ namespace LanveriaDevice
             public string Text;
             public string Key;
             public Action Tap;
+            public Action Hold;
             public Action<string> Type;
             public string[] Names = new string[0];
             public int Layer;
@@ -514,7 +532,7 @@ namespace LanveriaDevice
             {
                 tap = FirstTap(cell as View) ?? (() => { });
             }
-            return new Line { Text = $"item: {text}", Key = text, Tap = tap };
+            return new Line { Text = $"item: {text}", Key = text, Tap = tap, Hold = FirstLongPress(cell as View) };
         }
 
         /// <summary>The cell made from the template (a selector picks one for the item) with the item as its binding context; its labels' text.</summary>
@@ -572,6 +590,20 @@ namespace LanveriaDevice
                 }
             }
             return true;
+        }
+
+        /// <summary>The first long-press command in the view or below it.</summary>
+        private static Action FirstLongPress(View root)
+        {
+            if (root == null)
+            {
+                return null;
+            }
+            if (Xamarin.CommunityToolkit.Effects.TouchEffect.GetLongPressCommand(root) is System.Windows.Input.ICommand press)
+            {
+                return () => press.Execute(Xamarin.CommunityToolkit.Effects.TouchEffect.GetLongPressCommandParameter(root));
+            }
+            return ((IElementController)root).LogicalChildren.OfType<View>().Select(FirstLongPress).FirstOrDefault(found => found != null);
         }
 
         /// <summary>The first tap gesture in the view or below it.</summary>
