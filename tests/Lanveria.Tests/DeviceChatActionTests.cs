@@ -75,7 +75,10 @@ namespace Lanveria.Tests
             _phone.Run("tap attachmentLabel");
             _phone.Run("tap attachmentGrid icon-f004");
             Until("ContactSharingDetailSelectionView");
-            File.WriteAllText("/tmp/chatact-contact.txt", _phone.Screen());
+            _phone.Run("tap +27821239999");
+            _phone.Run("tap icon-f12c");
+
+            Assert.Contains("item: Ada Mokoena | ", Until("| Dana Pillay |"));
         }
 
         [Fact]
