@@ -87,6 +87,9 @@ namespace LanveriaDevice
                 case "hold":
                     miss = Hold(rest);
                     break;
+                case "scroll":
+                    miss = Scroll();
+                    break;
                 case "pick":
                     var path = Path.GetFullPath(rest);
                     Android.App.Activity.PickQueue.Enqueue(path);
@@ -167,6 +170,38 @@ namespace LanveriaDevice
             }
             line.Hold();
             return null;
+        }
+
+        /// <summary>The user scrolls the lists on top to their far end: a list that asks for more items near there is told so.</summary>
+        private string Scroll()
+        {
+            var lists = new List<ItemsView>();
+            var page = Layers().FirstOrDefault();
+            if (page != null)
+            {
+                FindLists(page, lists);
+            }
+            foreach (var list in lists)
+            {
+                list.SendRemainingItemsThresholdReached();
+            }
+            return lists.Count == 0 ? "scroll" : null;
+        }
+
+        private static void FindLists(Element element, List<ItemsView> lists)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+            {
+                return;
+            }
+            if (element is ItemsView items && items.RemainingItemsThreshold >= 0)
+            {
+                lists.Add(items);
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren)
+            {
+                FindLists(child, lists);
+            }
         }
 
         private string Type(string rest)
@@ -400,7 +435,7 @@ namespace LanveriaDevice
                     }
                     return;
                 case Button button:
-                    var caption = string.IsNullOrWhiteSpace(button.Text) ? name ?? Icon(button.ImageSource) : Readable(button.Text, name);
+                    var caption = string.IsNullOrWhiteSpace(button.Text) ? name ?? Icon(button.ImageSource) : Readable(button.Text, own == null && name != null ? $"{name} {Readable(button.Text, null)}" : name);
                     lines.Add(new Line { Text = $"button: {caption}{off}", Key = caption, Tap = () => { if (Enabled(button)) { button.SendClicked(); } } });
                     return;
                 case ImageButton imageButton:
