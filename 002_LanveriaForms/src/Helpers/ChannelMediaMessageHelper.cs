@@ -14,12 +14,12 @@ namespace Lanveria.Forms.Helpers
         SharedMedia _sharedMedia;
 
         /// <summary>
-        /// Fetched from the channel manager on first use and then cached. A null result is not
-        /// cached, so later calls ask again.
+        /// Fetched from the channel manager on first use and then cached. A null result, or media
+        /// still on its way to the file store, is not cached, so later calls ask again.
         /// </summary>
         public SharedMedia SharedMedia()
         {
-            return _sharedMedia ?? (_sharedMedia = _channelManager.GetSharedMedia(_message.SharedMediaId));
+            return _sharedMedia != null && _sharedMedia.IsUploaded ? _sharedMedia : (_sharedMedia = _channelManager.GetSharedMedia(_message.SharedMediaId));
         }
 
         public void LoadThumbContent(Action<byte[]> callback, CancellationToken cancellationToken)

@@ -10,7 +10,7 @@ namespace Lanveria.Forms.Droid.Services
         {
             var rotation = GetRotation(fileLocation);
             return AndroidImageCompression.LoadAndCompressMainImage(fileLocation, 
-                ImageResizeFunctions.GetFunctionResizeMaintainAspectRatio(width, height), rotation);
+                ImageResizeFunctions.GetFunctionResizeMaintainAspectRatio(width, height), rotation, desiredFileSizeInKb);
         }
 
         public int GetRotation(string fileLocation)

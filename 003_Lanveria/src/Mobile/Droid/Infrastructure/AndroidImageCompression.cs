@@ -72,7 +72,7 @@ namespace Lanveria.Mobile.Droid.Infrastructure
 
             int quality = 100;
 
-            long desiredSize = desiredFileSizeInKb ?? 81920;
+            long desiredSize = desiredFileSizeInKb * 1024 ?? 81920;
             long sizeOfImage;
             using (Android.Graphics.Bitmap bitmap = BitmapFactory.DecodeByteArray(inputFile, 0, inputFile.Length, options))
             using (Android.Graphics.Bitmap rotatedBitmap = Android.Graphics.Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Width, bitmap.Height, matrix, true))
