@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using SkiaSharp;
 using Xunit;
 
@@ -38,10 +39,18 @@ namespace Lanveria.Tests
             _phone.Run($"pick {Photo("three.png", 20, 20)}");
             _phone.Run("tap attachmentLabel");
             _phone.Run("tap icon-f2e9");
-            Dump(Until("== MultiImageInfoView"));
-            Dump(_phone.Run("tap icon-f12c"));
-            Dump(_phone.Run("wait 3"));
-            Dump(string.Join("\n", _server.State.Files.Select(f => f.Key + " " + f.Value.Length)));
+            Until("== MultiImageInfoView");
+            _phone.Run("tap icon-f12c");
+
+            // the chat (the screen's top layer) shows three photos sent
+            var sent = new Regex(@"item: Ada Mokoena \| [^|\n]+ \| icon-f12c");
+            var chat = _phone.Screen().Split("\n== ")[0];
+            for (var i = 0; i < 60 && sent.Matches(chat).Count < 3; i++)
+            {
+                chat = _phone.Run("wait 0.5").Split("\n== ")[0];
+            }
+            Assert.Equal(3, sent.Matches(chat).Count);
+            Assert.Equal(6, _server.State.Files.Keys.Count(k => k.StartsWith("img-")));
         }
 
         [Fact]
@@ -53,7 +62,7 @@ namespace Lanveria.Tests
             _phone.Run("tap Left wrist");
             Until("== ImageDisplayView");
             _phone.Run("tap icon-f193");
-            Dump(_phone.Run("tap Yes, I'm Sure"));
+            _phone.Run("tap Yes, I'm Sure");
 
             var pictures = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "storage", "Pictures", "Lanveria");
             for (var i = 0; i < 20 && !(Directory.Exists(pictures) && Directory.GetFiles(pictures).Any()); i++)
