@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using SkiaSharp;
+using Lanveria.Mobile.Mothership.Application;
 using Xunit;
+using Ioc = Lanveria.Mobile.Mothership.Application.Ioc;
 
 namespace Lanveria.Tests
 {
@@ -100,9 +103,33 @@ namespace Lanveria.Tests
             Assert.Empty(_server.State.Pins);
         }
 
-        private static void Dump(string text)
+        [Fact]
+        public void ANotePinnedFromAPatientChatShowsInTheCaseEventsAndIsUnpinned()
         {
-            File.AppendAllText("/tmp/m3/test.log", text + "\n-----\n");
+            LogIn();
+            // the case is opened through the app's own manager: creating one on the Care tab is a job of its own
+            Ioc.Get<PatientGroupChannelManager>().OpenPatientGroupChannel("net-general", "J. Dube", "MRN 4471", "Chest pain", new List<string> { "user-ben" }, new List<string> { "user-ada" }, null).Wait();
+            Until("J. Dube");
+            _phone.Run("tap J. Dube");
+            Until("== ChatView");
+            _phone.Run("type messageEditor Troponin pending");
+            _phone.Run("tap cameraLabel");
+            Until("Troponin pending | icon-f12c");
+            _phone.Run("hold Troponin pending");
+            _phone.Run("tap Append to Case Events");
+            Until("pinned new media to the case file with the caption Troponin pending");
+            Assert.Equal("text/strings", (string)Assert.Single(_server.State.Pins).Request["media_type"]);
+
+            _phone.Run("tap J. Dube");
+            _phone.Run("tap Case Events");
+            Until("Troponin pending | - Ada Mokoena");
+            _phone.Run("tap Troponin pending");
+            Until("== ImageDisplayView");
+            _phone.Run("tap icon-f404");
+            _phone.Run("tap OK");
+
+            Until("removed media from the case file with the caption Troponin pending");
+            Assert.Empty(_server.State.Pins);
         }
 
         private void OpenChatWithBen()
