@@ -56,9 +56,11 @@ namespace LanveriaDevice
             ClearProcessState();
         }
 
-        /// <summary>The static state that a new process would not have: popups, the container, the start-up navigation's state.</summary>
+        /// <summary>The static state that a new process would not have: popups, the container, the start-up navigation's state, files queued for the pickers.</summary>
         private static void ClearProcessState()
         {
+            Android.App.Activity.PickQueue.Clear();
+            CrossMedia.Queued.Clear();
             while (PopupNavigation.Instance.PopupStack.Count > 0)
             {
                 PopupNavigation.Instance.PopAsync(false).Wait();
