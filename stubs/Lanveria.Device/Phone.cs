@@ -1,6 +1,6 @@
 // Stand-in for the phone: does Android's part of the start (MainApplication.OnCreate, then MainActivity's
 // create and resume), shows what is on top as text lines (an alert, the top popup, the top modal page,
-// the navigation's top page, the Shell's tabs) and plays the user's touch: tap, type, pick, back, wait.
+// the navigation's top page, the Shell's tabs) and plays the user's touch: tap, hold, type, pick, back, wait.
 // The console program (Program) and the tests drive it the same way.
 using System;
 using System.Collections.Generic;
@@ -56,9 +56,11 @@ namespace LanveriaDevice
             ClearProcessState();
         }
 
-        /// <summary>The static state that a new process would not have: popups, the container, the start-up navigation's state.</summary>
+        /// <summary>The static state that a new process would not have: popups, the container, the start-up navigation's state, files queued for the pickers.</summary>
         private static void ClearProcessState()
         {
+            Android.App.Activity.PickQueue.Clear();
+            CrossMedia.Queued.Clear();
             while (PopupNavigation.Instance.PopupStack.Count > 0)
             {
                 PopupNavigation.Instance.PopAsync(false).Wait();
@@ -83,6 +85,9 @@ namespace LanveriaDevice
                     break;
                 case "type":
                     miss = Type(rest);
+                    break;
+                case "hold":
+                    miss = Hold(rest);
                     break;
                 case "pick":
                     var path = Path.GetFullPath(rest);
@@ -152,6 +157,20 @@ namespace LanveriaDevice
             return null;
         }
 
+        /// <summary>A long press on the item that shows the text.</summary>
+        private string Hold(string text)
+        {
+            var lines = TopLayer().Where(l => l.Hold != null).ToList();
+            var line = lines.FirstOrDefault(l => string.Equals(l.Key, text, StringComparison.OrdinalIgnoreCase))
+                ?? lines.FirstOrDefault(l => l.Key != null && l.Key.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
+            if (line == null)
+            {
+                return $"hold {text}";
+            }
+            line.Hold();
+            return null;
+        }
+
         private string Type(string rest)
         {
             var fields = TopLayer().Where(l => l.Type != null).ToList();
@@ -201,6 +220,7 @@ namespace LanveriaDevice
             public string Text;
             public string Key;
             public Action Tap;
+            public Action Hold;
             public Action<string> Type;
             public string[] Names = new string[0];
             public int Layer;
@@ -359,6 +379,11 @@ namespace LanveriaDevice
                 visited.Add(visual);
             }
             var name = names.TryGetValue(element, out var own) ? own : inherited;
+            if (own == null && element is Lanveria.XamarinForms.Controls.FieldControl field && !string.IsNullOrEmpty(field.PlaceholderText))
+            {
+                // A form field is known by the caption shown above it.
+                name = field.PlaceholderText;
+            }
             var off = Enabled(element) ? "" : " (disabled)";
             switch (element)
             {
@@ -371,7 +396,7 @@ namespace LanveriaDevice
                     }
                     return;
                 case Button button:
-                    var caption = string.IsNullOrWhiteSpace(button.Text) ? name ?? Icon(button.ImageSource) : Readable(button.Text, name);
+                    var caption = string.IsNullOrWhiteSpace(button.Text) ? name ?? Icon(button.ImageSource) : Readable(button.Text, own == null && name != null ? $"{name} {Readable(button.Text, null)}" : name);
                     lines.Add(new Line { Text = $"button: {caption}{off}", Key = caption, Tap = () => { if (Enabled(button)) { button.SendClicked(); } } });
                     return;
                 case ImageButton imageButton:
@@ -514,7 +539,7 @@ namespace LanveriaDevice
             {
                 tap = FirstTap(cell as View) ?? (() => { });
             }
-            return new Line { Text = $"item: {text}", Key = text, Tap = tap };
+            return new Line { Text = $"item: {text}", Key = text, Tap = tap, Hold = FirstHold(cell as View) };
         }
 
         /// <summary>The cell made from the template (a selector picks one for the item) with the item as its binding context; its labels' text.</summary>
@@ -559,6 +584,20 @@ namespace LanveriaDevice
                 }
             }
             return null;
+        }
+
+        /// <summary>The first long-press command of the touch effect in the view or below it.</summary>
+        private static Action FirstHold(View root)
+        {
+            if (root == null)
+            {
+                return null;
+            }
+            if (Xamarin.CommunityToolkit.Effects.TouchEffect.GetLongPressCommand(root) is System.Windows.Input.ICommand press)
+            {
+                return () => press.Execute(Xamarin.CommunityToolkit.Effects.TouchEffect.GetLongPressCommandParameter(root));
+            }
+            return ((IElementController)root).LogicalChildren.OfType<View>().Select(FirstHold).FirstOrDefault(a => a != null);
         }
 
         /// <summary>A view takes touch only when it and every view around it are enabled.</summary>

@@ -32,6 +32,9 @@ namespace Lanveria.Server
             server.Map("/api/patients.reopen", c => Mine(state, c, "patient") is Channel ch ? Reopen(state, c, ch) : Replies.Error("unknown_channel"));
             server.Map("/api/groups.leave", c => Leave(state, c, "private_group"));
             server.Map("/api/patients.leave", c => Leave(state, c, "patient_group"));
+            server.Map("/api/patients.join", c => Mine(state, c, "patient") is Channel ch ? JoinMember(state, c, ch) : Replies.Error("unknown_channel"));
+            server.Map("/api/patients.promote_admin", c => Mine(state, c, "patient") is Channel ch ? ChangeAdmin(state, c, ch, true) : Replies.Error("unknown_channel"));
+            server.Map("/api/patients.demote_admin", c => Mine(state, c, "patient") is Channel ch ? ChangeAdmin(state, c, ch, false) : Replies.Error("unknown_channel"));
             server.Map("/api/patients.close", c => Mine(state, c, "patient") is Channel ch ? Done(() =>
             {
                 ch.Closed = true;
@@ -224,6 +227,44 @@ namespace Lanveria.Server
             ch.Admins.AddRange(c.Body["admin_ids"].Select(u => (string)u).Where(u => ch.Members.Contains(u) && !ch.Admins.Contains(u)));
             (ch.Closed, ch.ClientId) = (false, (string)c.Body["client_id"]);
             TellJoined(state, ch, ch.Members);
+            return Replies.Ok(new ResponseMessageBase());
+        }
+
+        /// <summary>An admin adds a user of the network (as admin when the body says so); all hear of it as at the opening.</summary>
+        private static string JoinMember(State state, LanveriaServer.Call c, Channel ch)
+        {
+            var userId = (string)c.Body["user_id"];
+            if (!ch.Admins.Contains(c.User.Id) || state.UserById(userId)?.On(ch.NetworkId) == null)
+            {
+                return Replies.Error("unknown_member");
+            }
+            if (!ch.Members.Contains(userId))
+            {
+                ch.Members.Add(userId);
+            }
+            if ((bool?)c.Body["is_admin"] == true && !ch.Admins.Contains(userId))
+            {
+                ch.Admins.Add(userId);
+            }
+            TellJoined(state, ch, new[] { userId });
+            return Replies.Ok(new ResponseMessageBase());
+        }
+
+        /// <summary>An admin makes a member an admin or takes it back; the members hear of it on the broadcast channel.</summary>
+        private static string ChangeAdmin(State state, LanveriaServer.Call c, Channel ch, bool promote)
+        {
+            var userId = (string)c.Body["user_id"];
+            if (!ch.Admins.Contains(c.User.Id) || !ch.Members.Contains(userId))
+            {
+                return Replies.Error("unknown_member");
+            }
+            ch.Admins.Remove(userId);
+            if (promote)
+            {
+                ch.Admins.Add(userId);
+            }
+            var family = ch.Kind == "grp" ? "private_group" : "patient_group";
+            Broadcast(state, ch, $"{(promote ? "promote" : "demote")}_admin_{family}_broadcast", new JObject { ["cnl_id"] = ch.Id, ["net_id"] = ch.NetworkId, ["user_id"] = userId });
             return Replies.Ok(new ResponseMessageBase());
         }
 
