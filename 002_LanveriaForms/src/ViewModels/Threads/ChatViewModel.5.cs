@@ -181,14 +181,14 @@ namespace Lanveria.Forms.ViewModels.Threads
                 {
                     ChatViewModel chatViewModel = (PatientGroupChannelChatViewModel)this;
 
-                    var leaveCaseChannel = ((PatientGroupChannelChatViewModel)chatViewModel).CanCloseCase(out message);
+                    var leaveCaseChannel = ((PatientGroupChannelChatViewModel)chatViewModel).CanLeaveGroup(out message);
 
                     if (leaveCaseChannel)
                     {
-                        var result = await ShowConfirmationAlertAsync("Archive thread?", $"The case for {Thread.ThreadName} will be archived for all members.", "Yes, I'm Sure", "Cancel", false);
+                        var result = await ShowConfirmationAlertAsync("Leave thread", $"Are you sure you want to leave the thread for the patient { Thread.ThreadName }? To return to the thread, you will need to be invited by the admin of the thread.", "Yes, I'm Sure", "Cancel", false);
                         if (result)
                         {
-                            ((PatientGroupChannelChatViewModel)chatViewModel).CloseCase();
+                            ((PatientGroupChannelChatViewModel)chatViewModel).LeaveGroup();
                         }
                     }
                     else
