@@ -412,6 +412,10 @@ namespace LanveriaDevice
                 case SearchBar search:
                     lines.Add(Field("search", name, search.Placeholder, search.Text, value => search.Text = value));
                     return;
+                case DatePicker date:
+                    var dates = lines.Count(l => l.Text.StartsWith("date"));
+                    lines.Add(Field("date", name ?? $"date{dates + 1}", null, date.Date.ToString("yyyy-MM-dd"), value => date.Date = DateTime.Parse(value, System.Globalization.CultureInfo.InvariantCulture)));
+                    return;
                 case Switch toggle:
                     lines.Add(new Line { Text = $"switch {name}: {(toggle.IsToggled ? "on" : "off")}", Key = name, Tap = () => toggle.IsToggled = !toggle.IsToggled });
                     return;
