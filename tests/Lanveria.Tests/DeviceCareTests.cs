@@ -134,13 +134,14 @@ namespace Lanveria.Tests
             Until("== PatientCaseFunderView");
             _phone.Run("tap icon-f3eb");
             _phone.Run("type Funder Name Lanveria Health");
-            _phone.Run("tap Length of Stay");
+            _phone.Run("tap Not set");
+            Until("== LengthOfStayPopup");
             _phone.Run("type date1 2026-12-01");
             _phone.Run("type date2 2026-12-08");
             _phone.Run("tap icon-f12c");
             _phone.Run("tap icon-f12c");
 
-            Until("button: icon-f3eb");
+            Assert.Contains("label: (8 days)", Until("button: icon-f3eb"));
             Assert.Contains("Sipho", ch.Hl7);
             Assert.Contains("Lanveria Health", ch.Hl7);
         }
