@@ -175,9 +175,6 @@ namespace Lanveria.Tests
         {
             AddCase("Lee, Ann", "user-ben");
             OpenCase("Lee, Ann");
-            _phone.Run("tap Case Events");
-            Until("== PatientCaseEventsView");
-            _phone.Run("tap icon-f04d");
             _phone.Run("tap Case Details");
             Until("== ChatView");
             _phone.Run("type messageEditor Chest X-ray clear");
@@ -186,6 +183,7 @@ namespace Lanveria.Tests
             _phone.Run("hold Chest X-ray clear");
             _phone.Run("tap Append to Case Events");
             Until("pinned new media to the case file");
+            _phone.Run("tap icon-f1d9");
             _phone.Run("tap Case Details");
             _phone.Run("tap Case Events");
 
