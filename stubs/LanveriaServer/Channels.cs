@@ -32,7 +32,7 @@ namespace Lanveria.Server
             server.Map("/api/patients.reopen", c => Mine(state, c, "patient") is Channel ch ? Reopen(state, c, ch) : Replies.Error("unknown_channel"));
             server.Map("/api/groups.leave", c => Leave(state, c, "private_group"));
             server.Map("/api/patients.leave", c => Leave(state, c, "patient_group"));
-            server.Map("/api/groups.join", c => Mine(state, c, "grp") is Channel ch && ch.Admins.Contains(c.User.Id) ? Join(state, c, ch) : Replies.Error("unknown_channel"));
+            server.Map("/api/groups.join", c => Mine(state, c, "grp") is Channel ch ? JoinMember(state, c, ch) : Replies.Error("unknown_channel"));
             server.Map("/api/groups.rename", c => Mine(state, c, "grp") is Channel ch ? Done(() =>
             {
                 (ch.Name, ch.UpdateBy) = ((string)c.Body["grp_name"], c.User.Id);
@@ -43,18 +43,11 @@ namespace Lanveria.Server
                 (ch.Topic, ch.UpdateBy) = ((string)c.Body["topic"], c.User.Id);
                 Broadcast(state, ch, "set_topic_private_group_broadcast", new JObject { ["cnl_id"] = ch.Id, ["net_id"] = ch.NetworkId, ["topic"] = ch.Topic });
             }) : Replies.Error("unknown_channel"));
-            foreach (var promote in new[] { true, false })
-            {
-                server.Map(promote ? "/api/groups.promote_admin" : "/api/groups.demote_admin", c => Mine(state, c, "grp") is Channel ch && ch.Admins.Contains(c.User.Id) && ch.Members.Contains((string)c.Body["user_id"]) ? Done(() =>
-                {
-                    ch.Admins.Remove((string)c.Body["user_id"]);
-                    if (promote)
-                    {
-                        ch.Admins.Add((string)c.Body["user_id"]);
-                    }
-                    Broadcast(state, ch, (promote ? "promote" : "demote") + "_admin_private_group_broadcast", new JObject { ["cnl_id"] = ch.Id, ["net_id"] = ch.NetworkId, ["user_id"] = (string)c.Body["user_id"] });
-                }) : Replies.Error("unknown_member"));
-            }
+            server.Map("/api/groups.promote_admin", c => Mine(state, c, "grp") is Channel ch ? ChangeAdmin(state, c, ch, true) : Replies.Error("unknown_channel"));
+            server.Map("/api/groups.demote_admin", c => Mine(state, c, "grp") is Channel ch ? ChangeAdmin(state, c, ch, false) : Replies.Error("unknown_channel"));
+            server.Map("/api/patients.join", c => Mine(state, c, "patient") is Channel ch ? JoinMember(state, c, ch) : Replies.Error("unknown_channel"));
+            server.Map("/api/patients.promote_admin", c => Mine(state, c, "patient") is Channel ch ? ChangeAdmin(state, c, ch, true) : Replies.Error("unknown_channel"));
+            server.Map("/api/patients.demote_admin", c => Mine(state, c, "patient") is Channel ch ? ChangeAdmin(state, c, ch, false) : Replies.Error("unknown_channel"));
             server.Map("/api/patients.close", c => Mine(state, c, "patient") is Channel ch ? Done(() =>
             {
                 ch.Closed = true;
@@ -250,20 +243,41 @@ namespace Lanveria.Server
             return Replies.Ok(new ResponseMessageBase());
         }
 
-        /// <summary>An admin adds a user of the network (as admin or not) to the channel.</summary>
-        private static string Join(State state, LanveriaServer.Call c, Channel ch)
+        /// <summary>An admin adds a user of the network (as admin when the body says so); all hear of it as at the opening.</summary>
+        private static string JoinMember(State state, LanveriaServer.Call c, Channel ch)
         {
             var userId = (string)c.Body["user_id"];
-            if (ch.Members.Contains(userId) || state.UserById(userId)?.On(ch.NetworkId) == null)
+            if (!ch.Admins.Contains(c.User.Id) || state.UserById(userId)?.On(ch.NetworkId) == null)
             {
                 return Replies.Error("unknown_member");
             }
-            ch.Members.Add(userId);
-            if ((bool?)c.Body["is_admin"] == true)
+            if (!ch.Members.Contains(userId))
+            {
+                ch.Members.Add(userId);
+            }
+            if ((bool?)c.Body["is_admin"] == true && !ch.Admins.Contains(userId))
             {
                 ch.Admins.Add(userId);
             }
             TellJoined(state, ch, new[] { userId });
+            return Replies.Ok(new ResponseMessageBase());
+        }
+
+        /// <summary>An admin makes a member an admin or takes it back; the members hear of it on the broadcast channel.</summary>
+        private static string ChangeAdmin(State state, LanveriaServer.Call c, Channel ch, bool promote)
+        {
+            var userId = (string)c.Body["user_id"];
+            if (!ch.Admins.Contains(c.User.Id) || !ch.Members.Contains(userId))
+            {
+                return Replies.Error("unknown_member");
+            }
+            ch.Admins.Remove(userId);
+            if (promote)
+            {
+                ch.Admins.Add(userId);
+            }
+            var family = ch.Kind == "grp" ? "private_group" : "patient_group";
+            Broadcast(state, ch, $"{(promote ? "promote" : "demote")}_admin_{family}_broadcast", new JObject { ["cnl_id"] = ch.Id, ["net_id"] = ch.NetworkId, ["user_id"] = userId });
             return Replies.Ok(new ResponseMessageBase());
         }
 
