@@ -379,7 +379,7 @@ namespace LanveriaDevice
                     lines.Add(new Line { Text = $"button: {key}{off}", Key = key, Tap = () => { if (Enabled(imageButton)) { imageButton.SendClicked(); } } });
                     return;
                 case Entry entry:
-                    lines.Add(Field("entry", name, entry.Placeholder, entry.Text, value => entry.Text = value));
+                    lines.Add(Captioned(Field("entry", name, entry.Placeholder, entry.Text, value => entry.Text = value), entry));
                     return;
                 case Editor editor:
                     lines.Add(Field("editor", name, editor.Placeholder, editor.Text, value => editor.Text = value));
@@ -389,6 +389,13 @@ namespace LanveriaDevice
                     return;
                 case Switch toggle:
                     lines.Add(new Line { Text = $"switch {name}: {(toggle.IsToggled ? "on" : "off")}", Key = name, Tap = () => toggle.IsToggled = !toggle.IsToggled });
+                    return;
+                case Slider slider:
+                    lines.Add(Field("slider", name, null, slider.Value.ToString(System.Globalization.CultureInfo.InvariantCulture), value => slider.Value = double.Parse(value, System.Globalization.CultureInfo.InvariantCulture)));
+                    return;
+                case Image image when image.GestureRecognizers.Count > 0 || image.Parent is Frame frame && frame.GestureRecognizers.Count > 0:
+                    var tapImage = TapOf(image);
+                    lines.Add(new Line { Text = $"image: {name ?? "image"}", Key = name ?? "image", Tap = tapImage });
                     return;
                 case CheckBox check:
                     lines.Add(new Line { Text = $"check {name}: {(check.IsChecked ? "on" : "off")}", Key = name, Tap = () => check.IsChecked = !check.IsChecked });
@@ -436,6 +443,21 @@ namespace LanveriaDevice
             var label = name != null && !string.IsNullOrEmpty(placeholder) ? $" {name} ({placeholder})" : $" {name ?? placeholder}".TrimEnd();
             var names = label.Length == 0 ? new[] { kind } : new[] { name, placeholder };
             return new Line { Text = $"{kind}{label}: {text}", Names = names, Type = type };
+        }
+
+        /// <summary>An entry in a form field control also takes the control's caption (its PlaceholderText) as a name to type into it by.</summary>
+        private static Line Captioned(Line line, Element entry)
+        {
+            for (var current = entry.Parent; current != null && !(current is Page); current = current.Parent)
+            {
+                var caption = current.GetType().GetProperty("PlaceholderText");
+                if (caption != null)
+                {
+                    line.Names = line.Names.Append(caption.GetValue(current) as string).ToArray();
+                    break;
+                }
+            }
+            return line;
         }
 
         /// <summary>A list's or collection view's items as their cells show them (one line each, the cell's labels), between its header and footer.</summary>

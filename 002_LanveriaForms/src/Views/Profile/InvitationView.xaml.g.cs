@@ -117,7 +117,7 @@ namespace Lanveria.Forms.Views.Profile {
             var emailCarespacePicker = new PickerControl();
             Grid.SetRow(emailCarespacePicker, 2);
             Grid.SetColumnSpan(emailCarespacePicker, 2);
-            emailCarespacePicker.SetBinding(PickerControl.ItemDisplayBindingProperty, "Name");
+            emailCarespacePicker.ItemDisplayBinding = "Name";
             emailCarespacePicker.SetBinding(PickerControl.ItemsSourceProperty, "Carespaces");
             emailCarespacePicker.SetValue(PickerControl.PlaceholderTextProperty, "Carespace");
             emailCarespacePicker.SetBinding(PickerControl.SelectedItemProperty, "Model.Carespace");
@@ -161,7 +161,7 @@ namespace Lanveria.Forms.Views.Profile {
             var phoneCarespacePicker = new PickerControl();
             Grid.SetRow(phoneCarespacePicker, 2);
             Grid.SetColumnSpan(phoneCarespacePicker, 2);
-            phoneCarespacePicker.SetBinding(PickerControl.ItemDisplayBindingProperty, "Name");
+            phoneCarespacePicker.ItemDisplayBinding = "Name";
             phoneCarespacePicker.SetBinding(PickerControl.ItemsSourceProperty, "Carespaces");
             phoneCarespacePicker.SetValue(PickerControl.PlaceholderTextProperty, "Carespace");
             phoneCarespacePicker.SetBinding(PickerControl.SelectedItemProperty, "SelectedCarespace", BindingMode.TwoWay);

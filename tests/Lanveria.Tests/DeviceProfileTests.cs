@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using System.Linq;
+using Lanveria.Server;
+using SkiaSharp;
+using Xunit;
+
+namespace Lanveria.Tests
+{
+    /// <summary>The Profile tab's jobs on the device: one's profile, settings, notifications, invitations, help and the gallery.</summary>
+    public partial class DeviceTests
+    {
+        private State.User Ada => _server.State.UserByEmail(Email);
+
+        [Fact]
+        public void ProfileEditSavesTheNameAndACroppedPicture()
+        {
+            LogIn();
+            var photo = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "portrait.jpg");
+            using (var source = new SKBitmap(300, 200))
+            using (var data = SKImage.FromBitmap(source).Encode(SKEncodedImageFormat.Jpeg, 90))
+            {
+                File.WriteAllBytes(photo, data.ToArray());
+            }
+            _phone.Run("tap Profile");
+            _phone.Run("tap View And Edit Profile");
+            Until("== UserProfileView");
+            _phone.Run("tap icon-f3eb");
+            _phone.Run("tap Full Name");
+            _phone.Run("type entry Adaeze");
+            _phone.Run("tap icon-f12c");
+            _phone.Run("type Phone Number 821239999");
+            _phone.Run($"pick {photo}");
+            _phone.Run("tap image");
+            _phone.Run("tap icon-f12c");
+            Until("button: icon-f3eb");
+            _phone.Run("tap icon-f04d");
+
+            Until("label: Dr Adaeze Mokoena");
+            Assert.Equal("Adaeze", Ada.FirstNames);
+            Assert.Equal("+27821239999", Ada.Mobile);
+            Assert.True(_server.State.Files.ContainsKey(Path.GetFileName(Ada.ThumbnailUrl)));
+        }
+    }
+}
