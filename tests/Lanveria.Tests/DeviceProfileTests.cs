@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using LanveriaDevice;
 using Lanveria.Server;
 using SkiaSharp;
 using Xunit;
@@ -40,6 +41,46 @@ namespace Lanveria.Tests
             Assert.Equal("Adaeze", Ada.FirstNames);
             Assert.Equal("+27821239999", Ada.Mobile);
             Assert.True(_server.State.Files.ContainsKey(Path.GetFileName(Ada.ThumbnailUrl)));
+        }
+    
+        [Fact]
+        public void SettingsKeepSystemMessagesClockAndFontSize()
+        {
+            LogIn();
+            _phone.Run("tap Profile");
+            _phone.Run("tap Settings");
+            Until("== SettingsView");
+            _phone.Run("tap Hide System Messages");
+            _phone.Run("tap Use 12-hour Clock");
+            _phone.Run("type slider 7");
+            _phone.Run("tap icon-f04d");
+            _phone.Run("tap Settings");
+
+            var screen = Until("== SettingsView");
+            Assert.Contains("check : on\nlabel: Hide System Messages", screen);
+            Assert.Contains("check : on\nlabel: Use 12-hour Clock", screen);
+            Assert.Contains("slider: 7", screen);
+        }
+
+        [Fact]
+        public void APinSetInTheSettingsIsAskedAtTheNextStart()
+        {
+            LogIn();
+            _phone.Run("tap Profile");
+            _phone.Run("tap Settings");
+            _phone.Run("type Login method Pin Entry");
+            Until("label: Set your PIN");
+            _phone.Run("type pin 2468");
+            _phone.Run("tap Done");
+            Until("picker Login method: Pin Entry");
+
+            _phone.Stop();
+            _phone = new Phone();
+            _phone.Start();
+            Until("== PinNumberView");
+            _phone.Run("type pin 2468");
+            _phone.Run("tap Done");
+            Until("tab: Chats *");
         }
     }
 }

@@ -60,6 +60,8 @@ namespace Lanveria.Forms.ViewModels.Profile
         {
           Preferences.Set(PreferenceNames.BaseFontsize.ToString(), value);
           AppFontSize = value;
+          Lanveria.XamarinForms.Controls.Stylesheets.FontSizes.BaseAdjustmentSize = value;
+          _eventBus.Publish(new FontSizeChanged());
         }
 
         OnPropertyChanged(nameof(FontAdjustment));
@@ -262,7 +264,7 @@ namespace Lanveria.Forms.ViewModels.Profile
           wasSuccessfull = await _securityManager.SetAuthenticationMethodAsync(AuthenticationMethod.Automatic, null);
           break;
         case "Pin Entry":          
-            await NavigationService.NavigateModallyToAsync(new PinNumberView(allowNavigation: true), true);
+            await NavigationService.NavigateModallyToAsync(new PinNumberView(true, allowNavigation: true), true);
           wasSuccessfull = true;
           break;
         case "No Login(Less Secure)":
