@@ -82,5 +82,21 @@ namespace Lanveria.Tests
             _phone.Run("tap Done");
             Until("tab: Chats *");
         }
+
+        [Fact]
+        public void MuteDefaultsReachTheServer()
+        {
+            LogIn();
+            _phone.Run("tap Profile");
+            _phone.Run("tap Notifications");
+            _phone.Run("type Mute new Private Groups Created by others");
+            _phone.Run("type Mute new Patient threads All");
+            _phone.Run("tap icon-f04d");
+            _phone.Run("tap Notifications");
+
+            Until("picker Mute new Patient threads: All");
+            var mute = Ada.Memberships.Single().MuteSettings;
+            Assert.Equal("False True True True", string.Join(" ", new[] { "mute_private_groups_opened_by_me", "mute_private_groups_opened_by_others", "mute_patient_groups_opened_by_me", "mute_patient_groups_opened_by_others" }.Select(k => (bool)mute[k])));
+        }
     }
 }
