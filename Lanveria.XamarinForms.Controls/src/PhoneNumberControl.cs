@@ -6,8 +6,8 @@ using Xamarin.Forms;
 namespace Lanveria.XamarinForms.Controls
 {
     /// <summary>
-    /// The country dialing code in front of the national number; the code is chosen elsewhere
-    /// (a tap gesture on the control) and only shown here.
+    /// The country dialing code in front of the national number; a tap on the control (its caption
+    /// or code) runs the page's CountryCodeCommand, where the code is chosen.
     /// </summary>
     public class PhoneNumberControl : FieldControl
     {
@@ -46,6 +46,10 @@ namespace Lanveria.XamarinForms.Controls
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
             grid.Children.Add(countryCodeLabel, 0, 0);
             grid.Children.Add(_entry, 1, 0);
+
+            var countryCodeTap = new TapGestureRecognizer();
+            countryCodeTap.SetBinding(TapGestureRecognizer.CommandProperty, "CountryCodeCommand");
+            GestureRecognizers.Add(countryCodeTap);
         }
 
         public string Text

@@ -267,6 +267,7 @@ namespace LanveriaDevice
                 var changed = !layers.SequenceEqual(_shown);
                 if (changed)
                 {
+                    Appear(_shown, layers);
                     _shown = layers;
                     _cells.Clear();
                     _renderers.Clear();
@@ -304,6 +305,19 @@ namespace LanveriaDevice
                 }
                 return lines;
             }
+        }
+
+        /// <summary>As Android's platform does when the page on top changes (a navigation push or pop, a modal): the page that went away disappears, the new one appears (a page that has appeared already, as Shell's pages and popups do themselves, is left).</summary>
+        private static void Appear(List<Page> before, List<Page> after)
+        {
+            var gone = before.Except(after).ToList();
+            var come = after.Except(before).ToList();
+            // outside the screen's lock, as the platform's own turn
+            System.Threading.Tasks.Task.Run(() =>
+            {
+                gone.ForEach(page => page.SendDisappearing());
+                come.ForEach(page => page.SendAppearing());
+            });
         }
 
         /// <summary>As a device does when a page is shown: a renderer for each element that has one registered, and the pages marked as on the platform.</summary>

@@ -28,7 +28,7 @@ namespace Lanveria.Tests
             Until("== UserProfileView");
             _phone.Run("tap icon-f3eb");
             _phone.Run("tap Full Name");
-            _phone.Run("type entry Adaeze");
+            _phone.Run("type First Name Adaeze");
             _phone.Run("tap icon-f12c");
             _phone.Run("type Phone Number 821239999");
             _phone.Run($"pick {photo}");
@@ -72,7 +72,7 @@ namespace Lanveria.Tests
             Until("label: Set your PIN");
             _phone.Run("type pin 2468");
             _phone.Run("tap Done");
-            Until("picker Login method: Pin Entry");
+            Until(": Pin Entry [");
 
             _phone.Stop();
             _phone = new Phone();
@@ -94,7 +94,7 @@ namespace Lanveria.Tests
             _phone.Run("tap icon-f04d");
             _phone.Run("tap Notifications");
 
-            Until("picker Mute new Patient threads: All");
+            Until(": All [Off");
             var mute = Ada.Memberships.Single().MuteSettings;
             Assert.Equal("False True True True", string.Join(" ", new[] { "mute_private_groups_opened_by_me", "mute_private_groups_opened_by_others", "mute_patient_groups_opened_by_me", "mute_patient_groups_opened_by_others" }.Select(k => (bool)mute[k])));
         }
