@@ -98,5 +98,63 @@ namespace Lanveria.Tests
             var mute = Ada.Memberships.Single().MuteSettings;
             Assert.Equal("False True True True", string.Join(" ", new[] { "mute_private_groups_opened_by_me", "mute_private_groups_opened_by_others", "mute_patient_groups_opened_by_me", "mute_patient_groups_opened_by_others" }.Select(k => (bool)mute[k])));
         }
+
+        [Fact]
+        public void AnSmsInviteGoesToAContactFromTheAddressBook()
+        {
+            var book = Directory.CreateDirectory(Path.Combine(Environment.GetEnvironmentVariable("HOME"), ".lanveria")).FullName;
+            File.WriteAllText(Path.Combine(book, "contacts.json"), "[{\"Id\":\"7\",\"GivenName\":\"Eve\",\"FamilyName\":\"Dlamini\",\"Phones\":[{\"PhoneNumber\":\"+27821230077\"}],\"Emails\":[]}]");
+            LogIn();
+            _phone.Run("tap Profile");
+            _phone.Run("tap Invite a colleague");
+            _phone.Run("tap via Mobile");
+            Xamarin.Essentials.Contacts.Queued.Enqueue("Eve Dlamini");
+            _phone.Run("tap icon-f6cb");
+            Until("entry: 821230077");
+            _phone.Run("tap Invite");
+            _phone.Run("tap OK");
+
+            Until("label: Invite Sent");
+            var invite = _server.State.Invitations.Last();
+            Assert.Equal("sms +27821230077 Eve Dlamini", $"{invite.Kind} {invite.Address} {invite.Name}");
+        }
+
+        [Fact]
+        public void AColleagueInvitedByEmailRegistersOnTheirPhone()
+        {
+            LogIn();
+            _phone.Run("tap Profile");
+            _phone.Run("tap Invite a colleague");
+            _phone.Run("tap via Email");
+            _phone.Run("type Name Dan Pillay");
+            _phone.Run("type Email address dan.pillay@lanveria.test");
+            _phone.Run("tap Invite");
+            _phone.Run("tap OK");
+            Until("label: Invite Sent");
+
+            using var dan = new OtherPhone(_server.Url);
+            dan.Until("LoginLandingView");
+            dan.Run("tap Register");
+            dan.Run("tap via Email");
+            dan.Run("type Entry_EmailAddress dan.pillay@lanveria.test");
+            dan.Run($"type entry {_server.State.Invitations.Last().Code}");
+            dan.Run("tap Register");
+            dan.Until("RegistrationDetailsView");
+            dan.Run("tap Mobile number");
+            dan.Run("type search South Africa");
+            dan.Until("item: South Africa");
+            dan.Run("tap South Africa");
+            dan.Until("RegistrationDetailsView");
+            foreach (var field in new[] { "Title Dr", "First Name(s) Dan", "Last Name Pillay", "Mobile number 821230088", "Job Title Intern", "Speciality Surgery" })
+            {
+                dan.Run("type " + field);
+            }
+            dan.Run("tap Register");
+            dan.Until("TermsandConditionsView");
+            dan.Run("tap Accept");
+            dan.Until("tab: Chats *");
+
+            Assert.Equal("net-general", _server.State.UserByEmail("dan.pillay@lanveria.test").Memberships.Single().NetworkId);
+        }
     }
 }
