@@ -156,5 +156,49 @@ namespace Lanveria.Tests
 
             Assert.Equal("net-general", _server.State.UserByEmail("dan.pillay@lanveria.test").Memberships.Single().NetworkId);
         }
+
+        [Fact]
+        public void HelpShowsTheGuideAndFaqAndReachesSupport()
+        {
+            LogIn();
+            _phone.Run("tap Profile");
+            _phone.Run("tap Help");
+            _phone.Run("tap Quick Start Guide");
+            Until("== AboutView");
+            _phone.Run("tap icon-f04d");
+            _phone.Run("tap FAQ");
+            Until("label: Lanveria FAQ");
+            _phone.Run("tap icon-f04d");
+            var console = Console.Out;
+            var opened = new StringWriter();
+            Console.SetOut(opened);
+            try
+            {
+                _phone.Run("tap Contact us by email");
+                _phone.Run("tap Contact us by phone");
+                _phone.Run("tap +27 10 555 0100");
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            Assert.Contains("[email] to: support@helpdesk.example", opened.ToString());
+            Assert.Contains("[dial] number: +27 10 555 0100", opened.ToString());
+        }
+
+        [Fact]
+        public void AnErrorReportUploadsTheLogToTheServer()
+        {
+            LogIn();
+            _phone.Run("tap Profile");
+            _phone.Run("tap Help");
+            _phone.Run("tap Send error report");
+            _phone.Run("type messageEditor The gallery stays empty");
+            _phone.Run("tap Send");
+
+            Until("label: Report submitted to developers");
+            Assert.Contains(_server.State.Files.Keys, name => name.StartsWith("log-" + Ada.Id));
+        }
     }
 }
