@@ -24,15 +24,34 @@ namespace LanveriaDevice
     public class Phone
     {
         private MainActivity _activity;
+        private bool _process;
         private AlertArguments _alert;
         private List<Page> _shown = new List<Page>();
         private readonly List<IVisualElementRenderer> _renderers = new List<IVisualElementRenderer>();
         private readonly Dictionary<object, Element> _cells = new Dictionary<object, Element>(ReferenceEqualityComparer.Instance);
         private readonly object _lock = new object();
 
-        /// <summary>Android's part of the start: the app's folders, MainApplication.OnCreate, then the launcher activity created and resumed.</summary>
-        public void Start()
+        /// <summary>
+        /// Android's part of the start: the app's folders, MainApplication.OnCreate (unless a push already
+        /// started the process), then the activity created for the intent (the launcher's when none: a share
+        /// from another app or a notification's tap hands its own) and resumed.
+        /// </summary>
+        public void Start(Android.Content.Intent intent = null)
         {
+            StartProcess();
+            _activity = new MainActivity { Intent = intent ?? Android.App.Application.Context.PackageManager.GetLaunchIntentForPackage(Android.App.Application.Context.PackageName) };
+            _activity.PerformCreate(null);
+            _activity.PerformResume();
+            Settle();
+        }
+
+        private void StartProcess()
+        {
+            if (_process)
+            {
+                return;
+            }
+            _process = true;
             ClearProcessState();
             var home = Environment.GetEnvironmentVariable("HOME");
             Directory.CreateDirectory(Path.Combine(home, "Documents"));
@@ -40,10 +59,19 @@ namespace LanveriaDevice
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) => _alert = args);
 
             new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer).OnCreate();
-            _activity = new MainActivity();
-            _activity.PerformCreate(null);
-            _activity.PerformResume();
-            Settle();
+        }
+
+        /// <summary>Firebase delivers a push message (its data) to the app's messaging service, starting the app's process first when it is not running.</summary>
+        public void Push(IDictionary<string, string> data)
+        {
+            StartProcess();
+            new LanveriaGcmListenerService().OnMessageReceived(new Firebase.Messaging.RemoteMessage(data));
+        }
+
+        /// <summary>The user taps the shown notification with that title: its intent starts the activity (the process first when not running).</summary>
+        public void TapNotification(string title)
+        {
+            Start(AndroidX.Core.App.NotificationManagerCompat.Shown.Values.Last(n => n.Title == title).ContentIntent.Intent);
         }
 
         /// <summary>The process ends: the activity pauses and goes, the app stops, and the static state a new process would not have is cleared.</summary>
@@ -54,6 +82,7 @@ namespace LanveriaDevice
             OSAppSetup.Stop();
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
             ClearProcessState();
+            _process = false;
         }
 
         /// <summary>The static state that a new process would not have: popups, the container, the start-up navigation's state.</summary>
@@ -372,6 +401,11 @@ namespace LanveriaDevice
                     return;
                 case Button button:
                     var caption = string.IsNullOrWhiteSpace(button.Text) ? name ?? Icon(button.ImageSource) : Readable(button.Text, name);
+                    if (own == null && name != null && caption == name && Readable(button.Text, null) != button.Text)
+                    {
+                        // An icon button without a name of its own: the name around it and its glyph's code, so each can be told apart.
+                        caption = $"{name} {Readable(button.Text, null)}";
+                    }
                     lines.Add(new Line { Text = $"button: {caption}{off}", Key = caption, Tap = () => { if (Enabled(button)) { button.SendClicked(); } } });
                     return;
                 case ImageButton imageButton:

@@ -110,7 +110,7 @@ namespace Lanveria.Server
                         NetPermissions = m.Permissions,
                         BrandingRevision = state.NetworkById(m.NetworkId).BrandingRevision,
                         GroupDeliveryReportLimit = 50,
-                        PreviewFeatures = new System.Collections.Generic.List<string>()
+                        PreviewFeatures = state.NetworkById(m.NetworkId).PreviewFeatures.ToList()
                     }).ToArray(),
                     Channels = user.Memberships.SelectMany(m => new[]
                     {

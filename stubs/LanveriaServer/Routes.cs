@@ -332,7 +332,7 @@ namespace Lanveria.Server
             server.Map("/v1/checklist/legacy/checklist.issue_checklist", c =>
             {
                 var checklist = granted(c) ? state.Checklists.FirstOrDefault(l => l.Id == (long)c.Body["checklist_id"] && l.Network == (string)c.Body["network_id"]) : null;
-                var issued = checklist == null ? null : new IssuedChecklist { Id = Guid.NewGuid().ToString("N"), Checklist = checklist, StreamId = (string)c.Body["stream_id"], Status = "in_progress", CreateTs = Replies.Now };
+                var issued = checklist == null ? null : new IssuedChecklist { Id = Guid.NewGuid().ToString("N"), Checklist = checklist, StreamId = (string)c.Body["stream_id"], Status = "open", CreateTs = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() };
                 if (issued != null)
                 {
                     state.IssuedChecklists.Add(issued);

@@ -35,6 +35,7 @@ namespace Lanveria.Server
             public string Id { get; set; }
             public string Name { get; set; }
             public int BrandingRevision { get; set; }
+            public List<string> PreviewFeatures { get; } = new List<string>();
             public KeyPair ServerKeys { get; set; }
         }
 
@@ -214,7 +215,9 @@ namespace Lanveria.Server
             var state = new State();
             foreach (var n in seed["networks"])
             {
-                state.Networks.Add(new Network { Id = (string)n["id"], Name = (string)n["name"], BrandingRevision = (int)n["branding_revision"], ServerKeys = KeyPair.Create() });
+                var network = new Network { Id = (string)n["id"], Name = (string)n["name"], BrandingRevision = (int)n["branding_revision"], ServerKeys = KeyPair.Create() };
+                network.PreviewFeatures.AddRange(n["preview_features"]?.Select(f => (string)f) ?? Enumerable.Empty<string>());
+                state.Networks.Add(network);
                 state.Files[$"branding-{n["id"]}.png"] = Convert.FromBase64String((string)n["branding_png"]);
             }
             foreach (var u in seed["users"])

@@ -108,12 +108,15 @@ namespace Xamarin.Forms.Platform.Android
 
     /// <summary>
     /// The platform services of the stand-in phone: the main thread is whichever thread calls
-    /// (actions run at once), timers run on System.Threading timers.
+    /// (actions run at once; one posted while a posted action runs waits until that one is done,
+    /// as the main looper runs its queue), timers run on System.Threading timers.
     /// </summary>
     public sealed class AndroidPlatformServices : IPlatformServices
     {
         private static readonly object _timersLock = new object();
         private static readonly System.Collections.Generic.HashSet<Timer> _timers = new System.Collections.Generic.HashSet<Timer>();
+        [ThreadStatic]
+        private static System.Collections.Generic.Queue<Action> _posted;
 
         public bool IsInvokeRequired => false;
 
@@ -123,7 +126,24 @@ namespace Xamarin.Forms.Platform.Android
 
         public void BeginInvokeOnMainThread(Action action)
         {
-            action();
+            if (_posted != null)
+            {
+                _posted.Enqueue(action);
+                return;
+            }
+            _posted = new System.Collections.Generic.Queue<Action>();
+            try
+            {
+                _posted.Enqueue(action);
+                while (_posted.Count > 0)
+                {
+                    _posted.Dequeue()();
+                }
+            }
+            finally
+            {
+                _posted = null;
+            }
         }
 
         public Ticker CreateTicker()
