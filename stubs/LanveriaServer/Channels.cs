@@ -265,7 +265,7 @@ namespace Lanveria.Server
         /// Publishes a server message on a channel: the app's class for the type, signed over its digest with the
         /// network's server key, its payload encrypted with a fresh key that the channel's public key encrypts.
         /// </summary>
-        private static void Tell(State state, string networkId, string channel, string publicKey, string messageType, JObject payload)
+        internal static void Tell(State state, string networkId, string channel, string publicKey, string messageType, JObject payload)
         {
             var type = LanveriaMessageTypeMapping.Mapping[messageType];
             ResponseMessageBase Build()

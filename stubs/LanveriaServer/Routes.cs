@@ -365,7 +365,7 @@ namespace Lanveria.Server
                 var form = Member(c) != null ? state.Forms.FirstOrDefault(f => f.Id == (string)c.Body["form_id"] && f.Network == (string)c.Body["network_id"]) : null;
                 var issued = form == null ? null : c.Body["recipients"].Select(r => new IssuedForm { RequestId = Guid.NewGuid().ToString("N"), Form = form, RecipientId = (string)r["recipient_id"], IssuedBy = c.User.Id }).ToList();
                 issued?.ForEach(state.IssuedForms.Add);
-                return Data(new RequestFormResponseMessage(), issued == null ? null : new RequestFormListData
+                var reply = issued == null ? null : new RequestFormListData
                 {
                     IssuedForms = issued.Select(i => new IssuedForms
                     {
@@ -379,7 +379,20 @@ namespace Lanveria.Server
                             }
                         }
                     }).ToList()
-                });
+                };
+                // Each recipient channel (its id without the family prefix) gets the form as an interactive message.
+                foreach (var i in reply?.IssuedForms ?? new System.Collections.Generic.List<IssuedForms>())
+                {
+                    if (state.Channels.FirstOrDefault(ch => ch.NetworkId == form.Network && ch.Id.Split('.')[1] == i.RecipientId) is Channel channel)
+                    {
+                        Channels.Tell(state, channel.NetworkId, channel.Id, channel.Keys.Public, "interactive_message", new JObject
+                        {
+                            ["cnl_id"] = channel.Id, ["net_id"] = channel.NetworkId, ["mid"] = Guid.NewGuid().ToString("N"), ["ts"] = DateTime.UtcNow, ["text"] = form.Name,
+                            ["attachments"] = new JArray(JObject.FromObject(i.Attachment))
+                        });
+                    }
+                }
+                return Data(new RequestFormResponseMessage(), reply);
             });
             server.MapRaw("/forms/{id}", "GET", context => System.Threading.Tasks.Task.FromResult(
                 state.IssuedForms.FirstOrDefault(i => i.RequestId == (string)context.Request.RouteValues["id"]) is IssuedForm f

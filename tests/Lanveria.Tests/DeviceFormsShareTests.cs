@@ -39,7 +39,7 @@ namespace Lanveria.Tests
         }
 
         [Fact]
-        public void AFormRequestedInAPatientCaseIsIssuedToItAndOpens()
+        public void AFormRequestedInAPatientCaseOpensAndShowsInItsChat()
         {
             var patient = PatientCase("Thabo Dlamini");
             LogIn();
@@ -49,11 +49,13 @@ namespace Lanveria.Tests
             Until("== FormsSelectorView");
             _phone.Run("tap Patient feedback");
             _phone.Run("tap icon-f12c");
+            Until("| Patient feedback");
+            _phone.Run("tap Patient feedback");
 
-            Until(() => _server.State.IssuedForms.Any(f => f.RecipientId == patient.Id.Split('.')[1]));
             var issued = _server.State.IssuedForms.Single(f => f.RecipientId == patient.Id.Split('.')[1]);
             Assert.Equal("form-feedback", issued.Form.Id);
-            Until(() => Browser.Opened.Any(url => url.StartsWith($"{_server.Url}/forms/{issued.RequestId}?uid=user-ada")));
+            Assert.Contains($"{_server.Url}/forms/{issued.RequestId}?uid=user-ada", Browser.Opened);
+            Until(() => Browser.Opened.Contains($"{_server.Url}/forms/{issued.RequestId}"));
         }
 
         [Fact]
