@@ -196,10 +196,6 @@ namespace Lanveria.Forms.ViewModels.Threads
                         await ShowMessage("Leave Group?", message);
                     }
                 }
-                else if (Thread.ChannelType == typeof(PrivateGroupChannel))
-                {
-                    BackActionExecute();
-                }
                 else
                 {
                     BackActionExecute();
