@@ -94,6 +94,7 @@ namespace Lanveria.Tests
             _phone.Run("tap icon-f1d9");
             _phone.Run("tap Pinned Media");
             Until("== GalleryView");
+            // the pins gallery shows each pin as its picture alone: an item without text
             _phone.Run("tap ");
             Until("label: Wrist xray");
             _phone.Run("tap icon-f404");
@@ -111,10 +112,11 @@ namespace Lanveria.Tests
             Ioc.Get<PatientGroupChannelManager>().OpenPatientGroupChannel("net-general", "J. Dube", "MRN 4471", "Chest pain", new List<string> { "user-ben" }, new List<string> { "user-ada" }, null).Wait();
             Until("J. Dube");
             _phone.Run("tap J. Dube");
-            Until("== ChatView");
+            // the server has opened the case: the members' note is in its chat
+            Until("have been added to the group");
             _phone.Run("type messageEditor Troponin pending");
             _phone.Run("tap cameraLabel");
-            Until("Troponin pending | icon-f12c");
+            Until("| Troponin pending |");
             _phone.Run("hold Troponin pending");
             _phone.Run("tap Append to Case Events");
             Until("pinned new media to the case file with the caption Troponin pending");
