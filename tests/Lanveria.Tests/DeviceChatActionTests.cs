@@ -21,6 +21,15 @@ namespace Lanveria.Tests
             Until($"You are talking to {name}");
         }
 
+        /// <summary>How many messages the server has had published that match.</summary>
+        private int Published(System.Func<Lanveria.Server.State.Published, bool> match)
+        {
+            lock (_server.State)
+            {
+                return _server.State.Messages.Count(match);
+            }
+        }
+
         private void SendText(string text)
         {
             _phone.Run($"type messageEditor {text}");
@@ -40,7 +49,7 @@ namespace Lanveria.Tests
 
             var screen = Until("This message has been deleted");
             Assert.DoesNotContain("wrong patient", screen);
-            Assert.Contains(_server.State.Messages, m => m.Channel.StartsWith("p2p.") && m.Message.Contains("omid"));
+            Assert.Equal(1, Published(m => m.Channel.StartsWith("p2p.") && m.Message.Contains("omid")));
         }
 
         [Fact]
@@ -116,7 +125,7 @@ namespace Lanveria.Tests
                 ben.Run("type messageEditor yes bay 2");
                 ben.Run("tap cameraLabel");
                 ben.Until("| yes bay 2 |");
-                for (var i = 0; i < 60 && _server.State.Messages.Count(m => m.Channel.StartsWith("p2p.")) < 2; i++)
+                for (var i = 0; i < 60 && Published(m => m.Channel.StartsWith("p2p.")) < 2; i++)
                 {
                     Thread.Sleep(500);
                 }
@@ -126,7 +135,8 @@ namespace Lanveria.Tests
             _phone.Start();
             Until("tab: Chats *");
             _phone.Run("tap Ben Naidoo");
-            Until("| yes bay 2 |");
+
+            Assert.Contains("item: Ben Naidoo | ", Until("| yes bay 2"));
         }
     }
 }
