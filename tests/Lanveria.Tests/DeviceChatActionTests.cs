@@ -45,6 +45,7 @@ namespace Lanveria.Tests
             SendText("wrong patient");
 
             _phone.Run("hold wrong patient");
+            Until("item: icon-f1c0 | Delete Message for Everyone");
             _phone.Run("tap Delete Message for Everyone");
 
             var screen = Until("This message has been deleted");
@@ -62,12 +63,16 @@ namespace Lanveria.Tests
             SendText("bed 4 needs review");
 
             _phone.Run("hold bed 4 needs review");
+            Until("item: icon-f496 | Forward");
             _phone.Run("tap Forward");
+            Until("== ForwardMessageView");
             _phone.Run("tap Cara Botha");
             _phone.Run("tap icon-f12c");
 
             Until("You are talking to Cara Botha");
-            Assert.Contains("== ChatView: ", Until("| bed 4 needs review |"));
+            var chat = Until("| bed 4 needs review |").Split("\n== ")[0];
+            Assert.Contains("You are talking to Cara Botha", chat);
+            Assert.Contains("| bed 4 needs review |", chat);
         }
 
         [Fact]
@@ -120,6 +125,7 @@ namespace Lanveria.Tests
 
             using (var ben = LogInOther("ben.naidoo@lanveria.test"))
             {
+                ben.Until("Ada Mokoena");
                 ben.Run("tap Ada Mokoena");
                 ben.Until("messageEditor");
                 ben.Run("type messageEditor yes bay 2");
