@@ -21,6 +21,15 @@ namespace Lanveria.Tests
             Until($"You are talking to {name}");
         }
 
+        /// <summary>How many messages the server has had published that match.</summary>
+        private int Published(System.Func<Lanveria.Server.State.Published, bool> match)
+        {
+            lock (_server.State)
+            {
+                return _server.State.Messages.Count(match);
+            }
+        }
+
         private void SendText(string text)
         {
             _phone.Run($"type messageEditor {text}");
@@ -36,11 +45,12 @@ namespace Lanveria.Tests
             SendText("wrong patient");
 
             _phone.Run("hold wrong patient");
+            Until("item: icon-f1c0 | Delete Message for Everyone");
             _phone.Run("tap Delete Message for Everyone");
 
             var screen = Until("This message has been deleted");
             Assert.DoesNotContain("wrong patient", screen);
-            Assert.Contains(_server.State.Messages, m => m.Channel.StartsWith("p2p.") && m.Message.Contains("omid"));
+            Assert.Equal(1, Published(m => m.Channel.StartsWith("p2p.") && m.Message.Contains("omid")));
         }
 
         [Fact]
@@ -53,12 +63,16 @@ namespace Lanveria.Tests
             SendText("bed 4 needs review");
 
             _phone.Run("hold bed 4 needs review");
+            Until("item: icon-f496 | Forward");
             _phone.Run("tap Forward");
+            Until("== ForwardMessageView");
             _phone.Run("tap Cara Botha");
             _phone.Run("tap icon-f12c");
 
             Until("You are talking to Cara Botha");
-            Assert.Contains("== ChatView: ", Until("| bed 4 needs review |"));
+            var chat = Until("| bed 4 needs review |").Split("\n== ")[0];
+            Assert.Contains("You are talking to Cara Botha", chat);
+            Assert.Contains("| bed 4 needs review |", chat);
         }
 
         [Fact]
@@ -111,12 +125,13 @@ namespace Lanveria.Tests
 
             using (var ben = LogInOther("ben.naidoo@lanveria.test"))
             {
+                ben.Until("Ada Mokoena");
                 ben.Run("tap Ada Mokoena");
                 ben.Until("messageEditor");
                 ben.Run("type messageEditor yes bay 2");
                 ben.Run("tap cameraLabel");
                 ben.Until("| yes bay 2 |");
-                for (var i = 0; i < 60 && _server.State.Messages.Count(m => m.Channel.StartsWith("p2p.")) < 2; i++)
+                for (var i = 0; i < 60 && Published(m => m.Channel.StartsWith("p2p.")) < 2; i++)
                 {
                     Thread.Sleep(500);
                 }
@@ -126,7 +141,8 @@ namespace Lanveria.Tests
             _phone.Start();
             Until("tab: Chats *");
             _phone.Run("tap Ben Naidoo");
-            Until("| yes bay 2 |");
+
+            Assert.Contains("item: Ben Naidoo | ", Until("| yes bay 2"));
         }
     }
 }
