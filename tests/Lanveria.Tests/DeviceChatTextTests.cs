@@ -48,7 +48,7 @@ namespace Lanveria.Tests
         }
 
         [Fact]
-        public void ATextTypedInAChatIsPublishedAndShownAsSent()
+        public void ATextTypedInAChatIsShownAndPublished()
         {
             var group = NightShift();
             LogIn();
