@@ -307,17 +307,23 @@ namespace LanveriaDevice
             }
         }
 
-        /// <summary>As Android's platform does when the page on top changes (a navigation push or pop, a modal): the page that went away disappears, the new one appears (a page that has appeared already, as Shell's pages and popups do themselves, is left).</summary>
+        /// <summary>As Android's platform does when the page on top changes (a navigation push or pop, a modal over the main page or taken away): the page that went away or was covered disappears, the new or uncovered one appears (a page that has appeared already, as Shell's pages and popups do themselves, is left).</summary>
         private static void Appear(List<Page> before, List<Page> after)
         {
-            var gone = before.Except(after).ToList();
-            var come = after.Except(before).ToList();
+            var gone = Showing(before).Except(Showing(after)).ToList();
+            var come = Showing(after).Except(Showing(before)).ToList();
             // outside the screen's lock, as the platform's own turn
             System.Threading.Tasks.Task.Run(() =>
             {
                 gone.ForEach(page => page.SendDisappearing());
                 come.ForEach(page => page.SendAppearing());
             });
+        }
+
+        /// <summary>The layers less the main page when a modal page covers it (a popup leaves it showing).</summary>
+        private static List<Page> Showing(List<Page> layers)
+        {
+            return layers.Where((page, i) => i < layers.Count - 1 || !layers.Take(i).Any(over => !(over is Rg.Plugins.Popup.Pages.PopupPage))).ToList();
         }
 
         /// <summary>As a device does when a page is shown: a renderer for each element that has one registered, and the pages marked as on the platform.</summary>

@@ -2,6 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using LanveriaDevice;
+using Lanveria.Mobile.Mothership.Application;
+using Lanveria.Mobile.Mothership.Domain.Channels.PublicGroup;
+using Lanveria.Mobile.Mothership.Domain.Media;
 using Lanveria.Server;
 using SkiaSharp;
 using Xunit;
@@ -13,6 +16,15 @@ namespace Lanveria.Tests
     {
         private State.User Ada => _server.State.UserByEmail(Email);
 
+        /// <summary>The Profile tab, once what covers the tabs after the login (a passing popup) is gone.</summary>
+        private void OpenProfile()
+        {
+            for (var i = 0; i < 60 && !_phone.Run("tap Profile").StartsWith("== ProfileView"); i++)
+            {
+                _phone.Run("wait 0.5");
+            }
+        }
+
         [Fact]
         public void ProfileEditSavesTheNameAndACroppedPicture()
         {
@@ -23,7 +35,7 @@ namespace Lanveria.Tests
             {
                 File.WriteAllBytes(photo, data.ToArray());
             }
-            _phone.Run("tap Profile");
+            OpenProfile();
             _phone.Run("tap View And Edit Profile");
             Until("== UserProfileView");
             _phone.Run("tap icon-f3eb");
@@ -47,7 +59,7 @@ namespace Lanveria.Tests
         public void SettingsKeepSystemMessagesClockAndFontSize()
         {
             LogIn();
-            _phone.Run("tap Profile");
+            OpenProfile();
             _phone.Run("tap Settings");
             Until("== SettingsView");
             _phone.Run("tap Hide System Messages");
@@ -66,7 +78,7 @@ namespace Lanveria.Tests
         public void APinSetInTheSettingsIsAskedAtTheNextStart()
         {
             LogIn();
-            _phone.Run("tap Profile");
+            OpenProfile();
             _phone.Run("tap Settings");
             _phone.Run("type Login method Pin Entry");
             Until("label: Set your PIN");
@@ -87,7 +99,7 @@ namespace Lanveria.Tests
         public void MuteDefaultsReachTheServer()
         {
             LogIn();
-            _phone.Run("tap Profile");
+            OpenProfile();
             _phone.Run("tap Notifications");
             _phone.Run("type Mute new Private Groups Created by others");
             _phone.Run("type Mute new Patient threads All");
@@ -105,7 +117,7 @@ namespace Lanveria.Tests
             var book = Directory.CreateDirectory(Path.Combine(Environment.GetEnvironmentVariable("HOME"), ".lanveria")).FullName;
             File.WriteAllText(Path.Combine(book, "contacts.json"), "[{\"Id\":\"7\",\"GivenName\":\"Eve\",\"FamilyName\":\"Dlamini\",\"Phones\":[{\"PhoneNumber\":\"+27821230077\"}],\"Emails\":[]}]");
             LogIn();
-            _phone.Run("tap Profile");
+            OpenProfile();
             _phone.Run("tap Invite a colleague");
             _phone.Run("tap via Mobile");
             Xamarin.Essentials.Contacts.Queued.Enqueue("Eve Dlamini");
@@ -123,7 +135,7 @@ namespace Lanveria.Tests
         public void AColleagueInvitedByEmailRegistersOnTheirPhone()
         {
             LogIn();
-            _phone.Run("tap Profile");
+            OpenProfile();
             _phone.Run("tap Invite a colleague");
             _phone.Run("tap via Email");
             _phone.Run("type Name Dan Pillay");
@@ -161,7 +173,7 @@ namespace Lanveria.Tests
         public void HelpShowsTheGuideAndFaqAndReachesSupport()
         {
             LogIn();
-            _phone.Run("tap Profile");
+            OpenProfile();
             _phone.Run("tap Help");
             _phone.Run("tap Quick Start Guide");
             Until("== AboutView");
@@ -191,7 +203,7 @@ namespace Lanveria.Tests
         public void AnErrorReportUploadsTheLogToTheServer()
         {
             LogIn();
-            _phone.Run("tap Profile");
+            OpenProfile();
             _phone.Run("tap Help");
             _phone.Run("tap Send error report");
             _phone.Run("type messageEditor The gallery stays empty");
@@ -199,6 +211,38 @@ namespace Lanveria.Tests
 
             Until("label: Report submitted to developers");
             Assert.Contains(_server.State.Files.Keys, name => name.StartsWith("log-" + Ada.Id));
+        }
+
+        [Fact]
+        public void AReviewIsLeftWhenTheMonthlyAskIsAccepted()
+        {
+            Xamarin.Essentials.Preferences.Set("ReviewDate", DateTime.Now.AddDays(-40));
+            LogIn();
+            Until("Hospital notices");
+            _phone.Run("tap Hospital notices");
+            Until("== ChatView");
+            _phone.Run("back");
+            Until("label: Would you like to review our app?");
+            _phone.Run("tap Yes");
+
+            Assert.Contains("review page ANDROID_APP_ID", Plugin.StoreReview.CrossStoreReview.Asked);
+        }
+
+        [Fact]
+        public void TheGalleryShowsAnImageSharedInAChat()
+        {
+            LogIn();
+            Until("Hospital notices");
+            var channel = Ioc.Get<PublicGroupChannelRepository>().Get("net-general", "Hospital notices");
+            using (var source = new SKBitmap(40, 30))
+            using (var data = SKImage.FromBitmap(source).Encode(SKEncodedImageFormat.Png, 100))
+            {
+                Ioc.Get<ChannelManager>().SendMediaMessage(channel.Id, data.ToArray(), data.ToArray(), "ward-round.png", "Ward round", new MimeType("image/png", "png")).Wait();
+            }
+            OpenProfile();
+            _phone.Run("tap Gallery");
+
+            Assert.DoesNotContain("No media found", Until("== GalleryView"));
         }
     }
 }
