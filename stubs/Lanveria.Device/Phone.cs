@@ -56,7 +56,7 @@ namespace LanveriaDevice
             ClearProcessState();
         }
 
-        /// <summary>The static state that a new process would not have: popups, the container, the start-up navigation's state.</summary>
+        /// <summary>The static state that a new process would not have: popups, the container, the review ask, the start-up navigation's state.</summary>
         private static void ClearProcessState()
         {
             while (PopupNavigation.Instance.PopupStack.Count > 0)
@@ -64,6 +64,7 @@ namespace LanveriaDevice
                 PopupNavigation.Instance.PopAsync(false).Wait();
             }
             Ioc.ClearDown();
+            Lanveria.Forms.Services.ReviewAppService.ShowReview = false;
             foreach (var field in typeof(Lanveria.Forms.Services.StartupNavigationService).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
             {
                 field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
