@@ -85,7 +85,7 @@ namespace LanveriaDevice
             _process = false;
         }
 
-        /// <summary>The static state that a new process would not have: popups, the container, the start-up navigation's state, files queued for the pickers.</summary>
+        /// <summary>The static state that a new process would not have: popups, the container, the review ask, the start-up navigation's state, files queued for the pickers.</summary>
         private static void ClearProcessState()
         {
             Android.App.Activity.PickQueue.Clear();
@@ -95,6 +95,7 @@ namespace LanveriaDevice
                 PopupNavigation.Instance.PopAsync(false).Wait();
             }
             Ioc.ClearDown();
+            Lanveria.Forms.Services.ReviewAppService.ShowReview = false;
             foreach (var field in typeof(Lanveria.Forms.Services.StartupNavigationService).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
             {
                 field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
@@ -391,17 +392,23 @@ namespace LanveriaDevice
             }
         }
 
-        /// <summary>As Android's platform does when the page on top changes (a navigation push or pop, a modal): the page that went away disappears, the new one appears (a page that has appeared already, as Shell's pages and popups do themselves, is left).</summary>
+        /// <summary>As Android's platform does when the page on top changes (a navigation push or pop, a modal over the main page or taken away): the page that went away or was covered disappears, the new or uncovered one appears (a page that has appeared already, as Shell's pages and popups do themselves, is left).</summary>
         private static void Appear(List<Page> before, List<Page> after)
         {
-            var gone = before.Except(after).ToList();
-            var come = after.Except(before).ToList();
+            var gone = Showing(before).Except(Showing(after)).ToList();
+            var come = Showing(after).Except(Showing(before)).ToList();
             // outside the screen's lock, as the platform's own turn
             System.Threading.Tasks.Task.Run(() =>
             {
                 gone.ForEach(page => page.SendDisappearing());
                 come.ForEach(page => page.SendAppearing());
             });
+        }
+
+        /// <summary>The layers less the main page when a modal page covers it (a popup leaves it showing).</summary>
+        private static List<Page> Showing(List<Page> layers)
+        {
+            return layers.Where((page, i) => i < layers.Count - 1 || !layers.Take(i).Any(over => !(over is Rg.Plugins.Popup.Pages.PopupPage))).ToList();
         }
 
         /// <summary>As a device does when a page is shown: a renderer for each element that has one registered, and the pages marked as on the platform.</summary>
@@ -488,7 +495,7 @@ namespace LanveriaDevice
                     lines.Add(new Line { Text = $"button: {key}{off}", Key = key, Tap = () => { if (Enabled(imageButton)) { imageButton.SendClicked(); } } });
                     return;
                 case Entry entry:
-                    lines.Add(Captioned(Field("entry", name, entry.Placeholder, entry.Text, value => entry.Text = value), entry));
+                    lines.Add(Field("entry", name, entry.Placeholder, entry.Text, value => entry.Text = value));
                     return;
                 case Editor editor:
                     lines.Add(Field("editor", name, editor.Placeholder, editor.Text, value => editor.Text = value));
@@ -556,21 +563,6 @@ namespace LanveriaDevice
             var label = name != null && !string.IsNullOrEmpty(placeholder) ? $" {name} ({placeholder})" : $" {name ?? placeholder}".TrimEnd();
             var names = label.Length == 0 ? new[] { kind } : new[] { name, placeholder };
             return new Line { Text = $"{kind}{label}: {text}", Names = names, Type = type };
-        }
-
-        /// <summary>An entry in a form field control also takes the control's caption (its PlaceholderText) as a name to type into it by.</summary>
-        private static Line Captioned(Line line, Element entry)
-        {
-            for (var current = entry.Parent; current != null && !(current is Page); current = current.Parent)
-            {
-                var caption = current.GetType().GetProperty("PlaceholderText");
-                if (caption != null)
-                {
-                    line.Names = line.Names.Append(caption.GetValue(current) as string).ToArray();
-                    break;
-                }
-            }
-            return line;
         }
 
         /// <summary>A list's or collection view's items as their cells show them (one line each, the cell's labels), between its header and footer.</summary>

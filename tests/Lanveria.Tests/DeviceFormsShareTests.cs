@@ -95,7 +95,7 @@ namespace Lanveria.Tests
             Until("== SendMediaChannelSelectorView");
             _phone.Run("tap Sipho Mahlangu");
             _phone.Run("tap icon-f12c");
-            _phone.Run("type entry Shared scan");
+            _phone.Run("type Caption Shared scan");
             _phone.Run("tap icon-f12c");
 
             Assert.Contains("label: Sipho Mahlangu", Until("Shared scan"));

@@ -23,7 +23,7 @@ namespace Lanveria.Tests
             _phone.Run($"pick {Photo("ankle.png", 30, 40)}");
             _phone.Run("tap icon-f2e9");
             Until("== ImageInfoView");
-            _phone.Run("type entry Right ankle");
+            _phone.Run("type Caption Right ankle");
             _phone.Run("tap icon-f12c");
 
             var screen = Until("Right ankle | icon-f12c");
@@ -85,7 +85,7 @@ namespace Lanveria.Tests
             _phone.Run("tap Left wrist");
             Until("== ImageDisplayView");
             _phone.Run("tap icon-f403");
-            _phone.Run("type entry Wrist xray");
+            _phone.Run("type Pin title Wrist xray");
             _phone.Run("tap icon-f12c");
             Until("icon-f404");
             Assert.Equal("Wrist xray", (string)Assert.Single(_server.State.Pins).Request["caption"]);
@@ -149,7 +149,7 @@ namespace Lanveria.Tests
             _phone.Run($"pick {Photo(name, 40, 30)}");
             _phone.Run("tap cameraLabel");
             Until("== ImageInfoView");
-            _phone.Run($"type entry {caption}");
+            _phone.Run($"type Caption {caption}");
             _phone.Run("tap icon-f12c");
             Until($"{caption} | icon-f12c");
         }
