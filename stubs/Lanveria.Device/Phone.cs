@@ -85,7 +85,7 @@ namespace LanveriaDevice
             _process = false;
         }
 
-        /// <summary>The static state that a new process would not have: popups, the container, the review ask, the start-up navigation's state, files queued for the pickers.</summary>
+        /// <summary>The static state that a new process would not have: popups, the container, the review ask, the start-up navigation's state, the dependency services, files queued for the pickers.</summary>
         private static void ClearProcessState()
         {
             Android.App.Activity.PickQueue.Clear();
@@ -100,6 +100,8 @@ namespace LanveriaDevice
             {
                 field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
             }
+            // the dependency services are found again among the assemblies this "process" has loaded (the app's among them)
+            typeof(DependencyService).GetField("s_initialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
         }
 
         /// <summary>Runs one command and answers what the screen then shows, after a line "[?] ..." when the command found nothing to act on.</summary>
