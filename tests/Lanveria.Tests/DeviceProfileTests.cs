@@ -122,7 +122,7 @@ namespace Lanveria.Tests
             _phone.Run("tap via Mobile");
             Xamarin.Essentials.Contacts.Queued.Enqueue("Eve Dlamini");
             _phone.Run("tap icon-f6cb");
-            Until("entry: 821230077");
+            Until("821230077");
             _phone.Run("tap Invite");
             _phone.Run("tap OK");
 
