@@ -181,28 +181,26 @@ namespace LanveriaDevice
 
         private string Tap(string text)
         {
-            var lines = TopLayer().Where(l => l.Tap != null).ToList();
-            var line = lines.FirstOrDefault(l => string.Equals(l.Key, text, StringComparison.OrdinalIgnoreCase))
-                ?? lines.FirstOrDefault(l => l.Key != null && l.Key.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
-            if (line == null)
-            {
-                return $"tap {text}";
-            }
-            line.Tap();
-            return null;
+            return Touch("tap", text, l => l.Tap);
         }
 
         /// <summary>A long press on the item that shows the text.</summary>
         private string Hold(string text)
         {
-            var lines = TopLayer().Where(l => l.Hold != null).ToList();
+            return Touch("hold", text, l => l.Hold);
+        }
+
+        /// <summary>Runs the touch of the line whose key is the text, or else contains it.</summary>
+        private string Touch(string command, string text, Func<Line, Action> touchOf)
+        {
+            var lines = TopLayer().Where(l => touchOf(l) != null).ToList();
             var line = lines.FirstOrDefault(l => string.Equals(l.Key, text, StringComparison.OrdinalIgnoreCase))
                 ?? lines.FirstOrDefault(l => l.Key != null && l.Key.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
             if (line == null)
             {
-                return $"hold {text}";
+                return $"{command} {text}";
             }
-            line.Hold();
+            touchOf(line)();
             return null;
         }
 
