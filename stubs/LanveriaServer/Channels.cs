@@ -94,7 +94,7 @@ namespace Lanveria.Server
             server.Map("/api/sync/public_groups", c => SyncList(state, c, "brd", ch => Reply<GetPublicGroupChannelsResponseMessage>(Keys(ch, new JObject
             {
                 ["cnl_id"] = ch.Id, ["grp_name"] = ch.Name, ["net_id"] = ch.NetworkId, ["topic"] = ch.Topic,
-                ["members"] = new JArray(ch.Members.Select(m => new JObject { ["user_id"] = m, ["permissions"] = ch.Admins.Contains(m) ? 3 : 1 }))
+                ["members"] = new JArray(ch.Members.Select(m => new JObject { ["user_id"] = m, ["permissions"] = ch.Admins.Contains(m) ? (1 << (int)PublicGroupPermissions.Read) | (1 << (int)PublicGroupPermissions.Write) : 1 << (int)PublicGroupPermissions.Read }))
             }))));
             server.Map("/api/sync/private_message_groups_by_member", c => SyncList(state, c, "p2p", ch => Reply<GetPrivateMessageChannelsResponseMessage>(Keys(ch, new JObject
             {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Lanveria.Tests
 {
-    /// <summary>Issue 12, in a chat: a text, a reply, a mention, the other phone's message, read receipts, a resend, mute.</summary>
+    /// <summary>Issue 12, in a chat: a text, a reply, a mention, the other phone's message, read receipts, a resend, mute, a broadcast post.</summary>
     public partial class DeviceTests
     {
         /// <summary>A private group "Night shift" of Ada (its admin) and Ben on the server, before a phone syncs.</summary>
@@ -57,6 +57,18 @@ namespace Lanveria.Tests
 
             Assert.Contains("item: Ada Mokoena | Today", Until("Hello Ben"));
             Assert.True(Eventually(() => Published(group) == 1));
+        }
+
+        [Fact]
+        public void TheAdminOfABroadcastGroupPostsInIt()
+        {
+            var notices = _server.State.Channels.Single(ch => ch.Name == "Hospital notices");
+            LogIn();
+            _phone.Run("tap Hospital notices");
+            Send("Ward 3 is closed today");
+
+            Until("Ward 3 is closed today");
+            Assert.True(Eventually(() => Published(notices) == 1));
         }
 
         [Fact]
