@@ -55,7 +55,7 @@ namespace Lanveria.Tests
             Assert.True(_server.State.Files.ContainsKey(Path.GetFileName(Ada.ThumbnailUrl)));
         }
     
-        [Fact(Skip = "flaky in the whole device class: once the login it starts with did not reach the terms (passes alone and in one full run)")]
+        [Fact]
         public void SettingsKeepSystemMessagesClockAndFontSize()
         {
             LogIn();
