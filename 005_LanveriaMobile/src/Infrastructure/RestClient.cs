@@ -55,9 +55,10 @@ namespace Lanveria.Mobile.Infrastructure
         {
             try
             {
-                SetHttpClientDetails(useAuthToken, authToken, timeout);
+                var request = new HttpRequestMessage(HttpMethod.Post, OnServer(endpointAddress)) { Content = new StringContent(requestContent, Encoding.UTF8, "application/json") };
+                SetHttpClientDetails(request, useAuthToken, authToken, timeout);
                 LogManager.Debug($"Starting request to {endpointAddress}");
-                var postResponse = await SharedHttpClient.PostAsync(OnServer(endpointAddress), new StringContent(requestContent, Encoding.UTF8, "application/json"));
+                var postResponse = await SharedHttpClient.SendAsync(request);
                 var response = new RestResponse
                 {
                     IsSuccessStatusCode = postResponse.IsSuccessStatusCode,
@@ -82,7 +83,11 @@ namespace Lanveria.Mobile.Infrastructure
             }
         }
 
-        private void SetHttpClientDetails(bool useAuthToken, string authToken = null, TimeSpan? timeout = null)
+        /// <summary>
+        /// The timeout goes on the shared client; the bearer token on the request itself, as the shared
+        /// client's default headers are not safe to change while other requests are under way.
+        /// </summary>
+        private void SetHttpClientDetails(HttpRequestMessage request, bool useAuthToken, string authToken = null, TimeSpan? timeout = null)
         {
             bool success = false;
             for (var i = 0; i < 3 && !success; i++)
@@ -93,15 +98,15 @@ namespace Lanveria.Mobile.Infrastructure
                         SharedHttpClient.Timeout = timeout ?? TimeSpan.FromSeconds(20);
                     if (useAuthToken)
                     {
-                        if (SharedHttpClient.DefaultRequestHeaders.Authorization?.Parameter != authToken)
+                        if (request.Headers.Authorization?.Parameter != authToken)
                         {
-                            SharedHttpClient.DefaultRequestHeaders.Remove("Authorization");
+                            request.Headers.Remove("Authorization");
                         }
-                        SharedHttpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
+                        request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
                     }
                     else
                     {
-                        SharedHttpClient.DefaultRequestHeaders.Authorization = null;
+                        request.Headers.Authorization = null;
                     }
 
                     success = true;
@@ -166,10 +171,11 @@ namespace Lanveria.Mobile.Infrastructure
         {
             try
             {
-                SetHttpClientDetails(useAuthToken, authToken, timeout);
+                var request = new HttpRequestMessage(HttpMethod.Post, OnServer(endpointAddress)) { Content = new StringContent(requestContent, Encoding.UTF8, "application/json") };
+                SetHttpClientDetails(request, useAuthToken, authToken, timeout);
                 LogManager.Debug($"Starting streaming request to {endpointAddress}");
                 var receivedMessages = new List<string>();
-                var postResponse = await SharedHttpClient.PostAsync(OnServer(endpointAddress), new StringContent(requestContent, Encoding.UTF8, "application/json"));
+                var postResponse = await SharedHttpClient.SendAsync(request);
                 using (var reader = new StreamReader(await postResponse.Content.ReadAsStreamAsync()))
                 {
                     while (!reader.EndOfStream)
@@ -317,15 +323,16 @@ namespace Lanveria.Mobile.Infrastructure
 
             try
             {
+                var request = new HttpRequestMessage(HttpMethod.Get, OnServer(endpointAddress));
                 if (useAuthToken)
                 {
-                    SharedHttpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
+                    request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
                 }
                 else
                 {
-                    SharedHttpClient.DefaultRequestHeaders.Authorization = null;
+                    request.Headers.Authorization = null;
                 }
-                var postResponse = await SharedHttpClient.GetAsync(OnServer(endpointAddress));
+                var postResponse = await SharedHttpClient.SendAsync(request);
 
                 var response = new RestResponse
                 {
