@@ -42,6 +42,8 @@ namespace LanveriaDevice
             _activity = new MainActivity { Intent = intent ?? Android.App.Application.Context.PackageManager.GetLaunchIntentForPackage(Android.App.Application.Context.PackageName) };
             _activity.PerformCreate(null);
             _activity.PerformResume();
+            // as Android's platform: the page a modal uncovers appears as the modal goes, before the pop's caller goes on
+            Application.Current.ModalPopped += (sender, e) => Compose(true);
             Settle();
         }
 
@@ -331,7 +333,7 @@ namespace LanveriaDevice
             }
         }
 
-        private List<Line> Compose()
+        private List<Line> Compose(bool now = false)
         {
             lock (_lock)
             {
@@ -352,7 +354,7 @@ namespace LanveriaDevice
                 var changed = !layers.SequenceEqual(_shown);
                 if (changed)
                 {
-                    Appear(_shown, layers);
+                    Appear(_shown, layers, now);
                     _shown = layers;
                     _cells.Clear();
                     _renderers.Clear();
@@ -393,16 +395,22 @@ namespace LanveriaDevice
         }
 
         /// <summary>As Android's platform does when the page on top changes (a navigation push or pop, a modal over the main page or taken away): the page that went away or was covered disappears, the new or uncovered one appears (a page that has appeared already, as Shell's pages and popups do themselves, is left).</summary>
-        private static void Appear(List<Page> before, List<Page> after)
+        private static void Appear(List<Page> before, List<Page> after, bool now)
         {
             var gone = Showing(before).Except(Showing(after)).ToList();
             var come = Showing(after).Except(Showing(before)).ToList();
-            // outside the screen's lock, as the platform's own turn
-            System.Threading.Tasks.Task.Run(() =>
+            Action send = () =>
             {
                 gone.ForEach(page => page.SendDisappearing());
                 come.ForEach(page => page.SendAppearing());
-            });
+            };
+            if (now)
+            {
+                send();
+                return;
+            }
+            // outside the screen's lock, as the platform's own turn
+            System.Threading.Tasks.Task.Run(send);
         }
 
         /// <summary>The layers less the main page when a modal page covers it (a popup leaves it showing).</summary>
