@@ -72,6 +72,18 @@ namespace Lanveria.Tests
         }
 
         [Fact]
+        public void AfterASentMessageShowsTheChatNoLongerShowsConnecting()
+        {
+            LogIn();
+            _phone.Run("tap Hospital notices");
+            Send("Ward 3 is open");
+            Until("Ward 3 is open");
+            _phone.Run("wait 12"); // the chat takes the flag up on its five-second poll
+
+            Assert.True(Eventually(() => !_phone.Screen().Contains("label: Connecting...")));
+        }
+
+        [Fact]
         public void AReplyShowsTheMessageItAnswers()
         {
             NightShift();

@@ -404,7 +404,8 @@ namespace Lanveria.Mobile.Mothership.Application
         {
             try
             {
-                IsCheckingMessages = evt.State == ChannelCommunicationServiceStates.Connecting;
+                IsCheckingMessages = evt.State != ChannelCommunicationServiceStates.Connected
+                    && (evt.Activity == ChannelCommunicationServiceActivities.PreloadingHistory || evt.Activity == ChannelCommunicationServiceActivities.SubscribingToPubnub);
 
                 OnChannelsChanged?.Invoke(new ChannelsChangedEventArgs(new List<ChannelsChangedEventArgs.ChannelChange>()));
             }
