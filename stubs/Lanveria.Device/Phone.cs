@@ -42,8 +42,6 @@ namespace LanveriaDevice
             _activity = new MainActivity { Intent = intent ?? Android.App.Application.Context.PackageManager.GetLaunchIntentForPackage(Android.App.Application.Context.PackageName) };
             _activity.PerformCreate(null);
             _activity.PerformResume();
-            // as Android's platform: the page a modal uncovers appears as the modal goes, before the pop's caller goes on
-            Application.Current.ModalPopped += (sender, e) => Compose(true);
             Settle();
         }
 
@@ -333,7 +331,7 @@ namespace LanveriaDevice
             }
         }
 
-        private List<Line> Compose(bool now = false)
+        private List<Line> Compose()
         {
             lock (_lock)
             {
@@ -354,7 +352,7 @@ namespace LanveriaDevice
                 var changed = !layers.SequenceEqual(_shown);
                 if (changed)
                 {
-                    Appear(_shown, layers, now);
+                    Appear(_shown, layers);
                     _shown = layers;
                     _cells.Clear();
                     _renderers.Clear();
@@ -395,22 +393,16 @@ namespace LanveriaDevice
         }
 
         /// <summary>As Android's platform does when the page on top changes (a navigation push or pop, a modal over the main page or taken away): the page that went away or was covered disappears, the new or uncovered one appears (a page that has appeared already, as Shell's pages and popups do themselves, is left).</summary>
-        private static void Appear(List<Page> before, List<Page> after, bool now)
+        private static void Appear(List<Page> before, List<Page> after)
         {
             var gone = Showing(before).Except(Showing(after)).ToList();
             var come = Showing(after).Except(Showing(before)).ToList();
-            Action send = () =>
+            // outside the screen's lock, as the platform's own turn
+            System.Threading.Tasks.Task.Run(() =>
             {
                 gone.ForEach(page => page.SendDisappearing());
                 come.ForEach(page => page.SendAppearing());
-            };
-            if (now)
-            {
-                send();
-                return;
-            }
-            // outside the screen's lock, as the platform's own turn
-            System.Threading.Tasks.Task.Run(send);
+            });
         }
 
         /// <summary>The layers less the main page when a modal page covers it (a popup leaves it showing).</summary>

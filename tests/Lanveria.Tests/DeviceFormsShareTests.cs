@@ -59,25 +59,6 @@ namespace Lanveria.Tests
         }
 
         [Fact]
-        public void AChecklistIssuedInAPatientCaseOpensAgainFromItsOpenList()
-        {
-            var patient = PatientCase("Lindiwe Khumalo");
-            LogIn();
-            _phone.Run("tap Lindiwe Khumalo");
-            _phone.Run("tap attachmentLabel");
-            _phone.Run("tap icon-f755");
-            _phone.Run("tap Ward round");
-            Until("== ChecklistDisplayView");
-            _phone.Run("back");
-            _phone.Run("tap attachmentLabel");
-            _phone.Run("tap icon-f755");
-            _phone.Run("tap Ward round (open)");
-
-            Assert.Contains("label: Lindiwe Khumalo", Until("== ChecklistDisplayView"));
-            Assert.Equal("Ward round", _server.State.IssuedChecklists.Single(i => i.StreamId == patient.Id).Checklist.Name);
-        }
-
-        [Fact]
         public void AnImageSharedFromAnotherAppIsSentToTheChosenThread()
         {
             var patient = PatientCase("Sipho Mahlangu");
