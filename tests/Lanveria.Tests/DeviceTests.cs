@@ -44,7 +44,7 @@ namespace Lanveria.Tests
             {
                 screen = _phone.Run("wait 0.5");
             }
-            Assert.Contains(text, screen);
+            Assert.True(screen.Contains(text), $"Not found: {text}\n{screen}");
             return screen;
         }
 
