@@ -98,15 +98,7 @@ namespace Lanveria.Mobile.Infrastructure
                         SharedHttpClient.Timeout = timeout ?? TimeSpan.FromSeconds(20);
                     if (useAuthToken)
                     {
-                        if (request.Headers.Authorization?.Parameter != authToken)
-                        {
-                            request.Headers.Remove("Authorization");
-                        }
                         request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
-                    }
-                    else
-                    {
-                        request.Headers.Authorization = null;
                     }
 
                     success = true;
@@ -327,10 +319,6 @@ namespace Lanveria.Mobile.Infrastructure
                 if (useAuthToken)
                 {
                     request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
-                }
-                else
-                {
-                    request.Headers.Authorization = null;
                 }
                 var postResponse = await SharedHttpClient.SendAsync(request);
 
