@@ -190,18 +190,22 @@ namespace LanveriaDevice
             return Touch("hold", text, l => l.Hold);
         }
 
-        /// <summary>Runs the touch of the line whose key is the text, or else contains it.</summary>
+        /// <summary>Runs the touch of the line whose key is the text, or else contains it, waiting (up to ten seconds) as a user does while something covers it.</summary>
         private string Touch(string command, string text, Func<Line, Action> touchOf)
         {
-            var lines = TopLayer().Where(l => touchOf(l) != null).ToList();
-            var line = lines.FirstOrDefault(l => string.Equals(l.Key, text, StringComparison.OrdinalIgnoreCase))
-                ?? lines.FirstOrDefault(l => l.Key != null && l.Key.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
-            if (line == null)
+            for (var i = 0; i < 40; i++)
             {
-                return $"{command} {text}";
+                var lines = TopLayer().Where(l => touchOf(l) != null).ToList();
+                var line = lines.FirstOrDefault(l => string.Equals(l.Key, text, StringComparison.OrdinalIgnoreCase))
+                    ?? lines.FirstOrDefault(l => l.Key != null && l.Key.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
+                if (line != null)
+                {
+                    touchOf(line)();
+                    return null;
+                }
+                Thread.Sleep(250);
             }
-            touchOf(line)();
-            return null;
+            return $"{command} {text}";
         }
 
         /// <summary>The user scrolls the lists on top to their far end: a list that asks for more items near there is told so.</summary>

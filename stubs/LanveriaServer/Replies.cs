@@ -51,7 +51,9 @@ namespace Lanveria.Server
             message.ResponseSuccess = true;
             message.TimeStamp = Now;
             message.PayloadEncKey = LanveriaEncryption.Encrypt(symmetricKey, EncryptionKey.FromRsaKeys(null, publicKey).Serialize());
-            return message.EncodeMessageWithEncryption(EncryptionKey.FromSymmetricKey(symmetricKey, message.Version).Serialize());
+            // the app's envelope with the cipher of the version (version 1: CTR, which LanveriaEncryption.Encrypt does not take)
+            var payloadKey = EncryptionKey.FromSymmetricKey(symmetricKey, message.Version);
+            return JsonConvert.SerializeObject(message, new LanveriaEnvelopeJsonConverter(input => LanveriaSymmetricEncryption.EncryptString(input, payloadKey), null));
         }
 
         public static string Array(params string[] encodedMessages) => "[" + string.Join(",", encodedMessages) + "]";
