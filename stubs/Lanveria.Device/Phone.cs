@@ -79,6 +79,15 @@ namespace LanveriaDevice
         {
             _activity?.PerformPause();
             _activity?.PerformDestroy();
+            // the process's timers end with it: the security manager's background sign-in (20 s after a sign-in by PIN)
+            // would otherwise sign the next process's user in under this one's context and send that app home again
+            if (_process && Ioc.Get<Lanveria.Mobile.Mothership.Application.SecurityManager>() is Lanveria.Mobile.Mothership.Application.LanveriaSecurityManager security)
+            {
+                foreach (var field in security.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(CancellationTokenSource)))
+                {
+                    (field.GetValue(security) as CancellationTokenSource)?.Cancel();
+                }
+            }
             OSAppSetup.Stop();
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
             ClearProcessState();
@@ -190,22 +199,18 @@ namespace LanveriaDevice
             return Touch("hold", text, l => l.Hold);
         }
 
-        /// <summary>Runs the touch of the line whose key is the text, or else contains it, waiting (up to ten seconds) as a user does while something covers it.</summary>
+        /// <summary>Runs the touch of the line whose key is the text, or else contains it.</summary>
         private string Touch(string command, string text, Func<Line, Action> touchOf)
         {
-            for (var i = 0; i < 40; i++)
+            var lines = TopLayer().Where(l => touchOf(l) != null).ToList();
+            var line = lines.FirstOrDefault(l => string.Equals(l.Key, text, StringComparison.OrdinalIgnoreCase))
+                ?? lines.FirstOrDefault(l => l.Key != null && l.Key.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
+            if (line == null)
             {
-                var lines = TopLayer().Where(l => touchOf(l) != null).ToList();
-                var line = lines.FirstOrDefault(l => string.Equals(l.Key, text, StringComparison.OrdinalIgnoreCase))
-                    ?? lines.FirstOrDefault(l => l.Key != null && l.Key.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
-                if (line != null)
-                {
-                    touchOf(line)();
-                    return null;
-                }
-                Thread.Sleep(250);
+                return $"{command} {text}";
             }
-            return $"{command} {text}";
+            touchOf(line)();
+            return null;
         }
 
         /// <summary>The user scrolls the lists on top to their far end: a list that asks for more items near there is told so.</summary>

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Server;
 using Xunit;
+using Ioc = Lanveria.Mobile.Mothership.Application.Ioc;
 
 namespace Lanveria.Tests
 {
@@ -144,6 +147,17 @@ namespace Lanveria.Tests
             Assert.Contains("label: (8 days)", Until("button: icon-f3eb"));
             Assert.Contains("Sipho", ch.Hl7);
             Assert.Contains("Lanveria Health", ch.Hl7);
+        }
+
+        [Fact]
+        public void ACaseOpenedByAColleagueShowsOnTheMembersPhoneWhileItIsOn()
+        {
+            using var ben = LogInOther("ben.naidoo@lanveria.test");
+            LogIn();
+            Ioc.Get<PatientGroupChannelManager>().OpenPatientGroupChannel("net-general", "J. Dube", "MRN 4471", "Chest pain", new List<string> { "user-ben" }, new List<string> { "user-ada" }, null).Wait();
+
+            // Ben's phone has no copy of the case: it fetches the case's details from the server
+            ben.Until("J. Dube");
         }
 
         [Fact]
