@@ -58,6 +58,37 @@ namespace Lanveria.Tests
             Until(() => Browser.Opened.Contains($"{_server.Url}/forms/{issued.RequestId}"));
         }
 
+        /// <summary>The address the checklist page on top loads.</summary>
+        private static string ShownChecklistUrl()
+        {
+            return ((Lanveria.Forms.ViewModels.Threads.ChecklistDisplayViewModel)Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.Last().BindingContext).WebUrl;
+        }
+
+        [Fact]
+        public void AChecklistIssuedInAPatientCaseOpensAgainFromItsOpenList()
+        {
+            var patient = PatientCase("Lerato Khumalo");
+            LogIn();
+            _phone.Run("tap Lerato Khumalo");
+            _phone.Run("tap attachmentLabel");
+            _phone.Run("tap icon-f755");
+            Until("== ChecklistsSelectorExpanderView");
+            _phone.Run("tap Ward round");
+            Until("== ChecklistDisplayView");
+            var issued = _server.State.IssuedChecklists.Single(i => i.StreamId == patient.Id);
+            Assert.EndsWith(issued.Id, ShownChecklistUrl());
+            _phone.Run("back");
+            _phone.Run("tap attachmentLabel");
+            _phone.Run("tap icon-f755");
+            Until("== ChecklistsSelectorExpanderView");
+            _phone.Run("tap Ward round");
+
+            Until("== ChecklistDisplayView");
+            Assert.EndsWith(issued.Id, ShownChecklistUrl());
+            Assert.Single(_server.State.IssuedChecklists);
+            Assert.StartsWith("== ChatView", _phone.Run("back"));
+        }
+
         [Fact]
         public void AnImageSharedFromAnotherAppIsSentToTheChosenThread()
         {

@@ -151,6 +151,19 @@ namespace Lanveria.Tests
         }
 
         [Fact]
+        public async Task AMessageDeletedForMeIsMarkedOnThisPhoneAloneAndNotPublished()
+        {
+            var channel = await AdaOpensDirectChannel();
+            var manager = Ioc.Get<ChannelManager>();
+            var sent = manager.SendTextMessage(channel.Id, "Wrong bed", null, null);
+            CoreFixture.Until(() => Published(channel.ServerChannelId, "channel_text_message").Count, n => n == 1);
+
+            Assert.True(manager.DeleteMessage(channel.Id, sent.Id, false));
+            Assert.True(CoreFixture.Until(() => Ioc.Get<ChannelTextMessageRepository>().Get(sent.Id), m => m.IsDeleted).IsDeleted);
+            Assert.Empty(Published(channel.ServerChannelId, "channel_delete_message"));
+        }
+
+        [Fact]
         public async Task MediaIsPinnedAndUnpinned()
         {
             var channel = await AdaOpensDirectChannel();

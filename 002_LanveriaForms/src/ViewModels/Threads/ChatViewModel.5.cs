@@ -293,15 +293,19 @@ namespace Lanveria.Forms.ViewModels.Threads
                 });
 
             MessagingCenter.Subscribe<ChecklistsSelectorExpanderViewModel, ChecklistSelectorModel>(
-                this, "selectedchecklist", (sender, args) => HandleChecklistSelect(args));
-        }
-
-        private async void HandleChecklistSelect(ChecklistSelectorModel args)
-        {
+                this, "selectedchecklist", (sender, args) =>
+            {
 
                 if (!_isPageVisibile)
                     return;
 
+                HandleChecklistSelect(args);
+            });
+        }
+
+        // the selector's own callback: the chat that opened it handles the choice, while the message above reaches every chat
+        private async void HandleChecklistSelect(ChecklistSelectorModel args)
+        {
                 if (args != null)
                 {
                     try
@@ -325,6 +329,8 @@ namespace Lanveria.Forms.ViewModels.Threads
                                     await ShowMessage("Failed", "Could not issue checklist into channel, please check connectivity and try again later");
                                     return;
                                 }
+
+                                checklist.IssuedChecklistId = issuedChecklist.Item2.Content.IssuedChecklistId;
 
                                 await NavigationService.NavigateModallyToAsync(
                                     new ChecklistDisplayView(Thread, checklist, issuedChecklist.Item2.Content.ChecklistJWT), true);

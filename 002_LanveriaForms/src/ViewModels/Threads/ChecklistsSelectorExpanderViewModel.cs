@@ -61,6 +61,9 @@ namespace Lanveria.Forms.ViewModels.Threads
             get => _selectedIssuedChecklist;
             set
             {
+                // the open and completed lists both bind the issued selection: the second hands the same item back
+                if (value == _selectedIssuedChecklist)
+                    return;
                 _selectedIssuedChecklist = value;
                 OnPropertyChanged(nameof(SelectedIssuedChecklist));
                 if (value != null)
