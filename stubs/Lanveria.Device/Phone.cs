@@ -34,13 +34,23 @@ namespace LanveriaDevice
         /// <summary>
         /// Android's part of the start: the app's folders, MainApplication.OnCreate (unless a push already
         /// started the process), then the activity created for the intent (the launcher's when none: a share
-        /// from another app or a notification's tap hands its own) and resumed.
+        /// from another app or a notification's tap hands its own) and resumed. A single-top intent goes to the
+        /// running activity instead (paused, its OnNewIntent, resumed); the others make a new activity in the process.
         /// </summary>
         public void Start(Android.Content.Intent intent = null)
         {
             StartProcess();
-            _activity = new MainActivity { Intent = intent ?? Android.App.Application.Context.PackageManager.GetLaunchIntentForPackage(Android.App.Application.Context.PackageName) };
-            _activity.PerformCreate(null);
+            intent = intent ?? Android.App.Application.Context.PackageManager.GetLaunchIntentForPackage(Android.App.Application.Context.PackageName);
+            if (_activity != null && !_activity.IsFinishing && intent.Flags.HasFlag(Android.Content.ActivityFlags.SingleTop))
+            {
+                _activity.PerformPause();
+                _activity.PerformNewIntent(intent);
+            }
+            else
+            {
+                _activity = new MainActivity { Intent = intent };
+                _activity.PerformCreate(null);
+            }
             _activity.PerformResume();
             Settle();
         }
@@ -92,6 +102,7 @@ namespace LanveriaDevice
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
             ClearProcessState();
             _process = false;
+            _activity = null;
         }
 
         /// <summary>The static state that a new process would not have: popups, the container, the review ask, the start-up navigation's state, the dependency services, files queued for the pickers.</summary>

@@ -130,5 +130,20 @@ namespace Lanveria.Tests
 
             Assert.Contains("== ChatView", Until("label: Ayanda Zulu"));
         }
+
+        [Fact]
+        public void TappingANotificationWhileTheAppRunsOpensItsChat()
+        {
+            LogIn();
+            var notices = _server.State.Channels.Single(ch => ch.Name == "Hospital notices");
+            _phone.Push(new Dictionary<string, string>
+            {
+                ["cid"] = notices.Id, ["badge"] = "1", ["android_channel_id"] = "lanveria_messages", ["title"] = "Hospital notices",
+                ["content"] = "Ben Naidoo: the car park closes at six", ["action"] = "message", ["sound"] = "default"
+            });
+            _phone.TapNotification("Hospital notices");
+
+            Assert.Contains("== ChatView", Until("label: Hospital notices"));
+        }
     }
 }

@@ -210,6 +210,10 @@ namespace Android.App
         {
         }
 
+        protected virtual void OnNewIntent(Intent intent)
+        {
+        }
+
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
         }
@@ -245,6 +249,8 @@ namespace Android.App
         }
 
         public void PerformDestroy() => OnDestroy();
+
+        public void PerformNewIntent(Intent intent) => OnNewIntent(intent);
     }
 
     public class AlertDialog : Java.Lang.Object

@@ -102,6 +102,13 @@ namespace Android.Content
         }
     }
 
+    [Flags]
+    public enum ActivityFlags
+    {
+        ClearTop = 67108864,
+        SingleTop = 536870912,
+    }
+
     public class Intent : Java.Lang.Object
     {
         public const string ActionMain = "android.intent.action.MAIN";
@@ -141,6 +148,13 @@ namespace Android.Content
         public Android.Net.Uri Data { get; set; }
         public Type Component { get; }
         public IList<string> Categories => _categories;
+        public ActivityFlags Flags { get; set; }
+
+        public Intent AddFlags(ActivityFlags flags)
+        {
+            Flags |= flags;
+            return this;
+        }
 
         public Intent SetType(string type)
         {

@@ -7,13 +7,15 @@ using Lanveria.Forms.Droid.Services;
 using Lanveria.Forms.Models.Shared;
 using Lanveria.Forms.Services;
 using Lanveria.Forms.ViewManagement;
+using Lanveria.Mobile.Mothership.Application;
+using Lanveria.Mobile.Mothership.Domain.Security;
 using Xamarin.Forms.Platform.Android;
 
 namespace Lanveria.Forms.Droid
 {
     /// <summary>
-    /// The launcher activity: starts Forms and the app, turns a notification tap or a share into a
-    /// pending navigation request and hands the file picker's result back to FileSelectorService.
+    /// The launcher activity: starts Forms and the app (once a process), turns a notification tap or a share
+    /// into a pending navigation request and hands the file picker's result back to FileSelectorService.
     /// </summary>
     [Activity(Label = "Lanveria", MainLauncher = true)]
     [IntentFilter(new[] { Intent.ActionSend, Intent.ActionSendMultiple }, Categories = new[] { Intent.CategoryDefault }, DataMimeType = "*/*")]
@@ -36,11 +38,37 @@ namespace Lanveria.Forms.Droid
             Xamarin.Essentials.Platform.Init(this, bundle);
             Rg.Plugins.Popup.Popup.Init(this);
 
+            // a running process (a second launch, a share) shows its App again and routes the intent's request
             OSAppSetup.Configure(false);
             App.PendingNavigationRequest = NavigationRequestFrom(Intent) ?? App.PendingNavigationRequest;
-            _app = new App();
+            _app = OSAppSetup.HasStarted ? (App)Xamarin.Forms.Application.Current : new App();
             LoadApplication(_app);
+            if (OSAppSetup.HasStarted)
+            {
+                NavigatePendingRequest();
+                return;
+            }
             OSAppSetup.Start(_app);
+        }
+
+        /// <summary>A notification's tap while this activity runs (single-top): its request is routed.</summary>
+        protected override void OnNewIntent(Intent intent)
+        {
+            base.OnNewIntent(intent);
+            App.PendingNavigationRequest = NavigationRequestFrom(intent) ?? App.PendingNavigationRequest;
+            NavigatePendingRequest();
+        }
+
+        private static void NavigatePendingRequest()
+        {
+            if (Ioc.Get<SecurityContext>().State == SecurityContext.ContextState.Established)
+            {
+                App.NavigateHomeOrPendingRequest();
+            }
+            else
+            {
+                App.NavigateLoginIfPendingRequest();
+            }
         }
 
         private NavigationRequest NavigationRequestFrom(Intent intent)

@@ -7,7 +7,8 @@ namespace Lanveria.Forms.Droid.Services
 {
     /// <summary>
     /// Shows a push message as a notification, one per Lanveria channel (a newer message replaces the
-    /// channel's notification). Tapping it starts the app with the channel id in the "cid" extra.
+    /// channel's notification). Tapping it starts the app with the channel id in the "cid" extra, or hands
+    /// that to the running activity's OnNewIntent (single-top, clear-top).
     /// </summary>
     public class LocalNotificationManager
     {
@@ -26,6 +27,7 @@ namespace Lanveria.Forms.Droid.Services
             var intent = ctx.PackageManager.GetLaunchIntentForPackage(ctx.PackageName);
             intent.PutExtra("cid", channelId);
             intent.PutExtra("action", action);
+            intent.AddFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop);
             var pendingIntent = PendingIntent.GetActivity(ctx, channelId.GetHashCode(), intent,
                 PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Immutable);
 
