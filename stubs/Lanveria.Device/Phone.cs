@@ -134,6 +134,12 @@ namespace LanveriaDevice
                     miss = Scroll();
                     break;
                 case "pick":
+                    if (Xamarin.Essentials.Contacts.GetAllAsync().Result.Any(c => c.Id == rest || c.DisplayName == rest))
+                    {
+                        // a contact of the address book: the contact picker hands it back
+                        Xamarin.Essentials.Contacts.Queued.Enqueue(rest);
+                        break;
+                    }
                     var path = Path.GetFullPath(rest);
                     Android.App.Activity.PickQueue.Enqueue(path);
                     CrossMedia.Queued.Enqueue(path);
