@@ -59,7 +59,7 @@ namespace Lanveria.Server
                         }
                         published = state.NextPublish;
                     }
-                    await Task.WhenAny(published, Task.Delay(deadline - DateTime.UtcNow, context.RequestAborted));
+                    await Task.WhenAny(published, Task.Delay(TimeSpan.FromTicks(Math.Max(0, (deadline - DateTime.UtcNow).Ticks)), context.RequestAborted));
                     if (context.RequestAborted.IsCancellationRequested)
                     {
                         return Results.Empty;
