@@ -93,7 +93,7 @@ namespace Lanveria.Server
                 MessageType = "auth",
                 Content = new AuthenticationResponseContent
                 {
-                    MinVersion = UpgradeManager.CurrentPlatformNumber.ToString(),
+                    MinVersion = (string)JObject.Parse(System.IO.File.ReadAllText(state.SeedPath))["min_version"] ?? UpgradeManager.CurrentPlatformNumber.ToString(),
                     AvailableVersion = UpgradeManager.CurrentPlatformNumber.ToString(),
                     ApiToken = ApiToken(state, user),
                     FirstName = user.FirstNames,

@@ -174,6 +174,8 @@ namespace Lanveria.Server
         public const int MaxWrongTries = 5;
 
         public string JwtSecret { get; } = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32));
+        /// <summary>The seed file; its min_version, read at each login's answer (so it can be set while logins stand), is the lowest app version the server takes (none: the app's own).</summary>
+        public string SeedPath { get; private set; }
         public List<Network> Networks { get; } = new List<Network>();
         public List<User> Users { get; } = new List<User>();
         public List<Invitation> Invitations { get; } = new List<Invitation>();
@@ -212,7 +214,7 @@ namespace Lanveria.Server
         public static State Load(string seedPath)
         {
             var seed = JObject.Parse(File.ReadAllText(seedPath));
-            var state = new State();
+            var state = new State { SeedPath = seedPath };
             foreach (var n in seed["networks"])
             {
                 var network = new Network { Id = (string)n["id"], Name = (string)n["name"], BrandingRevision = (int)n["branding_revision"], ServerKeys = KeyPair.Create() };
