@@ -68,6 +68,7 @@ namespace Lanveria.Tests
             var ch = _server.State.Channels.Single(c => c.Kind == "patient");
             Assert.Equal(new[] { "user-ada", "user-ben", "user-cara" }, ch.Members.OrderBy(m => m));
             Assert.Contains("user-ben", ch.Admins);
+            Assert.DoesNotContain("Optional", ch.Hl7);
         }
 
         [Fact]

@@ -9,6 +9,7 @@ using Lanveria.Forms.Models;
 using Lanveria.Forms.Models.PatientCase;
 using Lanveria.Forms.Models.PrivateGroups;
 using Lanveria.Forms.Models.Shared;
+using Lanveria.Forms.Resources;
 using Lanveria.Forms.Services;
 using Lanveria.Forms.ViewModels.Shared;
 using Lanveria.Forms.Views.Shared;
@@ -145,7 +146,7 @@ namespace Lanveria.Forms.ViewModels.PatientCase
                 hl7Data.UpdatePatientDetails(
                     _patientCaseCreateModel.LastName,
                     _patientCaseCreateModel.FirstNames,
-                    _patientCaseCreateModel.SelectedTitle,
+                    _patientCaseCreateModel.SelectedTitle == JsonResourceFetcher.GetTitles().First() ? string.Empty : _patientCaseCreateModel.SelectedTitle,
                     string.Empty, string.Empty, string.Empty, string.Empty, string.Empty,
                     string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
 
