@@ -249,7 +249,7 @@ namespace Lanveria.Tests
             _phone.Run("tap icon-f419");
             _phone.Run("tap Patient Thread");
             _phone.Run("tap Reopen Archived Case?");
-            Until("== PatientCaseReopenSearchView");
+            Assert.Contains("picker Carespace (Carespace): Lanveria General Hospital", Until("== PatientCaseReopenSearchView"));
             _phone.Run("type searchBar Lee");
             Until("| Lee, Ann");
             _phone.Run("tap Lee, Ann");

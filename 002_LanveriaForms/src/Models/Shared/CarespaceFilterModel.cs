@@ -19,6 +19,8 @@ namespace Lanveria.Forms.Models.Shared
 
         public string Name { get; set; }
 
+        public override string ToString() => Name;
+
         public Color CareSpaceColor => (Name ?? string.Empty).StringToHslColor(0.6, 0.6);
 
         private bool _isSelected;
