@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -8,6 +10,7 @@ using Lanveria.Forms;
 using Lanveria.Forms.Models;
 using Lanveria.Forms.Services;
 using Lanveria.Forms.ViewModels.Messages;
+using Lanveria.Forms.ViewModels.Profile;
 using Lanveria.Forms.Views.Login;
 using Lanveria.Forms.Views.Messages;
 using Lanveria.Forms.Views.Shared;
@@ -17,10 +20,12 @@ using Lanveria.Mobile.Mothership.Domain.Channels.PrivateMessage;
 using Lanveria.Mobile.Mothership.Domain.Channels.PublicGroup;
 using Lanveria.Mobile.Mothership.Domain.Communication;
 using Lanveria.Mobile.Mothership.Domain.Config;
+using Lanveria.Mobile.Mothership.Domain.Directory;
 using Lanveria.Mobile.Mothership.Domain.Security;
 using Lanveria.Mobile.Mothership.Infrastructure.Encryption;
 using Lanveria.Mobile.Mothership.Infrastructure.Protocol;
 using Lanveria.Mobile.Mothership.Infrastructure.PubNub;
+using Lanveria.Mobile.Mothership.Infrastructure.WebServices;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -102,6 +107,30 @@ namespace Lanveria.Tests
             Assert.Equal("99+", new UnreadMessagesFormatConverter().Convert(chat.UnreadMessagesCount, typeof(string), null, null));
             Assert.Equal((true, false), ((bool)new UnreadMessagesVisibleNonZeroConverter().Convert(chat.UnreadMessagesCount, typeof(bool), null, null),
                 (bool)new UnreadMessagesVisibleNonZeroConverter().Convert(group.UnreadMessagesCount, typeof(bool), null, null)));
+        }
+
+        [Fact]
+        public void ASecondProfileSaveInOneVisitSendsWhatChangedSinceTheFirst()
+        {
+            var sent = new List<string>();
+            _core.Api.Reply = (uri, body) =>
+            {
+                sent.Add(body);
+                return new RestResponse { IsSuccessStatusCode = true, StatusCode = HttpStatusCode.OK, Response = "{}" };
+            };
+            _core.Get<AppConfigRepository>().SetUserProfile(JsonConvert.SerializeObject(
+                new UserProfile("ann@lanveria.test", "Dr", "Nurse", null, "Ann", "Lee", "+27821234567", null, null, true, true)));
+            var profile = _core.Get<UserProfileViewModel>();
+
+            profile.EditCommand.Execute(null);
+            profile.Model.FirstName = "Anna";
+            profile.EditCommand.Execute(null);
+            profile.EditCommand.Execute(null);
+            profile.Model.FirstName = "Ann";
+            profile.EditCommand.Execute(null);
+
+            Assert.Equal(2, CoreFixture.Until(() => sent.Count, n => n == 2));
+            Assert.Contains("\"first_names\":\"Ann\"", sent[1]);
         }
 
         private sealed class IdleSubscriber : ChannelSubscriberService

@@ -196,6 +196,7 @@ namespace Lanveria.Forms.ViewModels.Profile
         {
           updated = true;
           _appConfigRepository.SetUserProfile(JsonConvert.SerializeObject(newUserProfile));
+          UserProfile = newUserProfile;
           if (imageChangedSuccessfully)
           {
             UserProfile = await _directoryManager.RetrieveProfileInfo(_securityContext.UserId, null);
