@@ -155,10 +155,10 @@ namespace Lanveria.Server
 
         private static JObject Members(Channel ch) => new JObject { ["cnl_id"] = ch.Id, ["user_ids"] = MemberList(ch) };
 
-        /// <summary>A private group or patient case as the sync lists and the join message carry it.</summary>
+        /// <summary>A private group or patient case as the sync lists and the join message carry it (a case's sync replies read its detail from "topic", the join message from "detail").</summary>
         private static JObject Group(Channel ch, User user) => Keys(ch, new JObject
         {
-            ["cnl_id"] = ch.Id, ["grp_name"] = ch.Name, ["net_id"] = ch.NetworkId, ["topic"] = ch.Topic, ["detail"] = ch.Detail, ["hl7"] = ch.Hl7,
+            ["cnl_id"] = ch.Id, ["grp_name"] = ch.Name, ["net_id"] = ch.NetworkId, ["topic"] = ch.Kind == "patient" ? ch.Detail : ch.Topic, ["detail"] = ch.Detail, ["hl7"] = ch.Hl7,
             ["is_muted"] = ch.MutedBy.Contains(user.Id), ["client_id"] = ch.ClientId, ["cnl_ack_id"] = ch.AckId, ["cnl_brd_id"] = ch.BroadcastId, ["cnl_enc_key_ver"] = "1",
             ["update_by"] = ch.UpdateBy, ["case_priority_flag"] = ch.PriorityFlag, ["first_message_timestamp"] = ch.CreatedTimeToken, ["members"] = MemberList(ch)
         });
@@ -238,7 +238,8 @@ namespace Lanveria.Server
             var joined = c.Body["user_ids"].Select(u => (string)u).Where(u => !ch.Members.Contains(u) && state.UserById(u)?.On(ch.NetworkId) != null).ToList();
             ch.Members.AddRange(joined);
             ch.Admins.AddRange(c.Body["admin_ids"].Select(u => (string)u).Where(u => ch.Members.Contains(u) && !ch.Admins.Contains(u)));
-            (ch.Closed, ch.ClientId) = (false, (string)c.Body["client_id"]);
+            // a reopened case starts at normal priority, as an opened one does: the join message the reopener's copy is made from carries no flag
+            (ch.Closed, ch.ClientId, ch.PriorityFlag) = (false, (string)c.Body["client_id"], null);
             TellJoined(state, ch, ch.Members);
             return Replies.Ok(new ResponseMessageBase());
         }
