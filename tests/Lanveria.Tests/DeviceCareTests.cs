@@ -68,6 +68,7 @@ namespace Lanveria.Tests
             var ch = _server.State.Channels.Single(c => c.Kind == "patient");
             Assert.Equal(new[] { "user-ada", "user-ben", "user-cara" }, ch.Members.OrderBy(m => m));
             Assert.Contains("user-ben", ch.Admins);
+            Assert.DoesNotContain("Optional", ch.Hl7);
         }
 
         [Fact]
@@ -248,7 +249,7 @@ namespace Lanveria.Tests
             _phone.Run("tap icon-f419");
             _phone.Run("tap Patient Thread");
             _phone.Run("tap Reopen Archived Case?");
-            Until("== PatientCaseReopenSearchView");
+            Assert.Contains("picker Carespace (Carespace): Lanveria General Hospital", Until("== PatientCaseReopenSearchView"));
             _phone.Run("type searchBar Lee");
             Until("| Lee, Ann");
             _phone.Run("tap Lee, Ann");
