@@ -1,6 +1,10 @@
+using System;
 using System.Threading.Tasks;
 using Lanveria.Forms.Models.Login;
 using Lanveria.Forms.ViewModels.Login;
+using Lanveria.Mobile.Mothership.Application;
+using Lanveria.Mobile.Mothership.Domain.Registration;
+using Lanveria.Server;
 using Xunit;
 using Invite = Lanveria.Mobile.Mothership.Application.ValidateRegistrationTokenResult.ValidationResult;
 
@@ -66,6 +70,21 @@ namespace Lanveria.Tests
             sms.registerInviteCode.LineNumber = "0821230005";
             Assert.True(sms.registerInviteCode.IsValid);
             Assert.Equal(Invite.SucceededValidation, (await sms.VerifyCode()).Result);
+        }
+
+        [Fact]
+        public async Task AnSmsInviteRegistersWithTheOptionalEmailLeftEmpty()
+        {
+            _fixture.Server.State.Invitations.Add(new State.Invitation { Kind = "sms", Address = "+27821230066", Code = "SM2604", Network = "net-general", InvitedBy = "user-ada", Expires = DateTime.UtcNow.AddDays(1) });
+            var registration = new RegistrationDetailsViewModel(new SmsRegistration("27", "821230066", "SM-2604"));
+            registration.RegistrationDetails.SelectedTitle = "Dr";
+            registration.RegistrationDetails.FirstNames = "Eve";
+            registration.RegistrationDetails.LastName = "Dlamini";
+            registration.RegistrationDetails.JobTitle = "Intern";
+
+            Assert.True(registration.RegistrationDetails.IsValid);
+            Assert.Equal(RegistrationResult.RegisteredAndAuthenticated, await registration.Submit());
+            Assert.Null(_fixture.Server.State.UserByMobile("+27821230066").Email);
         }
     }
 }

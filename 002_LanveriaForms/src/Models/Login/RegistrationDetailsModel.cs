@@ -162,7 +162,7 @@ namespace Lanveria.Forms.Models.Login
 		{
 			get
             {
-				if (EmailAddress.Length == 0)
+				if (String.IsNullOrEmpty(EmailAddress))
 					return false;
 
 				return IsValidEmailAddress == false;

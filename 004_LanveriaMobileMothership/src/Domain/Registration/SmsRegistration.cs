@@ -79,7 +79,7 @@ namespace Lanveria.Mobile.Mothership.Domain.Registration
                 {
                     InviteMobileNumber = FormatMobileNumber(),
                     InviteToken = InviteCode.ToUpper().Trim(),
-                    Email = RegistrationEmail.Trim(),
+                    Email = RegistrationEmail?.Trim(),
                     Title = Title.Trim(),
                     FirstName = FirstName.Trim(),
                     LastName = LastName.Trim(),
