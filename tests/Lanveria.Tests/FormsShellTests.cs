@@ -67,6 +67,9 @@ namespace Lanveria.Tests
             // established: the terms replace the whole stack, then a network not yet initialized
             App.NavigateHomeOrPendingRequest();
             Assert.IsType<TermsandConditionsView>(Assert.Single(Application.Current.MainPage.Navigation.NavigationStack));
+            // exit on the terms (the root page, shown) ends on the login home alone
+            StartupNavigationService.Exit();
+            Assert.IsType<LoginLandingView>(Assert.Single(Application.Current.MainPage.Navigation.NavigationStack));
             _core.Get<AppConfigRepository>().SetHasAgreedTerms(true);
             App.NavigateHomeOrPendingRequest();
             Assert.IsType<InitializingView>(Top());

@@ -86,14 +86,14 @@ namespace Lanveria.Forms.Services
         /// </summary>
         public static void NavigateToLoginHome()
         {
-            // Clear out any page that was set, set the main page back to the login home page.
-            foreach (Page page in MainPage.Navigation.NavigationStack)
+            // The login landing page is pushed first: Forms cannot remove the root page while it is shown.
+            DisplayLoginHome();
+
+            // Clear out every page below it, so the login home page is the only one left.
+            foreach (Page page in MainPage.Navigation.NavigationStack.Take(MainPage.Navigation.NavigationStack.Count - 1))
             {
                 MainPage.Navigation.RemovePage(page);
             }
-
-            // The login landing page is pushed onto whatever stack remains.
-            DisplayLoginHome();
         }
         #endregion
 
