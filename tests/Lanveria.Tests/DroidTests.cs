@@ -71,6 +71,20 @@ namespace Lanveria.Tests
         }
 
         [Fact]
+        public void RemovingTheProfileForgetsTheCurrentUser()
+        {
+            WithHome(home =>
+            {
+                Ioc.ClearDown().Bind<UserTokenStore>().To<AndroidUserTokenStoreWithFailover>();
+                CurrentUserInfo.SaveUserInfo(new CurrentUserInfo { UserId = "user-1" }).Wait();
+
+                new ClearDataService().Execute().Wait();
+
+                Assert.Null(Ioc.Get<UserTokenStore>().GetEntry("CurrentUserInfo"));
+            });
+        }
+
+        [Fact]
         public void MainImageIsCompressedUnderTheDefaultSizeAndTurnedUpright()
         {
             WithHome(home =>

@@ -8,7 +8,7 @@ namespace Lanveria.Forms.Droid.Services
 {
     /// <summary>
     /// Removes the user's profile from the phone: stops the services, forgets the stored credentials
-    /// and deletes both databases. The app starts afresh when it is next opened.
+    /// and current user, and deletes both databases. The app starts afresh when it is next opened.
     /// </summary>
     public class ClearDataService : IClearDataService
     {
@@ -18,6 +18,7 @@ namespace Lanveria.Forms.Droid.Services
             {
                 OSAppSetup.Stop();
                 Ioc.Get<UserTokenStore>().DeleteCredentials();
+                Ioc.Get<UserTokenStore>().DeleteEntry("CurrentUserInfo");
                 File.Delete(OSAppSetup.GetDbPath());
                 File.Delete(OSAppSetup.GetDbMessageRecipientPath());
             });
