@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using LanveriaDevice;
 using Lanveria.Mobile.Mothership.Application;
@@ -200,7 +201,7 @@ namespace Lanveria.Tests
         }
 
         [Fact]
-        public void AnErrorReportUploadsTheLogToTheServer()
+        public void AnErrorReportUploadsTheLogWithItsDescriptionToTheServer()
         {
             LogIn();
             OpenProfile();
@@ -210,7 +211,9 @@ namespace Lanveria.Tests
             _phone.Run("tap Send");
 
             Until("label: Report submitted to developers");
-            Assert.Contains(_server.State.Files.Keys, name => name.StartsWith("log-" + Ada.Id));
+            var log = _server.State.Files.Single(n => n.Key.StartsWith("log-" + Ada.Id)).Value;
+            using var zip = new ZipArchive(new MemoryStream(log));
+            Assert.Contains(zip.Entries, entry => new StreamReader(entry.Open()).ReadToEnd().Contains("The gallery stays empty"));
         }
 
         [Fact]

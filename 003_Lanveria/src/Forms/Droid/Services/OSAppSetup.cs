@@ -60,7 +60,7 @@ namespace Lanveria.Forms.Droid.Services
 
         static OSAppSetup()
         {
-            LogManager.AddLogAppender(new TextFileAppender(), LogManager.Priority.Error);
+            LogManager.AddLogAppender(new TextFileAppender(), LogManager.Priority.Info);
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace Lanveria.Forms.Droid.Services
                     IsFirstRun = true;
                 }
 
-                LogManager.AddLogAppender(new TextFileAppender(), LogManager.Priority.Error);
+                LogManager.AddLogAppender(new TextFileAppender(), LogManager.Priority.Info);
                 LogManager.AddLogAppender(new ConsoleLogAppender(), LogManager.Priority.Error);
 
                 LogManager.Debug("App.Start ConfigureContainer");
