@@ -63,6 +63,9 @@ namespace Lanveria.Tests
             Assert.IsType<PinNumberView>(Top());
             context.Establishing();
             Assert.IsType<LoggingInView>(Top());
+            // to the login home (as Forgot PIN does) from the pages pushed so far: it alone is left
+            StartupNavigationService.NavigateToLoginHome();
+            Assert.IsType<LoginLandingView>(Assert.Single(Application.Current.MainPage.Navigation.NavigationStack));
 
             // established: the terms replace the whole stack, then a network not yet initialized
             App.NavigateHomeOrPendingRequest();

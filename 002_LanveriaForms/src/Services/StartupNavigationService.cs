@@ -89,8 +89,10 @@ namespace Lanveria.Forms.Services
             // The login landing page is pushed first: Forms cannot remove the root page while it is shown.
             DisplayLoginHome();
 
-            // Clear out every page below it, so the login home page is the only one left.
-            foreach (Page page in MainPage.Navigation.NavigationStack.Take(MainPage.Navigation.NavigationStack.Count - 1))
+            // Clear out every page below it, so the login home page is the only one left (from a copy
+            // of the stack: each removal changes it).
+            var pages = MainPage.Navigation.NavigationStack.ToList();
+            foreach (Page page in pages.Take(pages.Count - 1))
             {
                 MainPage.Navigation.RemovePage(page);
             }
