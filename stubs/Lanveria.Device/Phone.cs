@@ -94,7 +94,7 @@ namespace LanveriaDevice
             _process = false;
         }
 
-        /// <summary>The static state that a new process would not have: popups, the container, the review ask, the start-up navigation's state, the dependency services, files queued for the pickers.</summary>
+        /// <summary>The static state that a new process would not have: popups, the container, the review ask, the start-up navigation's state, the dependency services, files queued for the pickers, the log files' paths (taken under the last process's HOME).</summary>
         private static void ClearProcessState()
         {
             Android.App.Activity.PickQueue.Clear();
@@ -108,6 +108,10 @@ namespace LanveriaDevice
             foreach (var field in typeof(Lanveria.Forms.Services.StartupNavigationService).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
             {
                 field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            }
+            foreach (var field in typeof(Lanveria.Mobile.Droid.Infrastructure.AndroidFileSystem).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            {
+                field.SetValue(null, null);
             }
             // the dependency services are found again among the assemblies this "process" has loaded (the app's among them)
             typeof(DependencyService).GetField("s_initialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
