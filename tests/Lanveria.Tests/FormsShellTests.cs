@@ -68,10 +68,16 @@ namespace Lanveria.Tests
             Assert.IsType<PinNumberView>(Top());
             context.Establishing();
             Assert.IsType<LoggingInView>(Top());
+            // to the login home (as Forgot PIN does) from the pages pushed so far: it alone is left
+            StartupNavigationService.NavigateToLoginHome();
+            Assert.IsType<LoginLandingView>(Assert.Single(Application.Current.MainPage.Navigation.NavigationStack));
 
             // established: the terms replace the whole stack, then a network not yet initialized
             App.NavigateHomeOrPendingRequest();
             Assert.IsType<TermsandConditionsView>(Assert.Single(Application.Current.MainPage.Navigation.NavigationStack));
+            // exit on the terms (the root page, shown) ends on the login home alone
+            StartupNavigationService.Exit();
+            Assert.IsType<LoginLandingView>(Assert.Single(Application.Current.MainPage.Navigation.NavigationStack));
             _core.Get<AppConfigRepository>().SetHasAgreedTerms(true);
             App.NavigateHomeOrPendingRequest();
             Assert.IsType<InitializingView>(Top());

@@ -86,14 +86,16 @@ namespace Lanveria.Forms.Services
         /// </summary>
         public static void NavigateToLoginHome()
         {
-            // Clear out any page that was set, set the main page back to the login home page.
-            foreach (Page page in MainPage.Navigation.NavigationStack)
+            // The login landing page is pushed first: Forms cannot remove the root page while it is shown.
+            DisplayLoginHome();
+
+            // Clear out every page below it, so the login home page is the only one left (from a copy
+            // of the stack: each removal changes it).
+            var pages = MainPage.Navigation.NavigationStack.ToList();
+            foreach (Page page in pages.Take(pages.Count - 1))
             {
                 MainPage.Navigation.RemovePage(page);
             }
-
-            // The login landing page is pushed onto whatever stack remains.
-            DisplayLoginHome();
         }
         #endregion
 
