@@ -3,8 +3,13 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Lanveria.Forms.Controllers;
 using Lanveria.Forms.Models;
+using Lanveria.Mobile.Mothership.Application;
+using Lanveria.Mobile.Mothership.Application.EventManagement;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Delete;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Text;
+using Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup;
 using Lanveria.Mobile.Mothership.Domain.Channels.PrivateMessage;
+using Lanveria.Mobile.Mothership.Domain.Users;
 using Xamarin.Forms;
 using Xunit;
 
@@ -44,6 +49,31 @@ namespace Lanveria.Tests
 
             Assert.Null(model.FormattedMessageText);
             Assert.Equal("hello there", model.MessageText);
+        }
+
+        [Fact]
+        public void The_thread_list_shows_the_last_message_as_its_chat_does_and_again_once_it_is_deleted()
+        {
+            using var core = new CoreFixture();
+            core.Get<NetworkUserRepository>().Save(new NetworkUser(0, CoreFixture.NetworkId, "bob", "Bob", "Ndlovu", null, null, null, null, null, false));
+            core.Get<PrivateGroupChannelMemberRepository>().AddMember("g1", "bob", false);
+            var group = new PrivateGroupChannel("c1", CoreFixture.NetworkId, "g1") { LastMessageId = "m1", LastMessageType = 1 };
+            core.Get<PrivateGroupChannelRepository>().SaveAllFields(group);
+            core.Get<PrivateGroupChannelRepository>().UpdateLastMessageReceived(group);
+            var message = new ChannelTextMessage("m1", "c1", "g1", CoreFixture.UserId, "[@bob||Bob Ndlovu] can you cover bay 3", DateTime.Now, DateTime.Now, "Sent", false, "<Ubob> can you cover bay 3", null, false);
+            var updated = false;
+            var menu = core.Start<ChannelMenuManager>();
+            menu.OnChannelsChanged += e => updated |= e.Changes.Any(c => c.Operation == ChannelMenuManager.ChannelsChangedEventArgs.ChannelChangeOperation.MessageUpdate);
+
+            var thread = new ThreadModel(menu.Channels.Single(), message, "Ann Lee", null, Color.Default);
+            Assert.Equal("@Bob Ndlovu can you cover bay 3", thread.LastMessageText);
+
+            // deleted for everyone: the menu reports the thread's message changed, which then reads as deleted
+            message.MarkDeleted();
+            core.Get<EventBus>().Publish(new ChannelDeleteMessageReceived("m1", "g1", CoreFixture.UserId, DateTime.Now, DateTime.Now));
+            Assert.True(CoreFixture.Until(() => updated, u => u));
+            thread.UpdateDetails(menu.Channels.Single(), message, "Ann Lee", null, Color.Default);
+            Assert.Equal("This message has been deleted", thread.LastMessageText);
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using Lanveria.Mobile.Mothership.Application.EventManagement;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.ContactSharing;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Delete;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.InteractiveMessage;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Media;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.PinnedMedia;
@@ -117,6 +118,7 @@ namespace Lanveria.Mobile.Mothership.Application
                 _eventBus.Subscribe<ChannelInteractiveMessageReceived>(Handler);
                 _eventBus.Subscribe<ChannelPinnedMediaMessageReceived>(Handler);
                 _eventBus.Subscribe<ChannelHistoryMessagesReceived>(Handler);
+                _eventBus.Subscribe<ChannelDeleteMessageReceived>(Handler);
                 _eventBus.Subscribe<ChannelCommunicationServiceStateChanged>(Handler);
                 _eventBus.Subscribe<UserProfileUpdated>(Handler);
 
@@ -162,6 +164,7 @@ namespace Lanveria.Mobile.Mothership.Application
                 _eventBus.Unsubscribe<ChannelInteractiveMessageReceived>(Handler);
                 _eventBus.Unsubscribe<ChannelPinnedMediaMessageReceived>(Handler);
                 _eventBus.Unsubscribe<ChannelHistoryMessagesReceived>(Handler);
+                _eventBus.Unsubscribe<ChannelDeleteMessageReceived>(Handler);
                 _eventBus.Unsubscribe<ChannelCommunicationServiceStateChanged>(Handler);
                 _eventBus.Unsubscribe<UserProfileUpdated>(Handler);
 
@@ -398,6 +401,16 @@ namespace Lanveria.Mobile.Mothership.Application
         private void Handler(ChannelHistoryMessagesReceived evt)
         {
             RefreshChannelById(evt.ChannelId);
+        }
+
+        private void Handler(ChannelDeleteMessageReceived evt)
+        {
+            // The thread's last message was deleted: the thread lists take it again
+            var channel = Channels.FirstOrDefault(n => n.ServerChannelId == evt.ServerChannelId && n.LastMessageId == evt.OriginalMessageId);
+            if (channel != null)
+            {
+                RaiseChannelsChanged(new List<ChannelsChangedEventArgs.ChannelChange> { new ChannelsChangedEventArgs.ChannelChange(ChannelsChangedEventArgs.ChannelChangeOperation.MessageUpdate, channel) });
+            }
         }
 
         private void Handler(ChannelCommunicationServiceStateChanged evt)

@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using Lanveria.Forms.Controllers;
 using Lanveria.Forms.Models.Shared;
 using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages;
@@ -65,7 +68,7 @@ namespace Lanveria.Forms.Models
             if (lastMessage != null)
             {
                 Date = lastMessage.TimeSent;
-                LastMessageText = (lastMessage as ChannelTextMessage)?.Content ?? channel.UnreadMessageContent;
+                LastMessageText = lastMessage is ChannelTextMessage ? ChatText(lastMessage) : channel.UnreadMessageContent;
             }
             else
             {
@@ -75,6 +78,20 @@ namespace Lanveria.Forms.Models
             OnPropertyChanged(nameof(LastMessageText));
             OnPropertyChanged(nameof(Carespace));
             OnPropertyChanged(nameof(ImageBackgroundColor));
+        }
+
+        /// <summary>
+        /// A text message as the chat shows it (deleted, or mentions by name), with the members the
+        /// chat knows: a group's members, none in the other threads.
+        /// </summary>
+        private string ChatText(ChannelMessage message)
+        {
+            var members = ChannelType == typeof(PatientGroupChannel) ? Ioc.Get<PatientGroupChannelDataView>().GetMembers(NetworkId, ServerChannelId)
+                : ChannelType == typeof(PrivateGroupChannel) ? Ioc.Get<PrivateGroupChannelDataView>().GetMembers(NetworkId, ServerChannelId)
+                : new List<GroupChannelMemberDataViewItem>();
+            var controller = new MessageController(null) { ChannelMembers = new ObservableCollection<UserModel>(members.ConvertAll(x => new UserModel(x.UserId, x.FirstName, x.LastName))) };
+            var model = controller.BuildMessage(this, message, SenderName, false, false);
+            return model.MessageText ?? model.FormattedMessageText.ToString();
         }
 
         /// <summary>
