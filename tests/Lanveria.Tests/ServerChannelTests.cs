@@ -83,6 +83,24 @@ namespace Lanveria.Tests
         }
 
         [Fact]
+        public async Task ADirectChannelHiddenByLeavingItShowsAgainWhenTheOtherWritesInIt()
+        {
+            var adaChannel = await AdaOpensDirectChannel();
+            await _fixture.PhoneOf(Ben, true);
+            var channel = Ioc.Get<PrivateMessageChannelRepository>().Get(Network, "user-ada");
+            Ioc.Get<PrivateMessageChannelManager>().HideChannel(Network, channel.Id);
+            var menu = Ioc.Get<ChannelMenuManager>();
+            menu.Start();
+            Assert.True(menu.GetChannelById(channel.Id, false).IsHidden);
+
+            var text = new ChannelTextMessage(Guid.NewGuid().ToString("N"), adaChannel.Id, adaChannel.ServerChannelId, "user-ada", "Are you there?", DateTime.UtcNow, DateTime.UtcNow, "Unsent", false, null, null, false);
+            text.Send(new AwayPublisher(), adaChannel.EncryptionKey, State.UserById("user-ada").On(Network).UserChannelKeys.Private);
+
+            Assert.False(CoreFixture.Until(() => menu.GetChannelById(channel.Id, false).IsHidden, hidden => !hidden));
+            Assert.True(Ioc.Get<PrivateMessageChannelRepository>().Get(Network, "user-ada").Visible);
+        }
+
+        [Fact]
         public async Task MediaBytesRoundTripThroughTheFileStore()
         {
             var channel = await AdaOpensDirectChannel();

@@ -578,6 +578,9 @@ namespace Lanveria.Mobile.Mothership.Application
 
                     if (shouldMarkAsLastMessage)
                         _privateMessageChannelRepository.UpdateLastMessageReceived(pmChannel);
+
+                    if (!pmChannel.Visible)
+                        Ioc.Get<PrivateMessageChannelManager>().UnHideChannel(pmChannel.NetworkId, pmChannel.Id);
                 }
 
                 if (channel is PrivateGroupChannel)
