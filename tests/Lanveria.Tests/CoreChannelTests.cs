@@ -4,12 +4,15 @@ using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using Lanveria.Mobile.Mothership.Application;
+using Lanveria.Mobile.Mothership.Application.EventManagement;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages;
 using Lanveria.Mobile.Mothership.Domain.Channels;
 using Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup;
 using Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup;
 using Lanveria.Mobile.Mothership.Domain.Channels.PrivateMessage;
 using Lanveria.Mobile.Mothership.Domain.Channels.PublicGroup;
 using Lanveria.Mobile.Mothership.Domain.Communication;
+using Lanveria.Mobile.Mothership.Domain.Media;
 using Lanveria.Mobile.Mothership.Infrastructure.Encryption;
 using Lanveria.Mobile.Mothership.Infrastructure.Protocol;
 using Lanveria.Mobile.Mothership.Infrastructure.WebServices;
@@ -168,6 +171,43 @@ namespace Lanveria.Tests
             Assert.Equal("updates", repository.Get(CoreFixture.NetworkId, "All staff").Topic);
             Assert.Equal("All staff", CoreFixture.Until(() => _menu.GetChannelById(entry.ChannelId, false).ChannelHeader, n => n == "All staff"));
             Assert.IsType<PublicGroupChannel>(_core.Get<ChannelDataView>().GetByServerChannelId("b1"));
+        }
+
+        /// <summary>A publisher that has each message on the server before it hands back: it reports it sent and waits until that is stored.</summary>
+        private class AtOncePublisher : ChannelPublisherService
+        {
+            public void Start() { }
+            public void Stop() { }
+            public void PauseSending() { }
+            public void ResumeSending() { }
+            public void SendUnsentMessages() { }
+            public void QueueMessageForSending(string channelName, string message, string messageId, OutgoingMessagePriority priority) => QueueMessageForSending(channelName, message, messageId, (int)priority);
+
+            public void QueueMessageForSending(string channelName, string message, string messageId, int priority)
+            {
+                Ioc.Get<EventBus>().Publish(new ChannelMessageSent { MessageId = messageId });
+                CoreFixture.Until(() => Ioc.Get<ChannelMessageDataView>().Get(messageId).State, state => state == ChannelMessageState.Sent);
+            }
+        }
+
+        [Fact]
+        public async Task TextAndMediaReportedSentBeforeTheirSendReturnsStaySent()
+        {
+            Ioc.Kernel.Rebind<ChannelPublisherService>().ToConstant(new AtOncePublisher());
+            _core.Start<PrivateMessageChannelManager>();
+            Receive<OpenPrivateMessageChannelResponseMessage>("{'payload':{'cnl_id':'pm1','net_id':'net1','user_id1':'bob','user_id2':'me','cnl_ack_id':'pm1ack',KEYS}}");
+            var channelId = MenuEntry("pm1").ChannelId;
+            var manager = _core.Start<ChannelManager>();
+            // the file store: upload addresses for the picture and its thumbnail, and each upload taken
+            _core.Api.Reply = (uri, body) => uri.AbsolutePath.EndsWith("generate_url")
+                ? Ok("{'ok':true,'payload':{'image_urls':[" + string.Join(",", new[] { "put", "get" }.SelectMany(m => new[] { "img-tn-1", "img-1" }.Select(f => "{'url':'https://files.test/" + f + "','http_method':'" + m + "'}"))) + "]}}")
+                : Ok("{'ok':true}");
+
+            var text = manager.SendTextMessage(channelId, "Bed 4", null, null);
+            var media = await manager.SendMediaMessage(channelId, new byte[] { 1, 2, 3 }, new byte[] { 1 }, "ecg.png", "ECG", new MimeType("image/png", "png"));
+
+            var stored = _core.Get<ChannelMessageDataView>();
+            Assert.Equal((ChannelMessageState.Sent, ChannelMessageState.Sent), (stored.Get(text.Id).State, stored.Get(media.Id).State));
         }
     }
 }

@@ -2,8 +2,14 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using Lanveria.Mobile.Mothership.Application;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages;
+using Lanveria.Mobile.Mothership.Domain.Communication;
 using Lanveria.Server;
 using Xunit;
+using Ioc = Lanveria.Mobile.Mothership.Application.Ioc;
 
 namespace Lanveria.Tests
 {
@@ -57,6 +63,45 @@ namespace Lanveria.Tests
 
             Assert.Contains("item: Ada Mokoena | Today", Until("Hello Ben"));
             Assert.True(Eventually(() => Published(group) == 1));
+        }
+
+        /// <summary>The phone's publisher, returning only once the server has the message and the phone has stored it sent, as on a busy phone.</summary>
+        private class SentBeforeReturnPublisher : ChannelPublisherService
+        {
+            private readonly ChannelPublisherService _publisher;
+
+            public SentBeforeReturnPublisher(ChannelPublisherService publisher) => _publisher = publisher;
+
+            public void Start() => _publisher.Start();
+            public void Stop() => _publisher.Stop();
+            public void PauseSending() => _publisher.PauseSending();
+            public void ResumeSending() => _publisher.ResumeSending();
+            public void SendUnsentMessages() => _publisher.SendUnsentMessages();
+            public void QueueMessageForSending(string channelName, string message, string messageId, OutgoingMessagePriority priority) => QueueMessageForSending(channelName, message, messageId, (int)priority);
+
+            public void QueueMessageForSending(string channelName, string message, string messageId, int priority)
+            {
+                _publisher.QueueMessageForSending(channelName, message, messageId, priority);
+                if (Ioc.Get<ChannelMessageDataView>().Get(messageId) != null)
+                {
+                    CoreFixture.Until(() => Ioc.Get<ChannelMessageDataView>().Get(messageId).State, state => state == ChannelMessageState.Sent);
+                    Thread.Sleep(500); // the chat's own handler of the send has run too
+                }
+            }
+        }
+
+        [Fact]
+        public void AMessageTheServerHasBeforeTheChatListsItShowsSent()
+        {
+            NightShift();
+            LogIn();
+            var manager = Ioc.Get<ChannelManager>();
+            var publisher = typeof(ChannelManager).GetField("_channelPublisherService", BindingFlags.Instance | BindingFlags.NonPublic);
+            publisher.SetValue(manager, new SentBeforeReturnPublisher((ChannelPublisherService)publisher.GetValue(manager)));
+            _phone.Run("tap Night shift");
+            Send("Hello Ben");
+
+            Until("Hello Ben | icon-f12c");
         }
 
         [Fact]

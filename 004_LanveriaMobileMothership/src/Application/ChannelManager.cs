@@ -1140,7 +1140,9 @@ namespace Lanveria.Mobile.Mothership.Application
                     message.Send(_channelPublisherService, channel.EncryptionKey, signaturePrivateKey);
                 }
 
-                _channelTextMessageRepository.Save(message);
+                // a state the publisher's reply stored meanwhile (sent, failed) stands
+                if (_channelTextMessageRepository.Get(message.Id).State == ChannelMessageState.Unsent)
+                    _channelTextMessageRepository.Save(message);
 
                 this.CreateDeliveryReportRecords(channel, message.Id);
 
@@ -1598,7 +1600,9 @@ namespace Lanveria.Mobile.Mothership.Application
                         message.NotSent();
                     }
 
-                    _channelMediaMessageRepository.Save(message);
+                    // a state the publisher's reply stored meanwhile (sent, failed) stands
+                    if (_channelMediaMessageRepository.Get(message.Id).State == ChannelMessageState.Unsent)
+                        _channelMediaMessageRepository.Save(message);
 
                     return message;
                 }

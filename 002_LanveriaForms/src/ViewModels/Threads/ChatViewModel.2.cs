@@ -443,6 +443,8 @@ namespace Lanveria.Forms.ViewModels.Threads
                         ClearQuoteMessage();
                     }
 
+                    // the send may have been reported before the message was in the list: its state as stored now
+                    message.State = _channelManager.GetChannelMessage(newMessage.Id).State;
                     if (Device.RuntimePlatform == "UWP")
                     {
                         MessagesAddSorted(message);
