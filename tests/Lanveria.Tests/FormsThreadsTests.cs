@@ -1,10 +1,21 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading.Tasks;
 using Lanveria.Forms.Controllers;
 using Lanveria.Forms.Models;
+using Lanveria.Forms.ViewModels.Threads;
+using Lanveria.Mobile.Mothership.Application;
+using Lanveria.Mobile.Mothership.Application.EventManagement;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Media;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Text;
+using Lanveria.Mobile.Mothership.Domain.Channels;
+using Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup;
 using Lanveria.Mobile.Mothership.Domain.Channels.PrivateMessage;
+using Lanveria.Mobile.Mothership.Domain.Config;
+using Lanveria.Mobile.Mothership.Domain.Security;
 using Xamarin.Forms;
 using Xunit;
 
@@ -44,6 +55,39 @@ namespace Lanveria.Tests
 
             Assert.Null(model.FormattedMessageText);
             Assert.Equal("hello there", model.MessageText);
+        }
+
+        [Fact]
+        public async Task MessagesLoadedOnScrollSkipThoseTheHistoryAlreadyShows()
+        {
+            using var core = new CoreFixture();
+            Device.PlatformServices = new Xamarin.Forms.Platform.Android.AndroidPlatformServices();
+            var texts = core.Get<ChannelTextMessageRepository>();
+            var start = DateTime.Now.AddHours(-1);
+            ChannelTextMessage Text(string id, int second) => new ChannelTextMessage(id, "c1", "s1", "u2", id, start.AddSeconds(second), start.AddSeconds(second), "Read", false, null, null, false);
+            // a page and one more: the chat opens on the latest 200 and the scroll has one left to load
+            for (var i = 0; i <= 200; i++)
+            {
+                texts.Save(Text("m" + i, i));
+            }
+            var chat = new ChatViewModel(core.Get<EventBus>(), core.Get<ChannelManager>(), core.Get<ChannelDataView>(), core.Get<ChannelMessageDataView>(),
+                core.Get<NetworkUserManager>(), core.Get<SecurityContext>(), core.Get<ChannelMediaMessageRepository>(), core.Get<AppConfigRepository>(),
+                null, core.Get<FormsManager>(), core.Get<DirectoryManager>(), core.Get<ChannelMenuManager>(),
+                new ThreadModel(new PrivateMessageChannel("c1", CoreFixture.NetworkId, CoreFixture.UserId, "u2", true), null, "Jane Doe"), false,
+                core.Get<PatientGroupChannelRepository>(), core.Get<ChecklistManager>(), null);
+            await chat.LoadMessages();
+
+            // an older message reaches the open chat with the history (as when a reopened case's history comes while the chat opens)
+            texts.Save(Text("h", -1));
+            core.Get<EventBus>().Publish(new ChannelHistoryMessagesReceived(new List<ChannelMessageReceived>
+            {
+                new ChannelTextMessageReceived(CoreFixture.NetworkId, "c1", "h", "u2", "h", start.AddSeconds(-1), ChannelMessageState.Received, null, null, false)
+            }, "c1"));
+            CoreFixture.Until(() => chat.Messages.Count, n => n == 201);
+            chat.LoadEarlierMessagesCommand.Execute(null);
+            CoreFixture.Until(() => chat.Messages.Any(m => m.Id == "m0"), found => found);
+
+            Assert.Equal(new[] { "h", "m0", "m1" }, chat.Messages.Reverse().Take(3).Select(m => m.Id));
         }
     }
 }

@@ -684,7 +684,7 @@ namespace Lanveria.Forms.ViewModels.Threads
                 }
                 else
                 {
-                    messageModels.ForEach(x => Messages.AddSorted(x, DoCompare));
+                    messageModels.Where(x => !Messages.Any(n => n.Id == x.Id)).ToList().ForEach(x => Messages.AddSorted(x, DoCompare));
                 }
 
                 foreach (var reply in Messages.OfType<ReplyToMessageModel>().Where(x => x.ReplyToModel == null))
