@@ -310,7 +310,7 @@ namespace Lanveria.Server
             return Replies.Ok(new ResponseMessageBase());
         }
 
-        private static void TellUser(State state, User user, string networkId, string messageType, JObject payload) =>
+        internal static void TellUser(State state, User user, string networkId, string messageType, JObject payload) =>
             Tell(state, networkId, user.On(networkId).UserChannelId, user.On(networkId).UserChannelKeys.Public, messageType, payload);
 
         private static void Broadcast(State state, Channel ch, string messageType, JObject payload) =>

@@ -270,6 +270,18 @@ namespace Lanveria.Server
             u.Surname = (string)b["surname"] ?? u.Surname;
             u.EmailVisible = (bool?)b["email_visible_public"] ?? u.EmailVisible;
             u.MobileVisible = (bool?)b["mobile_visible_public"] ?? u.MobileVisible;
+            // the networks' members take the changed profile as the app reads it, from a join_network message
+            foreach (var m in u.Memberships)
+            {
+                foreach (var member in state.Members(m.NetworkId))
+                {
+                    Channels.TellUser(state, member, m.NetworkId, "join_network", new JObject
+                    {
+                        ["net_id"] = m.NetworkId, ["user_id"] = u.Id, ["first_names"] = u.FirstNames, ["surname"] = u.Surname,
+                        ["title"] = u.Title, ["job_title"] = u.JobTitle, ["speciality"] = u.Speciality
+                    });
+                }
+            }
             return Replies.Ok(new ResponseMessageBase());
         }
 
