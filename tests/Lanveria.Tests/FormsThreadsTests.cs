@@ -9,6 +9,7 @@ using Lanveria.Forms.ViewModels.Threads;
 using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Application.EventManagement;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages.ContactSharing;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Delete;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Media;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Text;
@@ -83,6 +84,12 @@ namespace Lanveria.Tests
             Assert.True(CoreFixture.Until(() => updated, u => u));
             thread.UpdateDetails(menu.Channels.Single(), message, "Ann Lee", null, Color.Default);
             Assert.Equal("This message has been deleted", thread.LastMessageText);
+
+            // a media's caption and a contact card's name, as the chat shows them
+            thread.UpdateDetails(menu.Channels.Single(), new ChannelMediaMessage("m2", "c1", "g1", CoreFixture.UserId, DateTime.Now, DateTime.Now, ChannelMessageState.Sent, "xray.png", "Chest X-ray", 0), "Ann Lee", null, Color.Default);
+            Assert.Equal("Chest X-ray", thread.LastMessageText);
+            thread.UpdateDetails(menu.Channels.Single(), new ChannelContactSharingMessage("m3", "c1", "g1", CoreFixture.UserId, "{\"fn\":\"Lindiwe\",\"ln\":\"Dube\"}", DateTime.Now, DateTime.Now, "Sent", false), "Ann Lee", null, Color.Default);
+            Assert.Equal("Lindiwe Dube", thread.LastMessageText);
         }
 
         [Fact]

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Threading;
 using Lanveria.Forms.Controllers;
 using Lanveria.Forms.Models.Shared;
 using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages;
-using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Text;
 using Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup;
 using Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup;
 using Lanveria.Mobile.Mothership.Domain.Channels.PrivateMessage;
@@ -68,7 +68,7 @@ namespace Lanveria.Forms.Models
             if (lastMessage != null)
             {
                 Date = lastMessage.TimeSent;
-                LastMessageText = lastMessage is ChannelTextMessage ? ChatText(lastMessage) : channel.UnreadMessageContent;
+                LastMessageText = ChatText(lastMessage);
             }
             else
             {
@@ -81,8 +81,9 @@ namespace Lanveria.Forms.Models
         }
 
         /// <summary>
-        /// A text message as the chat shows it (deleted, or mentions by name), with the members the
-        /// chat knows: a group's members, none in the other threads.
+        /// A message's text as the chat shows it (a text deleted, or its mentions by name; a media's
+        /// caption; a contact's name), with the members the chat knows: a group's members, none in
+        /// the other threads. The preview loads no thumbnail.
         /// </summary>
         private string ChatText(ChannelMessage message)
         {
@@ -90,8 +91,8 @@ namespace Lanveria.Forms.Models
                 : ChannelType == typeof(PrivateGroupChannel) ? Ioc.Get<PrivateGroupChannelDataView>().GetMembers(NetworkId, ServerChannelId)
                 : new List<GroupChannelMemberDataViewItem>();
             var controller = new MessageController(null) { ChannelMembers = new ObservableCollection<UserModel>(members.ConvertAll(x => new UserModel(x.UserId, x.FirstName, x.LastName))) };
-            var model = controller.BuildMessage(this, message, SenderName, false, false);
-            return model.MessageText ?? model.FormattedMessageText.ToString();
+            var model = controller.BuildMessage(this, message, SenderName, false, false, new CancellationToken(true));
+            return (model as ContactMessageModel)?.ContactName ?? model.MessageText ?? model.FormattedMessageText?.ToString();
         }
 
         /// <summary>
