@@ -11,6 +11,7 @@ using Lanveria.Mobile.Mothership.Application.EventManagement;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.ContactSharing;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Delete;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages.InteractiveMessage;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Media;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Text;
 using Lanveria.Mobile.Mothership.Domain.Channels;
@@ -90,6 +91,8 @@ namespace Lanveria.Tests
             Assert.Equal("Chest X-ray", thread.LastMessageText);
             thread.UpdateDetails(menu.Channels.Single(), new ChannelContactSharingMessage("m3", "c1", "g1", CoreFixture.UserId, "{\"fn\":\"Lindiwe\",\"ln\":\"Dube\"}", DateTime.Now, DateTime.Now, "Sent", false), "Ann Lee", null, Color.Default);
             Assert.Equal("Lindiwe Dube", thread.LastMessageText);
+            thread.UpdateDetails(menu.Channels.Single(), new ChannelInteractiveMessage("m4", "c1", "g1", CoreFixture.UserId, "[{\"text\":\"Patient feedback\",\"buttons\":[{\"url\":\"https://forms.example/f\"}]}]", DateTime.Now, DateTime.Now, "Sent"), "Ann Lee", null, Color.Default);
+            Assert.Equal("Patient feedback", thread.LastMessageText);
         }
 
         [Fact]

@@ -82,7 +82,7 @@ namespace Lanveria.Forms.Models
 
         /// <summary>
         /// A message's text as the chat shows it (a text deleted, or its mentions by name; a media's
-        /// caption; a contact's name), with the members the chat knows: a group's members, none in
+        /// caption; a contact's name; a form's name), with the members the chat knows: a group's members, none in
         /// the other threads. The preview loads no thumbnail.
         /// </summary>
         private string ChatText(ChannelMessage message)
@@ -92,7 +92,7 @@ namespace Lanveria.Forms.Models
                 : new List<GroupChannelMemberDataViewItem>();
             var controller = new MessageController(null) { ChannelMembers = new ObservableCollection<UserModel>(members.ConvertAll(x => new UserModel(x.UserId, x.FirstName, x.LastName))) };
             var model = controller.BuildMessage(this, message, SenderName, false, false, new CancellationToken(true));
-            return (model as ContactMessageModel)?.ContactName ?? model.MessageText ?? model.FormattedMessageText?.ToString();
+            return (model as ContactMessageModel)?.ContactName ?? (model as InteractiveMessageModel)?.FormName ?? model.MessageText ?? model.FormattedMessageText?.ToString();
         }
 
         /// <summary>
