@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Lanveria.Mobile.Mothership.Application;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages;
 using Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup;
 using Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup;
 using Lanveria.Mobile.Mothership.Domain.Channels.PrivateMessage;
@@ -166,6 +167,26 @@ namespace Lanveria.Tests
             var theirs = Ioc.Get<PatientGroupChannelRepository>().GetByServerId(channel.ServerChannelId);
             Assert.True(await Ioc.Get<ChannelManager>().ReloadMessageHistory(theirs));
             Assert.Equal("X-ray done", CoreFixture.Until(() => Ioc.Get<ChannelTextMessageRepository>().Get(sent.Id), m => m != null)?.Content);
+        }
+
+        [Fact]
+        public async Task AReopenedCaseGetsTheUsersOwnEarlierMessagesBackWithItsHistory()
+        {
+            await _fixture.PhoneOf(Ada, true);
+            var cases = Ioc.Get<PatientGroupChannelManager>();
+            var opened = await cases.OpenPatientGroupChannel(Network, "T. Nkosi", "MRN 12", "Sepsis", new List<string> { "user-ben" }, new List<string> { "user-ada" }, null);
+            var channel = CoreFixture.Until(() => Ioc.Get<PatientGroupChannelRepository>().GetById(opened.Channel.Id), c => c?.ServerChannelId != null);
+            var sent = Ioc.Get<ChannelManager>().SendTextMessage(channel.Id, "Bloods taken", null, null);
+            CoreFixture.Until(() => Published(channel.ServerChannelId, "channel_text_message").Count, n => n == 1);
+            Assert.True(await cases.CloseGroupAsync(channel.Id));
+
+            await cases.ReopenExistingCase(Network, channel.ServerChannelId, "T. Nkosi", "MRN 12", "Sepsis", new List<string> { "user-ben" }, new List<string> { "user-ada" }, null);
+            var reopened = CoreFixture.Until(() => Ioc.Get<PatientGroupChannelRepository>().GetByServerId(channel.ServerChannelId), c => c?.State == PatientGroupChannel.PatientGroupChannelState.EstablishedAndInitialized);
+            // the history ChannelCommunicationService fetches for a channel when it is established
+            Assert.True(await Ioc.Get<ChannelHistoryService>().Fetch(Ioc.Get<ActiveChannels>().BootstrapChannel(reopened)));
+
+            var restored = CoreFixture.Until(() => Ioc.Get<ChannelTextMessageRepository>().Get(sent.Id), m => m != null);
+            Assert.Equal((reopened.Id, ChannelMessageState.Sent), (restored?.ChannelId, restored?.State));
         }
 
         [Fact]

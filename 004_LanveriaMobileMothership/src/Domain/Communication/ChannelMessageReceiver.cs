@@ -153,7 +153,7 @@ namespace Lanveria.Mobile.Mothership.Domain.Communication
 				var receivedMessages = new List<ChannelMessageDecoder.DecodeResponse>();
 				foreach (var message in pubNubMessages)
 				{
-					var decodedM = await _channelMessageDecoder.DecodePubnubMessage(message);
+					var decodedM = await _channelMessageDecoder.DecodePubnubMessage(message, isReload);
 					receivedMessages.Add(decodedM);
 				}
 

@@ -132,10 +132,11 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Communication.V2
                     return false;
                 }
 
+                // a channel just established here has none of its messages stored, the user's own included (a reopened case's earlier ones)
                 fetch.Response.ForEach(channelHistory => 
                     _channelMessageReceiver.ReceiveHistory(channelHistory.ServerChannelId, channelHistory.Messages
                         .Select(msg => new PubNubMessage(channelHistory.ServerChannelId, msg.Message,
-                    msg.TimeToken)).ToList(), false));
+                    msg.TimeToken)).ToList(), true));
 
                 return true;
             }
