@@ -22,6 +22,7 @@ using Lanveria.Mobile.Mothership.Domain.Communication;
 using Lanveria.Mobile.Mothership.Domain.Config;
 using Lanveria.Mobile.Mothership.Domain.Directory;
 using Lanveria.Mobile.Mothership.Domain.Security;
+using Lanveria.Mobile.Mothership.Infrastructure;
 using Lanveria.Mobile.Mothership.Infrastructure.Encryption;
 using Lanveria.Mobile.Mothership.Infrastructure.Protocol;
 using Lanveria.Mobile.Mothership.Infrastructure.PubNub;
@@ -81,6 +82,20 @@ namespace Lanveria.Tests
             _core.Get<AppConfigRepository>().SetHasAgreedTerms(true);
             App.NavigateHomeOrPendingRequest();
             Assert.IsType<InitializingView>(Top());
+        }
+
+        [Fact]
+        public void ExitOnTheTermsLogsOutSoTheNextLoginEstablishesTheContextAgain()
+        {
+            // signed in (the fixture's context), the terms not yet agreed: Exit's button on the terms
+            var context = _core.Get<SecurityContext>();
+            Ioc.Kernel.Bind<PlatformTimerFactory>().To<ServerFixture.NoTimerFactory>();
+            App.NavigateHomeOrPendingRequest();
+            ((TermsandConditionsView)Top()).TermsandConditionsViewModel.ExitCommand.Execute(null);
+
+            // logged out: left established, the next login took Reestablish, which raises no OnEstablished, and stayed on the code page
+            Assert.Equal(SecurityContext.ContextState.NotEstablished, context.State);
+            Assert.IsType<LoginLandingView>(Assert.Single(Application.Current.MainPage.Navigation.NavigationStack));
         }
 
         [Fact]

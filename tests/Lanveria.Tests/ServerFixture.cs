@@ -47,7 +47,7 @@ namespace Lanveria.Tests
             public bool HasLargeEntry(string key) => _entries.ContainsKey(key);
         }
 
-        private class NoTimerFactory : PlatformTimerFactory, PlatformTimer, PlatformInfo
+        public class NoTimerFactory : PlatformTimerFactory, PlatformTimer, PlatformInfo
         {
             public string GetPlatformType() => "Test";
             public string GetPlatformVersion() => "1";

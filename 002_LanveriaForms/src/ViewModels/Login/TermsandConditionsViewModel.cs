@@ -23,6 +23,7 @@ namespace Lanveria.Forms.ViewModels.Login
 
         private async Task Exit()
         {
+            _securityManager.InitiateLogoutByUser();
             StartupNavigationService.Exit();
         }
 
