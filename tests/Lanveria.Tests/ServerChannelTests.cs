@@ -9,6 +9,7 @@ using Lanveria.Mobile.Mothership.Domain.Channels.PrivateMessage;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Text;
 using Lanveria.Mobile.Mothership.Domain.Communication;
 using Lanveria.Mobile.Mothership.Domain.Media;
+using Lanveria.Mobile.Mothership.Infrastructure.PubNub;
 using Lanveria.Mobile.Mothership.Infrastructure.WebServices;
 using Lanveria.Server;
 using PubNubMessaging.Core;
@@ -135,6 +136,27 @@ namespace Lanveria.Tests
             Assert.True(server.Closed);
             await _fixture.PhoneOf(Ben);
             Assert.Null(Ioc.Get<PatientGroupChannelRepository>().GetByServerId(server.Id));
+        }
+
+        [Fact]
+        public async Task ACaseClosedAndReopenedWhileAPhoneWasAwayIsListedAgainAfterItsClose()
+        {
+            await _fixture.PhoneOf(Ada, true);
+            var cases = Ioc.Get<PatientGroupChannelManager>();
+            var opened = await cases.OpenPatientGroupChannel(Network, "N. Zulu", "MRN 12", "Fever", new List<string> { "user-ben" }, new List<string> { "user-ada" }, null);
+            var channel = CoreFixture.Until(() => Ioc.Get<PatientGroupChannelRepository>().GetById(opened.Channel.Id), c => c?.ServerChannelId != null);
+            Assert.True(await cases.CloseGroupAsync(channel.Id));
+            Assert.True((await cases.ReopenExistingCase(Network, channel.ServerChannelId, "N. Zulu", "MRN 12", "Fever", new List<string> { "user-ben" }, new List<string> { "user-ada" }, null)).Success);
+
+            // Ben's phone, off meanwhile, still holds the case; its catch-up gives the case's broadcasts (the close among them) after the reopening's join
+            await _fixture.PhoneOf(Ben);
+            var held = Ioc.Get<PatientGroupChannelRepository>().GetByServerId(channel.ServerChannelId);
+            List<State.Published> missed;
+            lock (State) missed = State.Messages.Where(m => m.Channel == held.ServerBroadcastChannelId).ToList();
+            Ioc.Get<ChannelMessageReceiver>().ReceiveHistory(held.ServerBroadcastChannelId, missed.Select(m => new PubNubMessage(m.Channel, m.Message, m.TimeToken)).ToList());
+
+            Func<PatientGroupChannel, bool> listedAgain = c => c != null && c.Id != held.Id && c.State == PatientGroupChannel.PatientGroupChannelState.EstablishedAndInitialized;
+            Assert.True(listedAgain(CoreFixture.Until(() => Ioc.Get<PatientGroupChannelRepository>().GetByServerId(channel.ServerChannelId), listedAgain)));
         }
 
         [Fact]

@@ -382,7 +382,7 @@ namespace Lanveria.Mobile.Mothership.Application
             }
         }
 
-        private void Handler(PatientGroupClosed evt)
+        private async void Handler(PatientGroupClosed evt)
         {
             try
             {
@@ -390,6 +390,8 @@ namespace Lanveria.Mobile.Mothership.Application
                 if (channel != null)
                 {
                     RemovePatientGroup(channel, PatientGroupRemoved.Reasons.GroupClosed, evt.EffectedByUserId);
+                    // a phone that was off takes a reopening's join (user channel) before the older close (broadcast channel): the case comes back if the server lists it open again
+                    await FetchAllGroupsFromServer(_networkRepository.Get(evt.NetworkId), new PatientGroupUnknownChannel { ServerChannelId = evt.ServerChannelId });
                 }
             }
             catch (Exception e)
@@ -423,7 +425,7 @@ namespace Lanveria.Mobile.Mothership.Application
                 var channel = _patientGroupChannelRepository.GetByServerId(evt.ServerChannelId);
                 var memberExists = _patientGroupChannelMemberRepository.MemberExists(evt.ServerChannelId, evt.UserId);
                 _patientGroupChannelMemberRepository.AddMember(evt.ServerChannelId, evt.UserId, evt.IsAdmin);
-                if (channel.State == PatientGroupChannel.PatientGroupChannelState.EstablishedAndInitialized)
+                if (channel?.State == PatientGroupChannel.PatientGroupChannelState.EstablishedAndInitialized)
                 {
                     var userHandle1 = await _networkUserManager.GetUserHandleWithServerLookup(evt.NetworkId, evt.UserId);
 
