@@ -139,15 +139,23 @@ namespace Lanveria.Tests
             Assert.Null(Ioc.Get<PatientGroupChannelRepository>().GetByServerId(server.Id));
         }
 
-        [Fact]
-        public async Task ACaseClosedAndReopenedWhileAPhoneWasAwayIsListedAgainAfterItsClose()
+        /// <summary>Ada opens a case with Ben, does what is given in it, archives it and reopens it.</summary>
+        private async Task<PatientGroupChannel> AdaReopensACase(string name, Action<PatientGroupChannel> inTheCase = null)
         {
             await _fixture.PhoneOf(Ada, true);
             var cases = Ioc.Get<PatientGroupChannelManager>();
-            var opened = await cases.OpenPatientGroupChannel(Network, "N. Zulu", "MRN 12", "Fever", new List<string> { "user-ben" }, new List<string> { "user-ada" }, null);
+            var opened = await cases.OpenPatientGroupChannel(Network, name, "MRN 12", "Fever", new List<string> { "user-ben" }, new List<string> { "user-ada" }, null);
             var channel = CoreFixture.Until(() => Ioc.Get<PatientGroupChannelRepository>().GetById(opened.Channel.Id), c => c?.ServerChannelId != null);
+            inTheCase?.Invoke(channel);
             Assert.True(await cases.CloseGroupAsync(channel.Id));
-            Assert.True((await cases.ReopenExistingCase(Network, channel.ServerChannelId, "N. Zulu", "MRN 12", "Fever", new List<string> { "user-ben" }, new List<string> { "user-ada" }, null)).Success);
+            Assert.True((await cases.ReopenExistingCase(Network, channel.ServerChannelId, name, "MRN 12", "Fever", new List<string> { "user-ben" }, new List<string> { "user-ada" }, null)).Success);
+            return channel;
+        }
+
+        [Fact]
+        public async Task ACaseClosedAndReopenedWhileAPhoneWasAwayIsListedAgainAfterItsClose()
+        {
+            var channel = await AdaReopensACase("N. Zulu");
 
             // Ben's phone, off meanwhile, still holds the case; its catch-up gives the case's broadcasts (the close among them) after the reopening's join
             await _fixture.PhoneOf(Ben);
@@ -194,15 +202,12 @@ namespace Lanveria.Tests
         [Fact]
         public async Task AReopenedCaseGetsTheUsersOwnEarlierMessagesBackWithItsHistory()
         {
-            await _fixture.PhoneOf(Ada, true);
-            var cases = Ioc.Get<PatientGroupChannelManager>();
-            var opened = await cases.OpenPatientGroupChannel(Network, "T. Nkosi", "MRN 12", "Sepsis", new List<string> { "user-ben" }, new List<string> { "user-ada" }, null);
-            var channel = CoreFixture.Until(() => Ioc.Get<PatientGroupChannelRepository>().GetById(opened.Channel.Id), c => c?.ServerChannelId != null);
-            var sent = Ioc.Get<ChannelManager>().SendTextMessage(channel.Id, "Bloods taken", null, null);
-            CoreFixture.Until(() => Published(channel.ServerChannelId, "channel_text_message").Count, n => n == 1);
-            Assert.True(await cases.CloseGroupAsync(channel.Id));
-
-            await cases.ReopenExistingCase(Network, channel.ServerChannelId, "T. Nkosi", "MRN 12", "Sepsis", new List<string> { "user-ben" }, new List<string> { "user-ada" }, null);
+            ChannelTextMessage sent = null;
+            var channel = await AdaReopensACase("T. Nkosi", c =>
+            {
+                sent = Ioc.Get<ChannelManager>().SendTextMessage(c.Id, "Bloods taken", null, null);
+                CoreFixture.Until(() => Published(c.ServerChannelId, "channel_text_message").Count, n => n == 1);
+            });
             var reopened = CoreFixture.Until(() => Ioc.Get<PatientGroupChannelRepository>().GetByServerId(channel.ServerChannelId), c => c?.State == PatientGroupChannel.PatientGroupChannelState.EstablishedAndInitialized);
             // the history ChannelCommunicationService fetches for a channel when it is established
             Assert.True(await Ioc.Get<ChannelHistoryService>().Fetch(Ioc.Get<ActiveChannels>().BootstrapChannel(reopened)));
