@@ -267,7 +267,7 @@ namespace Lanveria.Server
         }
 
         public User UserById(string id) => Users.FirstOrDefault(u => u.Id == id);
-        public User UserByEmail(string email) => string.IsNullOrWhiteSpace(email) ? null : Users.FirstOrDefault(u => string.Equals(u.Email, email?.Trim(), StringComparison.OrdinalIgnoreCase));
+        public User UserByEmail(string email) => string.IsNullOrWhiteSpace(email) ? null : Users.FirstOrDefault(u => string.Equals(u.Email, email.Trim(), StringComparison.OrdinalIgnoreCase));
         public User UserByMobile(string mobile) => Users.FirstOrDefault(u => u.Mobile == mobile?.Trim());
         public Network NetworkById(string id) => Networks.FirstOrDefault(n => n.Id == id);
         public IEnumerable<User> Members(string networkId) => Users.Where(u => u.On(networkId) != null);

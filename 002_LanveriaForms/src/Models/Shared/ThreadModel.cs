@@ -82,8 +82,8 @@ namespace Lanveria.Forms.Models
 
         /// <summary>
         /// A message's text as the chat shows it (a text deleted, or its mentions by name; a media's
-        /// caption; a contact's name; a form's name), with the members the chat knows: a group's members, none in
-        /// the other threads. The preview loads no thumbnail.
+        /// caption; a contact's name; a form's name), with the members the chat knows: a group's
+        /// members, none in the other threads. The preview loads no thumbnail.
         /// </summary>
         private string ChatText(ChannelMessage message)
         {
