@@ -86,7 +86,7 @@ namespace Lanveria.Tests
             thread.UpdateDetails(menu.Channels.Single(), message, "Ann Lee", null, Color.Default);
             Assert.Equal("This message has been deleted", thread.LastMessageText);
 
-            // a media's caption and a contact card's name, as the chat shows them
+            // a media's caption, a contact card's name and a form's name, as the chat shows them
             thread.UpdateDetails(menu.Channels.Single(), new ChannelMediaMessage("m2", "c1", "g1", CoreFixture.UserId, DateTime.Now, DateTime.Now, ChannelMessageState.Sent, "xray.png", "Chest X-ray", 0), "Ann Lee", null, Color.Default);
             Assert.Equal("Chest X-ray", thread.LastMessageText);
             thread.UpdateDetails(menu.Channels.Single(), new ChannelContactSharingMessage("m3", "c1", "g1", CoreFixture.UserId, "{\"fn\":\"Lindiwe\",\"ln\":\"Dube\"}", DateTime.Now, DateTime.Now, "Sent", false), "Ann Lee", null, Color.Default);
