@@ -95,6 +95,26 @@ namespace Lanveria.Tests
             Assert.Equal("Patient feedback", thread.LastMessageText);
         }
 
+        private static ChatViewModel OpenChat(CoreFixture core) => new ChatViewModel(core.Get<EventBus>(), core.Get<ChannelManager>(), core.Get<ChannelDataView>(), core.Get<ChannelMessageDataView>(),
+            core.Get<NetworkUserManager>(), core.Get<SecurityContext>(), core.Get<ChannelMediaMessageRepository>(), core.Get<AppConfigRepository>(),
+            null, core.Get<FormsManager>(), core.Get<DirectoryManager>(), core.Get<ChannelMenuManager>(),
+            new ThreadModel(new PrivateMessageChannel("c1", CoreFixture.NetworkId, CoreFixture.UserId, "u2", true), null, "Jane Doe"), false,
+            core.Get<PatientGroupChannelRepository>(), core.Get<ChecklistManager>(), null);
+
+        [Fact]
+        public async Task AMessageShownWhileTheHistoryLoadsStaysInTheChat()
+        {
+            using var core = new CoreFixture();
+            Device.PlatformServices = new Xamarin.Forms.Platform.Android.AndroidPlatformServices();
+            var chat = OpenChat(core);
+            // as the chat's handler adds the bot's greeting when it is stored after the history was read
+            chat.Messages.Add(Build("You are talking to Jane Doe", null));
+
+            await chat.LoadMessages();
+
+            Assert.Equal(new[] { "m1" }, chat.Messages.Select(m => m.Id));
+        }
+
         [Fact]
         public async Task MessagesLoadedOnScrollSkipThoseTheHistoryAlreadyShows()
         {
@@ -108,11 +128,7 @@ namespace Lanveria.Tests
             {
                 texts.Save(Text("m" + i, i));
             }
-            var chat = new ChatViewModel(core.Get<EventBus>(), core.Get<ChannelManager>(), core.Get<ChannelDataView>(), core.Get<ChannelMessageDataView>(),
-                core.Get<NetworkUserManager>(), core.Get<SecurityContext>(), core.Get<ChannelMediaMessageRepository>(), core.Get<AppConfigRepository>(),
-                null, core.Get<FormsManager>(), core.Get<DirectoryManager>(), core.Get<ChannelMenuManager>(),
-                new ThreadModel(new PrivateMessageChannel("c1", CoreFixture.NetworkId, CoreFixture.UserId, "u2", true), null, "Jane Doe"), false,
-                core.Get<PatientGroupChannelRepository>(), core.Get<ChecklistManager>(), null);
+            var chat = OpenChat(core);
             await chat.LoadMessages();
 
             // an older message reaches the open chat with the history (as when a reopened case's history comes while the chat opens)

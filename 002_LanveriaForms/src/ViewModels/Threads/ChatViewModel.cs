@@ -679,6 +679,7 @@ namespace Lanveria.Forms.ViewModels.Threads
             {
                 if (!isLoadingFromRepo)
                 {
+                    messageModels.AddRange(Messages.Where(x => !messageModels.Any(n => n.Id == x.Id)));
                     messageModels.Sort(DoCompare);
                     Messages = new ObservableCollection<MessageModel>(messageModels);
                 }
