@@ -64,7 +64,10 @@ namespace Lanveria.Forms.Helpers
             {
                 _channelManager.RetrieveUnencryptedImage(SharedMedia().Id, callback);
             }
-            callback(new byte[0]);
+            else
+            {
+                callback(new byte[0]);
+            }
         }
     }
 }
