@@ -97,6 +97,8 @@ namespace Lanveria.Forms.Models.PatientCase
             {
                 _countryCode = value;
                 OnPropertyChanged(nameof(CountryCode));
+                OnPropertyChanged(nameof(IsNotValidPhoneNumber));
+                OnPropertyChanged(nameof(IsValid));
             }
         }
         private string _nationalNumber;
