@@ -168,6 +168,11 @@ namespace Lanveria.Forms.Models.PatientCase
             {
                 _countryCode = value;
                 OnPropertyChanged(nameof(CountryCode));
+                OnPropertyChanged(nameof(PhoneNumber));
+                OnPropertyChanged(nameof(PhoneNumberValidationText));
+                OnPropertyChanged(nameof(IsValidPhoneNumber));
+                OnPropertyChanged(nameof(IsNotValidPhoneNumber));
+                OnPropertyChanged(nameof(IsValid));
             }
         }
         private string _nationalNumber;
