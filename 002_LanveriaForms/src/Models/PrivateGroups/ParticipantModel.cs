@@ -58,6 +58,7 @@ namespace Lanveria.Forms.Models.PrivateGroups {
 			set {
 				_isAdmin = value;
 				OnPropertyChanged(nameof(IsAdmin));
+				OnPropertyChanged(nameof(AdminMenuItemString));
 			}
 		}
 
