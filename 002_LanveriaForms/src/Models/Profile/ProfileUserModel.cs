@@ -114,6 +114,7 @@ namespace Lanveria.Forms.Models.Profile {
             set {
                 _profileThumbnailUrl = value;
                 OnPropertyChanged(nameof(ProfileThumbnailUrl));
+                OnPropertyChanged(nameof(UserImage));
             }
         }
         public string ProfileImageUrl {
