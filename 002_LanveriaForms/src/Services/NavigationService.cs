@@ -94,16 +94,16 @@ namespace Lanveria.Forms.Services
                     await Navigation.PopModalAsync(false);
                 }
 
-                // First is the bottom of the modal stack, not the top.
-                Page lastPage = Navigation.ModalStack.First();
+                // First is the bottom of the modal stack, not the top; null once the stack is empty.
+                Page lastPage = Navigation.ModalStack.FirstOrDefault();
 
                 // Matching is by runtime type only. A new instance of the same type closes the
                 // open one instead of being shown.
-                if (lastPage.GetType() == page.GetType())
+                if (lastPage?.GetType() == page.GetType())
                 {
-                    (lastPage as IDisposable)?.Dispose();
                     if (!busyNavigating)
                     {
+                        (Navigation.ModalStack.Last() as IDisposable)?.Dispose();
                         busyNavigating = true;
                         await Navigation.PopModalAsync(animated);
                         busyNavigating = false;
