@@ -41,6 +41,7 @@ namespace Lanveria.Forms.ViewModels.Login
             catch (Exception ex)
             {
                 LogManager.Error(ex.Message, ex);
+                await ShowMessage("No Connection", "Could not authenticate, please retry...");
             }
         }
 
