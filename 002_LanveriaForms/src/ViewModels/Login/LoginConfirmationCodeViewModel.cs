@@ -114,6 +114,10 @@ namespace Lanveria.Forms.ViewModels.Login
             catch (Exception e)
             {
                 LogManager.Error(e.Message, e);
+                Device.BeginInvokeOnMainThread(async () =>
+                {
+                    await ShowMessage("No Connection", "Could not authenticate, please retry...");
+                });
             }
             finally
             {
