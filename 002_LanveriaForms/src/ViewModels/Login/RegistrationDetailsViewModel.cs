@@ -170,6 +170,11 @@ namespace Lanveria.Forms.ViewModels.Login
             catch (Exception ex)
             {
                 LogManager.Error(ex.Message, ex);
+                Device.BeginInvokeOnMainThread(async () =>
+                {
+                    await BaseViewModel.ShowMessage("Failed",
+                        "Could not register, please try again later." + ContactSupportFooter);
+                });
             }
             finally
             {
