@@ -365,7 +365,7 @@ namespace Lanveria.Forms.ViewModels.Messages
 
                     if (networkContext.IsNull())
                     {
-                        return;
+                        continue;
                     }
 
                     if (!privateGroupPrivilages)
@@ -413,6 +413,8 @@ namespace Lanveria.Forms.ViewModels.Messages
             if (disposing)
             {
                 _eventBus.Unsubscribe<PatientGroupRemoved>(Handler);
+                _eventBus.Unsubscribe<ChannelCommunicationServiceStateChanged>(Handler);
+                _eventBus.Unsubscribe<Display12HourClockChanged>(Handler);
                 _channelMenuManager.OnChannelsChanged -= _channelMenuManager_OnChannelsChanged;
             }
 
@@ -589,6 +591,16 @@ namespace Lanveria.Forms.ViewModels.Messages
                                         showMessage = false;
                                     }
 
+                                    if (TabFilter == MessageCategory.PrivateGroup && channelChange.Channel.ChannelType != typeof(PrivateGroupChannel) && channelChange.Channel.ChannelType != typeof(PublicGroupChannel))
+                                    {
+                                        showMessage = false;
+                                    }
+
+                                    if (TabFilter == MessageCategory.Person_to_person && channelChange.Channel.ChannelType != typeof(PrivateMessageChannel))
+                                    {
+                                        showMessage = false;
+                                    }
+
                                     if (showMessage)
                                     {
                                         var Carespaces = _channelMenuManager.Networks.ConvertAll(x =>
@@ -755,6 +767,10 @@ namespace Lanveria.Forms.ViewModels.Messages
             if (oldindex == -1 || newindex == -1)
             {
                 return false;
+            }
+            if (newindex > oldindex)
+            {
+                newindex--;
             }
             if (oldindex == newindex)
             {
