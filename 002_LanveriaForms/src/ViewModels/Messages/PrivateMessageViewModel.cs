@@ -35,6 +35,7 @@ private readonly NetworkUserManager _networkUserManager;
 private readonly PrivateMessageChannelManager _privateMessageChannelManager;
         private readonly NetworkUserRepository _networkUserRepository;
         private bool _isexecuting = false;
+        private bool _reloadPending;
         private ObservableCollection<DirectoryUserModel> _directoryUsers;
         private DirectoryUserModel _selectedUser;
         private IList<CarespaceFilterModel> _carespaces;
@@ -174,6 +175,7 @@ var res = DirectoryUsers?.ToList()?.Where(s => !string.IsNullOrEmpty(s.Name) && 
         {
             if (IsBusy)
             {
+                _reloadPending = true;
                 return;
             }
 
@@ -188,6 +190,12 @@ var res = DirectoryUsers?.ToList()?.Where(s => !string.IsNullOrEmpty(s.Name) && 
             finally
             {
                 IsBusy = false;
+            }
+
+            if (_reloadPending)
+            {
+                _reloadPending = false;
+                await LoadDirectoryUsers();
             }
         }
 
