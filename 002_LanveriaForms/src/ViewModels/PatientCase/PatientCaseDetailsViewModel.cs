@@ -404,7 +404,10 @@ namespace Lanveria.Forms.ViewModels.PatientCase
                     return;
                 }
 
-                await Save().ConfigureAwait(false);
+                if (await Save() == false)
+                {
+                    return;
+                }
 
                 //End If field is valid
 
@@ -449,6 +452,8 @@ namespace Lanveria.Forms.ViewModels.PatientCase
             _systemEventBus.Unsubscribe<PatientCaseFlagged>(Handler);
             _systemEventBus.Unsubscribe<PatientGroupRenamed>(Handler);
             _systemEventBus.Unsubscribe<PatientGroupChannelChanged>(Handler);
+
+            MessagingCenter.Unsubscribe<ChecklistsSelectorExpanderViewModel, ChecklistSelectorModel>(this, "selectedchecklist");
         }
 
         private async Task SetFlag()
@@ -477,11 +482,15 @@ namespace Lanveria.Forms.ViewModels.PatientCase
                 {
                     _patientGroupChannelRepository.UpdateFlag(channel);
                 }
+                else
+                {
+                    Flagged = !Flagged;
+                }
             }
             catch (Exception e)
             {
                 LogManager.Error(e.Message, e);
-
+                Flagged = !Flagged;
             }
             finally
             {
@@ -800,6 +809,8 @@ namespace Lanveria.Forms.ViewModels.PatientCase
                                         return;
                                     }
 
+                                    checklistModel.IssuedChecklistId = issuedResult.message.Content.IssuedChecklistId;
+
                                     //All Good, so now we want to navigate to the checklist view and get out of here.
                                     await NavigationService.NavigateModallyToAsync(new ChecklistDisplayView(ThreadModel, checklistModel, issuedResult.message.Content.ChecklistJWT), true);
                                     break;
@@ -845,6 +856,7 @@ namespace Lanveria.Forms.ViewModels.PatientCase
                 if (evt.ServerChannelId == ThreadModel.ServerChannelId)
                 {
                     PopulateCase();
+                    Flagged = evt.PriorityFlag == PatientCasePriorityFlags.High.ToString();
                 }
             }
             catch (Exception e)
