@@ -357,7 +357,7 @@ namespace Lanveria.Forms.ViewModels.PatientCase
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing)
+            if (!disposing)
             {
                 return;
             }
