@@ -36,6 +36,8 @@ namespace Lanveria.Forms.ViewModels.PatientCase
 
         public string Title => "Archived Cases";
 
+        private int _searchVersion;
+
         private ObservableCollection<PatientCaseReopenCaseModel> searchResults;
         public ObservableCollection<PatientCaseReopenCaseModel> SearchResults
         {
@@ -83,6 +85,7 @@ namespace Lanveria.Forms.ViewModels.PatientCase
             set
             {
                 _selectedcarespace = value;
+                SearchResults = new ObservableCollection<PatientCaseReopenCaseModel>();
                 OnPropertyChanged("SelectedCarespace");
                 OnPropertyChanged("IsValid");
             }
@@ -141,17 +144,24 @@ namespace Lanveria.Forms.ViewModels.PatientCase
 
         public async void SearchClosedPatients(string query)
         {
+            var version = ++_searchVersion;
             // An empty query or no care space clears the results without querying.
             if (string.IsNullOrEmpty(query) || SelectedCarespace == null)
             {
                 SearchResults = new ObservableCollection<PatientCaseReopenCaseModel>();
+                OnPropertyChanged("IsValid");
                 return;
             }
 
-            var cases = await _patientGroupChannelManager.QueryExistingPatientCases(SelectedCarespace.Id, query);
+            var carespace = SelectedCarespace;
+            var cases = await _patientGroupChannelManager.QueryExistingPatientCases(carespace.Id, query);
+            if (version != _searchVersion || carespace != SelectedCarespace)
+            {
+                return;
+            }
 
             // Replacing the collection drops any earlier selection, so IsValid is raised again.
-            SearchResults = new ObservableCollection<PatientCaseReopenCaseModel>(cases.Select(n => new PatientCaseReopenCaseModel(SelectedCarespace.Id, n.PatientName, n.ServerChannelId)).ToList());
+            SearchResults = new ObservableCollection<PatientCaseReopenCaseModel>(cases.Select(n => new PatientCaseReopenCaseModel(carespace.Id, n.PatientName, n.ServerChannelId)).ToList());
             OnPropertyChanged("IsValid");
         }
 
