@@ -211,6 +211,7 @@ namespace Lanveria.Forms.ViewModels.PrivateGroups
             catch (Exception ex)
             {
                 LogManager.Error(ex.Message, ex);
+                await ShowMessage("Error", "Could not submit group details. Please check connection and try again.");
             }
             finally
             {
