@@ -133,6 +133,8 @@ namespace Lanveria.Forms.ViewModels.Profile
 
         DirectoryUserModel _selectedUser;
 
+        bool _reloadPending;
+
         public DirectoryViewModel(EventBus systemEventBus, DirectoryManager directoryManager, AppConfigRepository appConfigRepository, SecurityContext securityContext, ChannelMenuManager channelMenuManager)
         {
             _securityContext = securityContext;
@@ -162,7 +164,7 @@ namespace Lanveria.Forms.ViewModels.Profile
 
         public async Task LoadDirectoryUsers()
         {
-            if (IsBusy) return;
+            if (IsBusy) { _reloadPending = true; return; }
             IsBusy = true;
             try
             {
@@ -174,6 +176,11 @@ namespace Lanveria.Forms.ViewModels.Profile
             finally
             {
                 IsBusy = false;
+            }
+            if (_reloadPending)
+            {
+                _reloadPending = false;
+                await LoadDirectoryUsers();
             }
         }
 
@@ -251,6 +258,7 @@ namespace Lanveria.Forms.ViewModels.Profile
                 catch (Exception ex)
                 {
                     LogManager.Error("LoadFromStorage", ex);
+                    await BaseViewModel.ShowMessage("Failed", "Could not retrieve directory users, please check connectivity and try again later");
                 }
 
 
