@@ -190,6 +190,8 @@ namespace Lanveria.Forms.ViewModels.Profile
 			}
 			catch (Exception ex)
 			{
+				LogManager.Error(ex.Message, ex);
+				await ShowMessage("Unable to Load Email", "The email could not be opened.");
 				
 			}
 		}
@@ -302,10 +304,13 @@ namespace Lanveria.Forms.ViewModels.Profile
 			}
 			catch (FeatureNotSupportedException)
 			{
+				await ShowMessage("Unable to Load Email", "Unfortunately your device does not support the sending of an email.");
 			}
 			catch (Exception ex)
 			{
 				_ = ex;
+				LogManager.Error(ex.Message, ex);
+				await ShowMessage("Unable to Send Database", "The database could not be sent.");
 			}
 		}
 
