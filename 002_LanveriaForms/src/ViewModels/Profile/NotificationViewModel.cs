@@ -183,12 +183,14 @@ namespace Lanveria.Forms.ViewModels.Profile
                 }
 
                 // The label is rebuilt from the repository flags whether or not the update
-                // succeeded. An exception is only logged, with no message shown to the user.
+                // succeeded. An exception is logged, with no message shown to the user, and the
+                // label is rebuilt too.
                 UpdateMutePrivateGroupText();
             }
             catch (Exception e)
             {
                 LogManager.Error(e.Message, e);
+                UpdateMutePrivateGroupText();
                 return;
             }
             finally
@@ -224,6 +226,7 @@ namespace Lanveria.Forms.ViewModels.Profile
             catch (Exception e)
             {
                 LogManager.Error(e.Message, e);
+                UpdateMutePatientGroupText();
                 return;
             }
             finally
