@@ -156,6 +156,10 @@ namespace Lanveria.Forms.ViewModels.Profile
                 }
                 catch (Exception e)
                 {
+                    LogManager.Error(e.Message, e);
+                    var freshProfileInfo = await _directoryManager.RetrieveProfileInfo(_securityContext.UserId, null);
+                    profileModel.userProfile = new ProfileUserModel(freshProfileInfo);
+                    _appConfigRepository.SetUserProfile(JsonConvert.SerializeObject(freshProfileInfo));
                 }
             }
             var imageUrl = profileModel.userProfile.ProfileThumbnailUrl;
