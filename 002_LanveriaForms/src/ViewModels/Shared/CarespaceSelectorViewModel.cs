@@ -40,9 +40,10 @@ namespace Lanveria.Forms.ViewModels.Shared
 
 		private async void CarespaceSelected(CarespaceFilterModel value)
 		{
+			var wasSelected = value.IsSelected;
 			Carespaces.ForEach(x => x.IsSelected = false);
 
-			value.IsSelected = !value.IsSelected;
+			value.IsSelected = !wasSelected;
 
 			if (TapSelects)
 			{
