@@ -50,6 +50,15 @@ namespace Lanveria.Forms.ViewModels.Shared.Media
             {
                 if (value.IsNotNull())
                 {
+                    if (value != _selectedImageModel)
+                    {
+                        _pinnedMedia = null;
+                        if (fromChatView)
+                        {
+                            PinVisible = true;
+                            UnPinVisible = false;
+                        }
+                    }
                     _selectedImageModel = value;
                     if (value.IsNotNull() && value.SenderName.IsNotNullOrEmpty())
                     {
@@ -214,7 +223,7 @@ namespace Lanveria.Forms.ViewModels.Shared.Media
             {
                 LogManager.Error(e.Message, e);
             }
-            var clickedImage = Images.Where(x => x.MessageId == currentMessageId).FirstOrDefault();
+            var clickedImage = Images?.Where(x => x.MessageId == currentMessageId).FirstOrDefault();
             SelectedImageModel = clickedImage;
         }
 
@@ -336,6 +345,7 @@ namespace Lanveria.Forms.ViewModels.Shared.Media
             catch (Exception ex)
             {
                 LogManager.Error(ex.Message, ex);
+                await ShowMessage("Error", "Unable to pin media.");
             }
 
         }
