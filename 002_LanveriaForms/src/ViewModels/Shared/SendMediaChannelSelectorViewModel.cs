@@ -234,6 +234,7 @@ namespace Lanveria.Forms.ViewModels.Shared
             if (selectedChannels.Count() == 0)
             {
                 await GoBack();
+                return;
             }
 
             if (_mediaList.Count == 1)
