@@ -267,12 +267,20 @@ namespace Lanveria.Forms.ViewModels.Threads
                     IsBusy = false;
                     return;
                 case PermissionStatus.Granted:
-                    MediaFile photo = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+                    MediaFile photo = null;
+                    try
                     {
-                        AllowCropping = false,
-                        SaveMetaData = false,
-                        RotateImage = false
-                    });
+                        photo = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+                        {
+                            AllowCropping = false,
+                            SaveMetaData = false,
+                            RotateImage = false
+                        });
+                    }
+                    catch (Exception ex)
+                    {
+                        LogManager.Error(ex.Message, ex);
+                    }
 
                     if (photo.IsNotNull())
                     {
@@ -416,6 +424,10 @@ namespace Lanveria.Forms.ViewModels.Threads
                     }
                     Interlocked.Exchange(ref _submissionInProgress, 0);
                 }
+            }
+            else
+            {
+                return true;
             }
             return false;
         }
