@@ -564,7 +564,7 @@ namespace Lanveria.Forms.ViewModels.Threads
             if (message != null)
             {
                 var line = $"{message.SenderName} [{message.Date:d MMM h:mm tt}]:\r\n{message.MessageText}";
-                Ioc.Get<PatientGroupChannelManager>().AppendToCaseDetails(Thread.ChannelId, message.MessageText);
+                Ioc.Get<PatientGroupChannelManager>().AppendToCaseDetails(Thread.ChannelId, line);
             }
         }
 
