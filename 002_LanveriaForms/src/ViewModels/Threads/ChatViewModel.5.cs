@@ -81,11 +81,16 @@ namespace Lanveria.Forms.ViewModels.Threads
                                     channelMediaMessageHelper.SharedMedia(),
                                     Thread.ChannelId, caption
                                 );
+                                if (response == null)
+                                {
+                                    await ShowMessage("Failed", "Could not pin media, please check connectivity and try again later");
+                                }
                             }
                             catch (Exception ex)
                             {
                                 LogManager.Error(ex.Message, ex, null,
                                     nameof(PinToCaseEventsCommand));
+                                await ShowMessage("Failed", "Could not pin media, please check connectivity and try again later");
                             }
                             finally
                             {
