@@ -42,7 +42,12 @@ namespace Lanveria.Forms.ViewModels.Threads
 
                 UserIsInModal = false;
             }
-            catch { }
+            catch (Exception ex)
+            {
+                UserIsInModal = false;
+                LogManager.Error(ex.Message, ex);
+                await ShowMessage("Failed", "Could not send the picture, please check connectivity and try again later");
+            }
         }
 
         private async void SendMediaDataListItems(List<SendMediaDataDisplayModel> sendMediaDataList)
