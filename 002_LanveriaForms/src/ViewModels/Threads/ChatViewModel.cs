@@ -457,7 +457,7 @@ namespace Lanveria.Forms.ViewModels.Threads
         private void ShowRetrieveMessages()
         {
             //Only add one load message button
-            if(!this.Messages.IsNullOrEmpty() && this.Messages[0] is LoadMessagesModel)
+            if(!this.Messages.IsNullOrEmpty() && this.Messages.Any(m => m is LoadMessagesModel))
                 return;
 
             var load = new LoadMessagesModel();
