@@ -52,7 +52,7 @@ namespace Lanveria.Forms.ViewModels.Threads
 
 		#region CONTROL PROPERTIES
 
-		List<ForwardMessageModel> _currentlySelectedParticipants;
+		List<ForwardMessageModel> _currentlySelectedParticipants = new List<ForwardMessageModel>();
 		private string _searchText { get; set; }
 		public string SearchText
 		{
@@ -192,6 +192,7 @@ namespace Lanveria.Forms.ViewModels.Threads
 					}
 				}
 
+				_listThreads = _listThreads.Select(t => _currentlySelectedParticipants.FirstOrDefault(s => Equals(s.NetworkId, t.NetworkId) && Equals(s.ChannelId, t.ChannelId) && s.ChannelName == t.ChannelName) ?? t).ToList();
 				ThreadLists = new ObservableCollection<ForwardMessageModel>(_listThreads);
 			}
 			catch (Exception ex)
@@ -214,11 +215,15 @@ namespace Lanveria.Forms.ViewModels.Threads
 		private void OnSelectedThread(ForwardMessageModel value)
 		{
 			value.IsSelected = !value.IsSelected;
+			if (value.IsSelected)
+				_currentlySelectedParticipants.Add(value);
+			else
+				_currentlySelectedParticipants.Remove(value);
 		}
 
 		private async Task ReturnSelectedThreads()
 		{
-			var forwardMessageThreads = ThreadLists.Where(x => x.IsSelected == true).ToList();
+			var forwardMessageThreads = ThreadLists.Where(x => x.IsSelected == true).Union(_currentlySelectedParticipants.Where(x => x.IsSelected == true)).ToList();
 
 			MessagingCenter.Send(this, "selectedforwardmessagethreads", new Tuple<MessageModel, List<ForwardMessageModel>>(_messageModel, forwardMessageThreads));
 
