@@ -107,10 +107,18 @@ namespace Lanveria.Forms.ViewModels.Threads
         public event Action OnCloseGroupFailed;
         public async void CloseCase()
         {
+            OnClosingGroup?.Invoke();
+
             if (await _patientGroupChannelManager.CloseGroupAsync(Thread.ChannelId))
+            {
                 NavigationService.NavigateModalToHomeAsync(true);
+                OnClosedGroup?.Invoke();
+            }
             else
+            {
                 await ShowMessage("Failed", "Could not close thread, please check connectivity and try again later");
+                OnCloseGroupFailed?.Invoke();
+            }
         }
 
         private void Handler(PatientGroupChannelChanged e)
