@@ -74,14 +74,14 @@ namespace Lanveria.Forms.ViewModels.Threads
 
         public override bool HasWritePermission()
         {
-            return _channel.HasWriteAccess();
+            return _channel != null && _channel.HasWriteAccess();
         }
 
         public string GroupName
         {
             get
             {
-                return _channel.GroupName;
+                return _channel?.GroupName;
             }
         }
 
@@ -89,7 +89,7 @@ namespace Lanveria.Forms.ViewModels.Threads
         {
             get
             {
-                return _channel.Topic;
+                return _channel?.Topic;
             }
         }
     }
