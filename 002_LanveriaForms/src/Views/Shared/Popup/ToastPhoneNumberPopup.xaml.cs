@@ -63,8 +63,9 @@ namespace Lanveria.Forms.Views.Shared.Popup
 			{ }
 			finally
 			{
-				// Runs whether or not dialing succeeded, so the popup always closes after a tap.
-				Close();
+				// Runs whether or not dialing succeeded, so the popup closes after a tap unless an error is shown.
+				if (string.IsNullOrEmpty(Error))
+					Close();
 			}
 		}
 
