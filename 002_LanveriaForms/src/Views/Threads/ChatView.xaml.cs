@@ -163,9 +163,9 @@ namespace Lanveria.Forms.Views.Threads
 
                 if (ViewModel.Messages.Count > 2)
                 {
-                    Device.BeginInvokeOnMainThread(() =>
+                    Device.BeginInvokeOnMainThread(async () =>
                     {
-                        Task.Delay(100);
+                        await Task.Delay(100);
 
                         if (Device.RuntimePlatform == "UWP")
                         {
@@ -421,10 +421,11 @@ namespace Lanveria.Forms.Views.Threads
                 if ((e.OldTextValue != null) && (e.NewTextValue != null))
                 {
                     // The cursor is taken as one past the first position where old and new text
-                    // differ, which fits a single typed character. Example: old "abc", new "abXc"
-                    // gives 2 matching characters, so the cursor is 3, just after the X. When
-                    // appending, "hi @an" to "hi @ann" gives 6 + 1 = 7.
-                    _cursorposition = e.OldTextValue.Zip(e.NewTextValue, (c1, c2) => c1 == c2).TakeWhile(b => b).Count() + 1;
+                    // differ when the text grew, which fits a single typed character, and at that
+                    // position when it shrank. Example: old "abc", new "abXc" gives 2 matching
+                    // characters, so the cursor is 3, just after the X. When appending, "hi @an"
+                    // to "hi @ann" gives 6 + 1 = 7; deleting back to "hi @an" gives 6.
+                    _cursorposition = e.OldTextValue.Zip(e.NewTextValue, (c1, c2) => c1 == c2).TakeWhile(b => b).Count() + (e.NewTextValue.Length > e.OldTextValue.Length ? 1 : 0);
                     Console.WriteLine(string.Format("cursor position:{0}", _cursorposition));
                 }
                 else
@@ -537,7 +538,7 @@ namespace Lanveria.Forms.Views.Threads
                 len--;
 
             // If no additional whitespace after token, add terminating space
-            if (len > 0 && char.IsWhiteSpace(text[len - 1]))
+            if (len > 0 && len < text.Length)
                 return text;
 
             return text + " ";
@@ -574,9 +575,9 @@ namespace Lanveria.Forms.Views.Threads
 
                     var token = messageEditor.Text.Substring(first, (last - first));
 
-                    // The token is assumed to end at the cursor. Example: "hi @an" with cursor 6
+                    // The replacement starts at the token start. Example: "hi @an" with cursor 6
                     // and token "@an" gives a start of 3, and the result is "hi @Ann".
-                    int newCursorPosition = cursorPosition - token.Length;
+                    int newCursorPosition = first;
 
                     // A negative start would fall outside the text, so the text is left unchanged.
                     if (newCursorPosition >= 0)
