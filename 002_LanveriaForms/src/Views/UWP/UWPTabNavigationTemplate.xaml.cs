@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -35,6 +36,8 @@ namespace Lanveria.Forms.Views.UWP
 
         async Task NavigateToTabAsync(Page tabPage)
         {
+            if (Navigation.NavigationStack.Contains(tabPage))
+                return;
             await Navigation.PushAsync(tabPage, false);
 
             Page pageToRemove = Navigation.NavigationStack[1];
