@@ -55,11 +55,13 @@ namespace Lanveria.Forms.Droid.Renderers
         {
 
             base.OnElementPropertyChanged(sender, e);
-            // Every ContentBytes change opens a new Document from memory and replaces the shown
-            // one.
+            // A ContentBytes change that carries bytes opens a new Document from memory and replaces
+            // the shown one.
             if (e.PropertyName == "ContentBytes")
             {
                 var customView = Element as PDFCustomView;
+                if (customView.ContentBytes.IsNullOrEmpty())
+                    return;
 
                 var pdfDocument = new Document();
                 pdfDocument.OpenMem(customView.ContentBytes, null);
