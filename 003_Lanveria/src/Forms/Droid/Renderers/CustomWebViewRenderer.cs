@@ -47,7 +47,7 @@ namespace Lanveria.Forms.Droid.Renderers
             if (e.OldElement != null)
             {
                 Control.RemoveJavascriptInterface("jsBridge");
-                var hybridWebView = (ExtendedWebViewControl)Element;
+                var hybridWebView = (ExtendedWebViewControl)e.OldElement;
                 hybridWebView.Cleanup();
             }
             
