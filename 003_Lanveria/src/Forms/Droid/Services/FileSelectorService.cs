@@ -40,6 +40,7 @@ namespace Lanveria.Forms.Droid.Services
         public async Task<bool> SaveFileToDisk(byte[] filedata, string destinationfilename, MimeType mimeType, string filename)
         {
             taskCompletionSourceSaveToDisk = new TaskCompletionSource<bool>();
+            var saveCompletionSource = taskCompletionSourceSaveToDisk;
 
             if (mimeType.MimeString == "text/strings")
             {
@@ -81,22 +82,22 @@ namespace Lanveria.Forms.Droid.Services
                         mediaScanIntent.SetData(contentUri);
                         CrossCurrentActivity.Current.Activity.SendBroadcast(mediaScanIntent);
 
-                        taskCompletionSourceSaveToDisk.SetResult(true);
+                        saveCompletionSource.SetResult(true);
                     }
                     catch (Exception e)
                     {
                         LogManager.Error(e.Message, e);
-                        taskCompletionSourceSaveToDisk.SetResult(false);
+                        saveCompletionSource.SetResult(false);
                     }
                 });
             }
             catch (Exception e)
             {
                 LogManager.Error(e.Message, e);
-                taskCompletionSourceSaveToDisk.SetResult(false);
+                saveCompletionSource.SetResult(false);
             }
 
-            return await taskCompletionSourceSaveToDisk.Task;
+            return await saveCompletionSource.Task;
         }
     }
 }
