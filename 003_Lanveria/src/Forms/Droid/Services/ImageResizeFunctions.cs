@@ -16,7 +16,7 @@ namespace Lanveria.Forms.Droid.Services
                 {
                     return new Size(width, height);
                 }
-                else if (width >= height)
+                else if ((long)width * maxHeight >= (long)height * maxWidth)
                 {
                     return new Size(maxWidth,
                         (int)(((decimal)height / width) * maxWidth));
