@@ -197,7 +197,7 @@ namespace Lanveria.Mobile.Droid.Infrastructure
 
         public StreamWriter GetFileStreamWriterByName(string filename)
         {
-            return new StreamWriter(File.OpenWrite(GetQualifiedFilePath(filename)));
+            return new StreamWriter(File.Create(GetQualifiedFilePath(filename)));
         }
 
 
