@@ -75,11 +75,21 @@ namespace Lanveria.Mobile.Droid.Infrastructure
                 LogManager.Error("Could not save credentials to keystore, falling back to preferences storage");
 
                 _preferencesStore.SaveToken(userId, token);
+                _secureStore.DeleteCredentials();
 
             }
             catch (Exception e)
             {
                 LogManager.Error(e.Message, e);
+                _preferencesStore.SaveToken(userId, token);
+                try
+                {
+                    _secureStore.DeleteCredentials();
+                }
+                catch (Exception deleteError)
+                {
+                    LogManager.Error(deleteError.Message, deleteError);
+                }
             }
         }
 
@@ -93,12 +103,22 @@ namespace Lanveria.Mobile.Droid.Infrastructure
                     LogManager.Error("Could not save config to keystore, falling back to preferences storage");
 
                     _preferencesStore.SaveEntry(key, value);
+                    _secureStore.DeleteEntry(key);
                 }
 
             }
             catch (Exception e)
             {
                 LogManager.Error(e.Message, e);
+                _preferencesStore.SaveEntry(key, value);
+                try
+                {
+                    _secureStore.DeleteEntry(key);
+                }
+                catch (Exception deleteError)
+                {
+                    LogManager.Error(deleteError.Message, deleteError);
+                }
             }
         }
 
