@@ -132,6 +132,8 @@ namespace Lanveria.Mobile.Mothership.Application
         {
             List<ImageMessageSessionState> _imageSendingSessions = new List<ImageMessageSessionState>();
 
+            private readonly object _sessionsLock = new object();
+
             public class ImageMessageSessionState
             {
                 public DateTime Initiated { get; set; }
@@ -141,38 +143,50 @@ namespace Lanveria.Mobile.Mothership.Application
 
             public void InitiateSendingMessage(string messageId)
             {
-                var sessionState = _imageSendingSessions.FirstOrDefault(n => n.MessageId == messageId);
-
-                if (sessionState == null)
+                lock (_sessionsLock)
                 {
-                    sessionState = new ImageMessageSessionState { MessageId = messageId };
+                    var sessionState = _imageSendingSessions.FirstOrDefault(n => n.MessageId == messageId);
 
-                    _imageSendingSessions.Add(sessionState);
+                    if (sessionState == null)
+                    {
+                        sessionState = new ImageMessageSessionState { MessageId = messageId };
+
+                        _imageSendingSessions.Add(sessionState);
+                    }
+
+                    sessionState.Initiated = DateTime.Now;
                 }
-
-                sessionState.Initiated = DateTime.Now;
             }
 
             public void ReleaseSendingMessage(string messageId)
             {
-                _imageSendingSessions.RemoveAll(n => n.MessageId == messageId);
+                lock (_sessionsLock)
+                {
+                    _imageSendingSessions.RemoveAll(n => n.MessageId == messageId);
+                }
             }
 
             public bool IsImageSending(string messageId)
             {
-                var sessionState = _imageSendingSessions.FirstOrDefault(n => n.MessageId == messageId);
-
-                if (sessionState != null)
+                lock (_sessionsLock)
                 {
-                    return sessionState.Initiated > DateTime.Now.AddMinutes(-10);
-                }
+                    var sessionState = _imageSendingSessions.FirstOrDefault(n => n.MessageId == messageId);
 
-                return false;
+                    if (sessionState != null)
+                    {
+                        return sessionState.Initiated > DateTime.Now.AddMinutes(-10);
+                    }
+
+                    return false;
+                }
             }
 
             public void ClearExistingSessions()
             {
-                _imageSendingSessions.Clear();
+                lock (_sessionsLock)
+                {
+                    _imageSendingSessions.Clear();
+                }
             }
         }
 
@@ -1099,6 +1113,11 @@ namespace Lanveria.Mobile.Mothership.Application
                 if (channelMessage is ChannelContactSharingMessage)
                 {
                     _channelContactSharingMessageRepository.Save((ChannelContactSharingMessage)channelMessage);
+                }
+
+                if (channelMessage is ChannelInteractiveMessage)
+                {
+                    _channelInteractiveMessageRepository.Save((ChannelInteractiveMessage)channelMessage);
                 }
             }
             catch (Exception ex)
