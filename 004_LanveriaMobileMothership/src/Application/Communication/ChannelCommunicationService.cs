@@ -98,6 +98,7 @@ namespace Lanveria.Mobile.Mothership.Application.Communication
       {
         return;
       }
+      Started = true;
       LogManager.Debug("Starting ChannelCommunicationService");
       _securityContext.OnEstablished += SecurityContextOnOnEstablished;
       _securityContext.OnTerminated += SecurityContextOnOnTerminated;
@@ -309,6 +310,7 @@ namespace Lanveria.Mobile.Mothership.Application.Communication
 
         if (_connectCancellationToken.IsCancellationRequested)
         {
+          await ApplyDisconnect();
           return false;
         }
 
@@ -317,11 +319,13 @@ namespace Lanveria.Mobile.Mothership.Application.Communication
         CurrentActivity = ChannelCommunicationServiceActivities.PostloadingHistory;
         if (!await _channelHistoryService.Fetch())
         {
+          await ApplyDisconnect();
           return false;
         }
 
         if (_connectCancellationToken.IsCancellationRequested)
         {
+          await ApplyDisconnect();
           return false;
         }
 
