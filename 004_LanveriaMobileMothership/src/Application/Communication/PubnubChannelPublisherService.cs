@@ -24,6 +24,7 @@ namespace Lanveria.Mobile.Mothership.Application.Communication
         private readonly SecurityContext _securityContext;
 
         private List<MessageOutboxRecord> _outBox;
+        private readonly object _outBoxLock = new object();
 
         private Pubnub _pnInstance;
         private static int _sendingInProgress;
@@ -139,6 +140,7 @@ namespace Lanveria.Mobile.Mothership.Application.Communication
                 {
                     if (Interlocked.Exchange(ref _sendingInProgress, 1) == 0)
                     {
+                        var failed = false;
                         try
                         {
                             while (_outBox.Count > 0)
@@ -183,7 +185,7 @@ namespace Lanveria.Mobile.Mothership.Application.Communication
                                 if (message.HasSentOnPubnub)
                                 {
                                     LogManager.Debug($"Message {message.ID} has been sent on channel {message.ChannelName}");
-                                    _outBox.Remove(message);
+                                    lock (_outBoxLock) _outBox.Remove(message);
                                     _messageOutboxRepository.Delete(message.ID);
 
                                     _eventBus.Publish(new ChannelMessageSent() { MessageId = message.MessageId });
@@ -200,7 +202,7 @@ namespace Lanveria.Mobile.Mothership.Application.Communication
                                         // delete the message in the out box
                                         if (message.NumberOfTries > PubnubSettings.MessageSendRetryLimit)
                                         {
-                                            _outBox.Remove(message);
+                                            lock (_outBoxLock) _outBox.Remove(message);
                                             _messageOutboxRepository.Delete(message.ID);
 
                                             _eventBus.Publish(new ChannelMessageSendFailed() { MessageId = message.MessageId });
@@ -220,11 +222,14 @@ namespace Lanveria.Mobile.Mothership.Application.Communication
                         }
                         catch (Exception e)
                         {
+                            failed = true;
                             LogManager.Error(e.Message, e);
                         }
                         finally
                         {
                             Interlocked.Exchange(ref _sendingInProgress, 0);
+                            if (!failed && _pnInstance != null && _outBox?.Count > 0)
+                                SendUnsentMessages();
                         }
                     }
                 }
@@ -237,7 +242,7 @@ namespace Lanveria.Mobile.Mothership.Application.Communication
 
         private MessageOutboxRecord GetNextMessageToSend()
         {
-            return _outBox.Count <= 0 ? null : _outBox.First(n => n.Priority == _outBox.Max(m => m.Priority));
+            lock (_outBoxLock) return _outBox.Count <= 0 ? null : _outBox.First(n => n.Priority == _outBox.Max(m => m.Priority));
         }
 
         private bool PublishPubnubMessage(string channelName, string message, out long? timeToken)
@@ -303,7 +308,7 @@ namespace Lanveria.Mobile.Mothership.Application.Communication
             {
                 var outBoxMessage = await _messageOutboxRepository.Insert(channelName, message, messageId ?? ShortGuid.NewGuid(), priority);
 
-                _outBox.Add(outBoxMessage);
+                lock (_outBoxLock) _outBox.Add(outBoxMessage);
 
                 LogManager.Debug("Enqueuing message for sending to channel "+ channelName +" with message id "+ messageId);
 
