@@ -46,7 +46,7 @@ namespace Lanveria.Mobile.Mothership.Application
 
                 var loadUserInfo = await LoadUserInfo();
 
-                if (currentUserInfo != loadUserInfo)
+                if (loadUserInfo != null && JsonConvert.SerializeObject(loadUserInfo) == currentUserJson)
                     return true;
                 else
                     return false;
