@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Lanveria.Mobile.Mothership.Domain.EventManagement;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
 
@@ -18,6 +19,8 @@ namespace Lanveria.Mobile.Mothership.Application.EventManagement
         private int _currentCursorPosition; 
         private bool _started;
         private int _originalCursorPosition;
+        private readonly object _cursorLock = new object();
+        private Task _lastCursorSave = Task.CompletedTask;
 
         public EventStreamListener(string listenerName, StreamListenerRepository streamListenerSqlRepository, EventBus systemEventBus)
         {
@@ -82,9 +85,12 @@ namespace Lanveria.Mobile.Mothership.Application.EventManagement
             {
                 Action<EventNotification<T>> wrappedHandler = notification =>
                 {
-                    if (notification.EventId > _currentCursorPosition)
+                    lock (_cursorLock)
                     {
-                        _currentCursorPosition = notification.EventId;
+                        if (notification.EventId > _currentCursorPosition)
+                        {
+                            _currentCursorPosition = notification.EventId;
+                        }
                     }
 
                     try
@@ -107,9 +113,12 @@ namespace Lanveria.Mobile.Mothership.Application.EventManagement
             {
                 Action<EventNotification<T>> wrappedHandler = notification =>
                 {
-                    if (notification.EventId > _currentCursorPosition)
+                    lock (_cursorLock)
                     {
-                        _currentCursorPosition = notification.EventId;
+                        if (notification.EventId > _currentCursorPosition)
+                        {
+                            _currentCursorPosition = notification.EventId;
+                        }
                     }
 
                     handler(notification);
@@ -130,8 +139,14 @@ namespace Lanveria.Mobile.Mothership.Application.EventManagement
 
         private void PersistCursor()
         {
-            if(_currentCursorPosition > 0)
-                _streamListenerSqlRepository.SaveOrUpdateAsync(_listenerName, _currentCursorPosition);
+            lock (_cursorLock)
+            {
+                var cursorPosition = _currentCursorPosition;
+                // Each save waits for the one before it, so a later position is never overwritten
+                // by an earlier one, and no handler waits for the database.
+                if(cursorPosition > 0)
+                    _lastCursorSave = _lastCursorSave.ContinueWith(_ => _streamListenerSqlRepository.SaveOrUpdateAsync(_listenerName, cursorPosition)).Unwrap();
+            }
         }
     }
 }
