@@ -45,7 +45,10 @@ namespace Lanveria.Mobile.Mothership.Application.EventManagement
         {
             try
             {
-                _state.Clear();
+                lock (publishLock)
+                {
+                    _state.Clear();
+                }
                 Started = false;
             }
             catch (Exception e)
@@ -142,9 +145,12 @@ namespace Lanveria.Mobile.Mothership.Application.EventManagement
         {
             try
             {
-                if (_state.EventNotificationSubscriptions.ContainsKey(typeof(T)))
+                lock (publishLock)
                 {
-                    _state.EventNotificationSubscriptions[typeof(T)].Remove(handler);
+                    if (_state.EventNotificationSubscriptions.ContainsKey(typeof(T)))
+                    {
+                        _state.EventNotificationSubscriptions[typeof(T)].Remove(handler);
+                    }
                 }
             }
             catch (Exception e)
@@ -157,9 +163,12 @@ namespace Lanveria.Mobile.Mothership.Application.EventManagement
         {
             try
             {
-                if (_state.StandardSubscriptions.ContainsKey(typeof(T)))
+                lock (publishLock)
                 {
-                    _state.StandardSubscriptions[typeof(T)].Remove(handler);
+                    if (_state.StandardSubscriptions.ContainsKey(typeof(T)))
+                    {
+                        _state.StandardSubscriptions[typeof(T)].Remove(handler);
+                    }
                 }
             }
             catch (Exception e)
