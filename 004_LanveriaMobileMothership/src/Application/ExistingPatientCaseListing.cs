@@ -10,7 +10,7 @@ namespace Lanveria.Mobile.Mothership.Application
             NetworkId = response.NetworkId;
             ServerChannelId = response.ChannelId;
             PatientName = response.Name;
-            DateOpened = new DateTime(TimeSpan.FromMilliseconds(response.DateOpened).Ticks);
+            DateOpened = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(response.DateOpened);
         }
 
         public string NetworkId { get; set; }
