@@ -76,6 +76,8 @@ namespace Lanveria.Mobile.Mothership.Application
             try
             {
                 _privateKernel = new StandardKernel();
+                ServiceStartDelegates.Clear();
+                ServiceStopDelegates.Clear();
 
                 BindSingletonSystemService<ChannelCommunicationService>();
                 BindSingletonSystemService<ChannelPublisherService, PubnubChannelPublisherService>();
