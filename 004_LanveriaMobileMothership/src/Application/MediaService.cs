@@ -169,6 +169,14 @@ namespace Lanveria.Mobile.Mothership.Application
             catch (Exception ex)
             {
                 LogManager.Error(ex.Message, ex);
+                try
+                {
+                    callback?.Invoke(null);
+                }
+                catch (Exception callbackException)
+                {
+                    LogManager.Error(callbackException.Message, callbackException);
+                }
             }
         }
 
@@ -273,6 +281,7 @@ namespace Lanveria.Mobile.Mothership.Application
                         else
                         {
                             thumbUri = new Uri(sharedMediaItem.ThumbUrl);
+                            partialUriContent = new Uri(sharedMediaItem.ContentUrl);
                             fullyQualifiedContentUri = new Uri(sharedMediaItem.ThumbUrl);
                         }
 
@@ -349,6 +358,14 @@ namespace Lanveria.Mobile.Mothership.Application
             catch (Exception ex)
             {
                 LogManager.Error(ex.Message, ex);
+                try
+                {
+                    callback?.Invoke(null);
+                }
+                catch (Exception callbackException)
+                {
+                    LogManager.Error(callbackException.Message, callbackException);
+                }
             }
         }
 
