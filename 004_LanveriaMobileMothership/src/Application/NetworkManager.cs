@@ -108,16 +108,17 @@ namespace Lanveria.Mobile.Mothership.Application
                         var branding = await GetBranding(networkContext.NetworkId);
                         if (branding != null)
                         {
-                            if(_platformFileSystem.FileExistsWithName(networkContext.NetworkId+".branding"))
-                                _platformFileSystem.DeleteFileByName(networkContext.NetworkId+".branding");
-                            
                             if (!string.IsNullOrWhiteSpace(branding.BrandingUrl))
                             {
                                 var image = await _apiClient.GetFileWithRetry(branding.BrandingUrl);
                                 if (image == null || image.Length == 0)
                                     return;
+                                if(_platformFileSystem.FileExistsWithName(networkContext.NetworkId+".branding"))
+                                    _platformFileSystem.DeleteFileByName(networkContext.NetworkId+".branding");
                                 _platformFileSystem.SaveFileByName(networkContext.NetworkId+".branding",image);
                             }
+                            else if(_platformFileSystem.FileExistsWithName(networkContext.NetworkId+".branding"))
+                                _platformFileSystem.DeleteFileByName(networkContext.NetworkId+".branding");
                             
                             _brandingRepository.Save(branding);
                             _eventBus.Publish(new NetworkBrandingChanged());
@@ -153,8 +154,15 @@ namespace Lanveria.Mobile.Mothership.Application
         private void TerminateNetwork(TerminateNetwork e)
         {
             LogManager.Debug("Termination of network " + e.NetworkId + " requested");
-            _terminationCommands.Enqueue(e);
+            lock (_terminationCommands)
+                _terminationCommands.Enqueue(e);
             RunTermination();
+        }
+
+        private bool HasPendingTerminations()
+        {
+            lock (_terminationCommands)
+                return _terminationCommands.Count > 0;
         }
 
         private void RunTermination()
@@ -165,11 +173,15 @@ namespace Lanveria.Mobile.Mothership.Application
                 {
                     try
                     {
-                        while (_terminationCommands.Count > 0)
+                        while (HasPendingTerminations())
                         {
-                            LogManager.Debug(
-                                $"Termination pending for {_terminationCommands.Count} networks");
-                            var terminationCommand = _terminationCommands.Dequeue();
+                            TerminateNetwork terminationCommand;
+                            lock (_terminationCommands)
+                            {
+                                LogManager.Debug(
+                                    $"Termination pending for {_terminationCommands.Count} networks");
+                                terminationCommand = _terminationCommands.Dequeue();
+                            }
                             LogManager.Debug("Terminating network " + terminationCommand.NetworkId);
                             
                             _networkTerminationRepository.DeleteAllChannelTextMessages(terminationCommand.NetworkId);
@@ -218,6 +230,8 @@ namespace Lanveria.Mobile.Mothership.Application
                     finally
                     {
                         Interlocked.Exchange(ref _terminationInProgress, 0);
+                        if (HasPendingTerminations())
+                            RunTermination();
                     }
                 });
             }
