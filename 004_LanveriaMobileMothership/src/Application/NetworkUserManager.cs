@@ -212,10 +212,10 @@ namespace Lanveria.Mobile.Mothership.Application
                 {
                     var user = _networkUserRepository.Get(e.NetworkId, e.UserId);
 
-                    bool newUser = true;
+                    bool newUser = false;
                     if (user == null)
                     {
-                        newUser = false;
+                        newUser = true;
                         user = new NetworkUser();
                     }
                     user.HandleUserJoinedNetwork(e);
@@ -321,6 +321,8 @@ namespace Lanveria.Mobile.Mothership.Application
                     userIds.RemoveRange(0, Math.Min(batchSize, userIds.Count));
                     
                     var result = await AddNetworkUsersIfNotExisting(network.NetworkId, subList);
+                    if (!result.Success)
+                        return new RetrieveUsersOnNetworkResult(network?.NetworkName, false);
 
                     globalResult.NumberOfUsersAlreadyExisting += result.NumberOfUsersAlreadyExisting;
                     globalResult.NumberOfUsersFound += result.NumberOfUsersFound;
