@@ -683,6 +683,11 @@ namespace Lanveria.Mobile.Mothership.Application
 
                 try
                 {
+                    if (!lockSecured)
+                    {
+                        return;
+                    }
+
                     var currentTimeToken = await _timeTokenProvider.GetCurrentTimeToken();
 
                     if (await InitializeGroup(channel, currentTimeToken, isLocalChannel == false, isLocalChannel == false))
@@ -730,6 +735,10 @@ namespace Lanveria.Mobile.Mothership.Application
                 if (members == null)
                 {
                     members = await FetchGroupMembersFromServer(channel);
+                    if (members == null)
+                    {
+                        return false;
+                    }
                 }
 
                 LogManager.Debug("Fetched members for PatientGroupChannel " + channel.ServerChannelId);
@@ -879,7 +888,7 @@ namespace Lanveria.Mobile.Mothership.Application
                         response.Response.DecodeMessage<GetPatientGroupChannelMembersResponseMessage>();
                     if (responseMessage.HasErrors() || responseMessage.Content == null)
                     {
-                        return new List<PatientGroupMemberArgument>();
+                        return null;
                     }
 
                     return responseMessage.Content.Members.Select(n =>
@@ -903,6 +912,11 @@ namespace Lanveria.Mobile.Mothership.Application
             
             try
             {
+                if (!lockSecured)
+                {
+                    return false;
+                }
+
                 var currentTimeToken = await _timeTokenProvider.GetCurrentTimeToken();
 
                 var requestMessage = new GetPatientGroupChannelsRequestMessage();
