@@ -41,7 +41,9 @@ namespace Lanveria.Mobile.Mothership.Application
 
         public async Task<bool> FetchAllGroupsFromServer(Network network, Action<string> statusUpdate)
         {
-            var lockAquired = initializationSync.Wait(TimeSpan.FromSeconds(30));
+            var lockAquired = await initializationSync.WaitAsync(TimeSpan.FromSeconds(30));
+            if (!lockAquired)
+                return false;
             try
             {
                 var message = new GetPinnedMessagesRequestMessage
@@ -127,7 +129,7 @@ namespace Lanveria.Mobile.Mothership.Application
                 {
                     var pinnedGroupsResponse = response.Response.DecodeMessage<GetPinnedMessagesResponseMessage>();
                     if (pinnedGroupsResponse.HasErrors())
-                        return true;
+                        return false;
 
                     foreach (var pinned in pinnedGroupsResponse.Content.PinnedItems)
                     {
