@@ -392,6 +392,7 @@ namespace Lanveria.Mobile.Mothership.Application
                 }
                 _channelTextMessageRepository.RemoveMessagesForChannel(channel.Id);
                 _channelMediaMessageRepository.RemoveMessagesForChannel(channel.Id);
+                _channelInteractiveMessageRepository.RemoveMessagesForChannel(channel.Id);
                 _channelPinnedMediaMessageRepository.RemoveMessagesForChannel(channel.Id);
                 _channelPinnedMediaRemovedMessageRepository.RemoveMessagesForChannel(channel.Id);
                 _channelContactSharingMessageRepository.RemoveMessagesForChannel(channel.Id);
@@ -507,6 +508,9 @@ namespace Lanveria.Mobile.Mothership.Application
 
                 try
                 {
+                    if (!lockSecured)
+                        return;
+
                     await InitializeGroup(channel, await _timeTokenProvider.GetCurrentTimeToken(), !isLocalChannel, !isLocalChannel);
                     _eventBus.Publish(new Domain.Channels.PrivateGroup.PrivateGroupChannelChanged(evt.ServerChannelId, PrivateGroupChannelOperation.OpenedOnServer));
                 }
@@ -542,6 +546,10 @@ namespace Lanveria.Mobile.Mothership.Application
                 if (members == null)
                 {
                     members = await FetchGroupMembersFromServer(channel);
+                    if (members == null)
+                    {
+                        return false;
+                    }
                 }
                 
                 if (loadPins)
@@ -670,7 +678,7 @@ namespace Lanveria.Mobile.Mothership.Application
 
                     if (responseMessage.HasErrors() || responseMessage.Content == null)
                     {
-                        return new List<PrivateGroupMemberArgument>();
+                        return null;
                     }
 
                     return responseMessage.Content.Members.Select(m => new PrivateGroupMemberArgument(m.UserId, m.IsAdmin)).ToList();
@@ -692,6 +700,9 @@ namespace Lanveria.Mobile.Mothership.Application
 
             try
             {
+                if (!lockSecured)
+                    return false;
+
                 var currentTimeToken = _timeTokenProvider.GetCurrentTimeToken();
 
                 String request = new GetPrivateGroupChannelsRequestMessage
