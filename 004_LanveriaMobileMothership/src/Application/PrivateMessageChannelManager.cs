@@ -170,7 +170,7 @@ namespace Lanveria.Mobile.Mothership.Application
         
         private async void CheckForUninitializedChannels()
         {
-            var lockSecured = initializationSync.Wait(TimeSpan.FromSeconds(30));
+            var lockSecured = await initializationSync.WaitAsync(TimeSpan.FromSeconds(30));
 
             try
             {
@@ -535,6 +535,7 @@ namespace Lanveria.Mobile.Mothership.Application
                 _privateMessageChannelRepository.Delete(channel);
                                         
                 _channelTextMessageRepository.RemoveMessagesForChannel(channel.Id);
+                _channelInteractiveMessageRepository.RemoveMessagesForChannel(channel.Id);
                 _channelMediaMessageRepository.RemoveMessagesForChannel(channel.Id);
                 _channelPinnedMediaMessageRepository.RemoveMessagesForChannel(channel.Id);
                 _channelPinnedMediaRemovedMessageRepository.RemoveMessagesForChannel(channel.Id);
@@ -554,6 +555,7 @@ namespace Lanveria.Mobile.Mothership.Application
             catch (Exception exception)
             {
                 LogManager.Error(exception.Message, exception);
+                throw;
             }
         }
         
