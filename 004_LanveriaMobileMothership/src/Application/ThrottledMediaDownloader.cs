@@ -77,6 +77,8 @@ namespace Lanveria.Mobile.Mothership.Application
                             }
 
                             request.Attempts++;
+                            try
+                            {
 
                             LogManager.Debug("Downloading media from " + url);
                             EncryptedDataChunk retrievedMedia = null;
@@ -114,8 +116,8 @@ namespace Lanveria.Mobile.Mothership.Application
                                 lock (CurrentRequestsSync)
                                 {
                                     requests = CurrentRequests
-                                        .Where(n => n.SharedMediaItem.Id == request.SharedMediaItem.Id).ToList();
-                                    CurrentRequests.RemoveAll(n => n.SharedMediaItem.Id == request.SharedMediaItem.Id);
+                                        .Where(n => n.SharedMediaItem.Id == request.SharedMediaItem.Id && n.MediaPartRequested == request.MediaPartRequested).ToList();
+                                    CurrentRequests.RemoveAll(n => n.SharedMediaItem.Id == request.SharedMediaItem.Id && n.MediaPartRequested == request.MediaPartRequested);
                                 }
 
                                 requests
@@ -126,6 +128,11 @@ namespace Lanveria.Mobile.Mothership.Application
                                 
                                 LogManager.Debug("Completed downloading media from " + url);
                             }
+                            }
+                            catch (Exception ex)
+                            {
+                                LogManager.Error(ex.Message, ex);
+                            }
                         }
                     }
                     catch (Exception e)
@@ -135,6 +142,11 @@ namespace Lanveria.Mobile.Mothership.Application
                     finally
                     {
                         Interlocked.Exchange(ref _downloadInProgress, 0);
+                        lock (CurrentRequestsSync)
+                        {
+                            if (CurrentRequests.Count > 0)
+                                _ = Task.Run(DownloadPendingMedia);
+                        }
                     }
                 }
             }
