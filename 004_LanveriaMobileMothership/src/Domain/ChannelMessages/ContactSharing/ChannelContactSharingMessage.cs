@@ -132,7 +132,7 @@ namespace Lanveria.Mobile.Mothership.Domain.ChannelMessages.ContactSharing
 			var messageReadNotification = new ChannelMessageReadRequest
 			{
 				MessageType = LanveriaMessageTypeMapping.Mapping[typeof(ChannelMessageReadRequest)],
-				SenderId = SenderUserId,
+				SenderId = userId,
 				IsEncrypted = false,
 				Content = new ChannelMessageReadRequest.ChannelMessageReadContent
 				{
