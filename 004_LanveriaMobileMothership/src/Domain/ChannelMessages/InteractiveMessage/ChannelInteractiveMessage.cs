@@ -87,7 +87,7 @@ namespace Lanveria.Mobile.Mothership.Domain.ChannelMessages.InteractiveMessage
             var message = new ChannelMessageReadRequest()
             {
                 MessageType = LanveriaMessageTypeMapping.Mapping[typeof(ChannelMessageReadRequest)],
-                SenderId = SenderUserId,
+                SenderId = userId,
                 IsEncrypted = false,
                 Content = new ChannelMessageReadRequest.ChannelMessageReadContent
                 {
