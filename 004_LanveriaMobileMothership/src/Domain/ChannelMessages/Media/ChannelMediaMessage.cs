@@ -159,7 +159,7 @@ namespace Lanveria.Mobile.Mothership.Domain.ChannelMessages.Media
                 var message = new ChannelMessageReadRequest()
                 {
                     MessageType = LanveriaMessageTypeMapping.Mapping[typeof(ChannelMessageReadRequest)],
-                    SenderId = SenderUserId,
+                    SenderId = userId,
                     IsEncrypted = false,
                     Content = new ChannelMessageReadRequest.ChannelMessageReadContent
                     {
