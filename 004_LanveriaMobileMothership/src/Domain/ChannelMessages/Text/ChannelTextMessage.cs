@@ -131,7 +131,7 @@ namespace Lanveria.Mobile.Mothership.Domain.ChannelMessages.Text
       var message = new ChannelMessageReadRequest()
       {
         MessageType = LanveriaMessageTypeMapping.Mapping[typeof(ChannelMessageReadRequest)],
-        SenderId = SenderUserId,
+        SenderId = userId,
         IsEncrypted = false,
         Content = new ChannelMessageReadRequest.ChannelMessageReadContent()
         {
