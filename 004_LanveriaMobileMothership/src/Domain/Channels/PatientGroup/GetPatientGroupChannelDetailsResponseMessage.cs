@@ -1,6 +1,7 @@
 using Lanveria.Mobile.Mothership.Infrastructure.Communication;
 using Lanveria.Mobile.Mothership.Infrastructure.Protocol;
 using Newtonsoft.Json;
+using System.Linq;
 
 
 namespace Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup
@@ -22,7 +23,7 @@ namespace Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup
             [JsonProperty("hl7")]
             public string HL7Data { get; set; }
             public string PatientIdentifiers => Detail?.Split('|')[0].Trim() ?? "";
-            public string PatientDetails => Detail?.Split('|')[1].Trim() ?? "";
+            public string PatientDetails => Detail?.Split('|').ElementAtOrDefault(1)?.Trim() ?? "";
             [JsonProperty("client_id")]
             public string MessageCorrelationId { get; set; }
             [JsonProperty("cnl_ack_id")]
