@@ -1,3 +1,4 @@
+using System.Linq;
 using Lanveria.Mobile.Mothership.Infrastructure.Communication;
 using Lanveria.Mobile.Mothership.Infrastructure.Protocol;
 using Newtonsoft.Json;
@@ -20,7 +21,7 @@ namespace Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup
             [JsonProperty("topic")]
             public string Detail { get; set; }
             public string PatientIdentifiers => Detail?.Split('|')[0].Trim() ?? "";
-            public string PatientDetails => Detail?.Split('|')[1].Trim() ?? "";
+            public string PatientDetails => Detail?.Split('|').ElementAtOrDefault(1)?.Trim() ?? "";
             [JsonProperty("hl7")]
             public string HL7Data { get; set; }
             [JsonProperty("is_muted")]
