@@ -2,6 +2,7 @@ using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Infrastructure.Communication;
 using Lanveria.Mobile.Mothership.Infrastructure.Protocol;
 using Newtonsoft.Json;
+using System.Linq;
 
 
 namespace Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup
@@ -35,8 +36,8 @@ namespace Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup
             public string Detail { get; set; }
             [JsonProperty("hl7")]
             public string HL7Data { get; set; }
-            public string PatientIdentifiers => Detail.Split('|')[0].Trim();
-            public string PatientDetails => Detail.Split('|')[1].Trim();
+            public string PatientIdentifiers => Detail?.Split('|')[0].Trim() ?? "";
+            public string PatientDetails => Detail?.Split('|').ElementAtOrDefault(1)?.Trim() ?? "";
             [JsonProperty("is_muted")]
             public bool IsMuted { get; set; }
             [JsonProperty("cnl_enc_key_ver")]
