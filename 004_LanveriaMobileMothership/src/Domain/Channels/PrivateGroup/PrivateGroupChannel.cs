@@ -191,6 +191,8 @@ namespace Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup
 
             if (decodedMessage.HasErrors() && decodedMessage.Errors.Any(n => n.Error == "unknown_member"))
                 return new RemoveMemberResult(userId, RemoveMemberResult.Results.FailedMemberNotFound);
+            else if (decodedMessage.HasErrors())
+                return new RemoveMemberResult(userId, RemoveMemberResult.Results.FailedConnection);
             else
                 return new RemoveMemberResult(userId, RemoveMemberResult.Results.Success);
         }
