@@ -106,7 +106,7 @@ namespace Lanveria.Mobile.Mothership.Domain.Communication
                         {
                             eventInstance = forwardingRule.To.GetTypeInfo().GetDeclaredMethod("FromResponse").Invoke(null, new[] { decodedMessage });
                         }
-                        catch
+                        catch (Exception lookupException) when (!(lookupException is TargetInvocationException))
                         {
                             eventInstance = forwardingRule.To.GetTypeInfo().DeclaredMethods
                                 .FirstOrDefault(n => n.Name == "FromResponse" && n.GetParameters().Any(p => p.ParameterType == decodedMessage.GetType()))
@@ -138,7 +138,7 @@ namespace Lanveria.Mobile.Mothership.Domain.Communication
                     {
                         eventInstance = o.To.GetTypeInfo().GetDeclaredMethod("FromResponse").Invoke(null, new[] { decodedMessage });
                     }
-                    catch
+                    catch (Exception lookupException) when (!(lookupException is TargetInvocationException))
                     {
                         eventInstance = o.To.GetTypeInfo().DeclaredMethods
                             .FirstOrDefault(n => n.Name == "FromResponse" && n.GetParameters().Any(p => p.ParameterType == decodedMessage.GetType()))
