@@ -61,6 +61,8 @@ namespace Lanveria.Mobile.Mothership.Domain.Media
 
         public void ChangeEncryptionKey(string key)
         {
+            if (_unencryptedData != null)
+                _encryptedData = null;
             _encryptionKey = key;
         }
     }
