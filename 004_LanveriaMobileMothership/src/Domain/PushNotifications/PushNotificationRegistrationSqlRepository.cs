@@ -78,6 +78,7 @@ namespace Lanveria.Mobile.Mothership.Domain.PushNotifications
             catch (Exception e)
             {
                 LogManager.Error(e.Message, e);
+                throw;
             }
         }
     }
