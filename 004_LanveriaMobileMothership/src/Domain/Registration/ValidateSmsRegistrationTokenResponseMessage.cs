@@ -6,7 +6,7 @@ namespace Lanveria.Mobile.Mothership.Domain.Registration
     public class ValidateSmsRegistrationTokenResponseMessage : ResponseMessageBase
     {
         [JsonProperty("payload")]
-        public ValidateEmailRegistrationTokenResponseMessage Content { get; set; }
+        public ValidateEmailRegistrationTokenResponseMessageContent Content { get; set; }
 
         public class ValidateEmailRegistrationTokenResponseMessageContent
         {
