@@ -67,6 +67,7 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Channels
             }
             catch(Exception ex) {
                 LogManager.Error(ex.Message, ex);
+                throw;
             }
         }
         public List<ChannelContactSharingMessage> GetUnsent(string channelId) {
