@@ -64,6 +64,7 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Channels
             }
             catch(Exception ex) {
                 LogManager.Error(ex.Message, ex);
+                throw;
             }
         }
         public void RemoveMessagesForChannel(string channelId) {
