@@ -61,6 +61,7 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Channels
             catch (Exception ex)
             {
                 LogManager.Error(ex.Message, ex);
+                throw;
             }
         }
 
