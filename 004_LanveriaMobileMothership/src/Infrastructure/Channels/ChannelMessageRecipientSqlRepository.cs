@@ -66,15 +66,28 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Channels
                 lock (_syncroot)
                 {
                     var record = _connection.Find<ChannelMessageRecipientRecord>(n => n.MessageId == recipient.MessageId && n.NetworkUserIncrementId == recipient.NetworkUserIncrementId);
+                    var inMain = false;
                     if(record== null)
                     {
                         record = _mainConnection.Connection.Find<ChannelMessageRecipientRecord>(n => n.MessageId == recipient.MessageId && n.NetworkUserIncrementId == recipient.NetworkUserIncrementId);
+                        inMain = true;
+                    }
+                    if (record == null)
+                    {
+                        return;
                     }
                     record.TimeEffected = recipient.TimeEffected;
                     record.Delivered = recipient.IsDelivered();
                     record.Read = recipient.IsRead();
             
-                    _connection.Update(record);
+                    if (inMain)
+                    {
+                        _mainConnection.Connection.Update(record);
+                    }
+                    else
+                    {
+                        _connection.Update(record);
+                    }
                 }
             }
             catch (Exception ex)
@@ -251,7 +264,7 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Channels
                     {
                         var shouldTransfer = true;
                         var recordToInsert = new  ChannelMessageRecipientRecord(record.MessageId, record.NetworkUserIncrementId,
-                            record.Delivered, record.Read, record.TimeEffected.Date, record.ServerChannelId);
+                            record.Delivered, record.Read, record.TimeEffected, record.ServerChannelId);
                         if(AddServerChannelId)
                         {
                             if(string.IsNullOrEmpty(record.ServerChannelId))
