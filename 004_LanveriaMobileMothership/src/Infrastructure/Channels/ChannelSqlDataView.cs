@@ -224,8 +224,8 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Channels {
             try {
                 lock (_syncroot) {
                     string sql = "SELECT EncryptionKey from PublicGroupChannel WHERE ServerChannelId = ? " +
-                                 "UNION SELECT EncryptionKey from PrivateGroupChannel WHERE ServerChannelId = ? " +
-                                 "UNION SELECT EncryptionKey from PatientGroupChannel WHERE ServerChannelId = ? " +
+                                 "UNION SELECT EncryptionKey from PrivateGroupChannel WHERE (ServerChannelId = ? OR ServerAcknowledgementChannelId = ? OR ServerBroadcastChannelId = ?) " +
+                                 "UNION SELECT EncryptionKey from PatientGroupChannel WHERE (ServerChannelId = ? OR ServerAcknowledgementChannelId = ? OR ServerBroadcastChannelId = ?) " +
                                  "UNION SELECT EncryptionKey from PrivateMessageChannel WHERE ServerChannelId = ? " +
                                  "UNION SELECT EncryptionKey from PrivateMessageChannel WHERE ServerAcknowledgementChannelId = ? " +
                                  "UNION SELECT EncryptionKey from PrivateUserChannel WHERE ServerChannelId = ? " +
@@ -233,6 +233,10 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Channels {
 
 
                     var encryptionKey = _connection.ExecuteScalar<string>(sql, new[] {
+                        serverChannelId,
+                        serverChannelId,
+                        serverChannelId,
+                        serverChannelId,
                         serverChannelId,
                         serverChannelId,
                         serverChannelId,
