@@ -51,6 +51,7 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Channels {
             }
             catch (Exception e) {
                 LogManager.Error(e.Message, e, null);
+                throw;
             }
         }
 
