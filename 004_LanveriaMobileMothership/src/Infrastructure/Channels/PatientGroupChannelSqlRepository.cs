@@ -29,6 +29,9 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Channels
 
 					var record = _connection.Find<PatientGroupChannelRecord>(n => n.Id == channel.Id);
 					var recordToEdit = new PatientGroupChannelRecord(channel.Id, channel.NetworkId, channel.ServerChannelId, channel.PatientName, channel.PatientIdentifiers, channel.PatientDetails, channel.State.ToString(), channel.EncryptionKey, channel.HasUnreadMessages, channel.ServerAcknowledgementChannelId, channel.ServerBroadcastChannelId, channel.IsMuted, channel.LocalCreationTimeToken, channel.ServerCreationTimeToken, channel.PendingHistoryReload, channel.Flag.ToString(), channel.LastUpdatedByUserId, channel.LastUpdatedTimeStamp, channel.HL7Data);
+					recordToEdit.UnReadMessageCount = channel.UnReadMessageCount;
+					recordToEdit.LastMessageId = channel.LastMessageId;
+					recordToEdit.LastMessageType = channel.LastMessageType;
 					if (record == null)
 					{
 						_connection.Insert(recordToEdit);
