@@ -43,6 +43,9 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Channels
                         channel.PendingHistoryReload,
                         channel.MemberCount
                     );
+                    record.UnReadMessageCount = channel.UnReadMessageCount;
+                    record.LastMessageId = channel.LastMessageId;
+                    record.LastMessageType = channel.LastMessageType;
                     if (existing == null)
                     {
                         _connection.Insert(record);
@@ -146,7 +149,7 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Channels
             {
                 lock (_syncroot)
                 {
-                    var record = _connection.Find<PrivateGroupChannel>(n => n.Id == channel.Id);
+                    var record = _connection.Find<PrivateGroupChannelRecord>(n => n.Id == channel.Id);
                     if (record != null)
                     {
                         record.PendingHistoryReload = channel.PendingHistoryReload;
