@@ -129,7 +129,7 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Communication
             {
                 errorList.Add(new ResponseMessageError
                 {
-                    Code = Error,
+                    Code = string.IsNullOrEmpty(ErrorCode) ? Error : ErrorCode,
                     Error = Error
                 }
                 );
