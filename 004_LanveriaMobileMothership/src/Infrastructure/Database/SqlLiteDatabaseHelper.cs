@@ -31,7 +31,7 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Database
             System.IO.File.Copy(databasePath, backupPath, true);
 
             string filename = System.IO.Path.GetFileNameWithoutExtension(databasePath);
-            string encryptedDatabasePath = databasePath.Replace(filename + ".db", filename + "-key.db");
+            string encryptedDatabasePath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(databasePath) ?? "", filename + "-key.db");
 
             if (System.IO.File.Exists(encryptedDatabasePath))
                 System.IO.File.Delete(encryptedDatabasePath);
