@@ -96,7 +96,9 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Encryption
         public static bool VerifySignatureUsingPrivateKey(string privateKey, string textToHash,
             string receivedSignature)
         {
-            return VerifySignature(ReadPrivateKey(privateKey), textToHash, receivedSignature);
+            var crtKey = (RsaPrivateCrtKeyParameters) ReadPrivateKey(privateKey);
+            return VerifySignature(new RsaKeyParameters(false, crtKey.Modulus, crtKey.PublicExponent), textToHash,
+                receivedSignature);
         }
 
         private static bool VerifySignature(RsaKeyParameters key, string textToHash, string receivedSignature)
