@@ -23,8 +23,10 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Images
                 string filename = _fileSystem.GenerateTemporaryFileName(prefix);
                 if (!_fileSystem.FileExistsWithName(filename))
                 {
-                    _fileSystem.SaveFileByName(filename, data);
-                    return filename;
+                    if (_fileSystem.SaveFileByName(filename, data))
+                    {
+                        return filename;
+                    }
                 }
                 return null;
             }
