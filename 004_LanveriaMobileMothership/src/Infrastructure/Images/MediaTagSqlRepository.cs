@@ -103,6 +103,7 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Images
             catch (Exception e)
             {
                 LogManager.Error(e.Message, e);
+                throw;
             }
         }
 

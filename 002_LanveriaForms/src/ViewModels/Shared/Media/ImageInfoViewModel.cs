@@ -9,6 +9,7 @@ using Lanveria.Forms.Models.Shared;
 using Lanveria.Forms.Services;
 using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Domain.Media;
+using Lanveria.Mobile.Mothership.Infrastructure.Logging;
 using Lanveria.XamarinForms.Controls.Helpers;
 using Xamarin.Forms;
 
@@ -181,7 +182,15 @@ namespace Lanveria.Forms.ViewModels.Shared
             if (mediaTag == null)
             {
                 mediaTag = new MediaTag(title);
-                _mediaTagRepository.Save(mediaTag);
+                try
+                {
+                    _mediaTagRepository.Save(mediaTag);
+                }
+                catch (Exception e)
+                {
+                    LogManager.Error(e.Message, e);
+                    return;
+                }
             }
             _taggedMediaRepository.Save(new TaggedMedia(_imageModel.SharedMedia.Id, mediaTag.Id));
             Tags.Add(new TagModel(title));
