@@ -114,6 +114,7 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Images
             catch (Exception e)
             {
                 LogManager.Error(e.Message, e);
+                throw;
             }
         }
 
