@@ -265,10 +265,10 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Media
                 lock (_syncroot)
                 {
                     string statement = "SELECT " + FullyQualifiedColumnNameString + "  FROM SharedMedia " +
-                                                                "LEFT JOIN ChannelMediaMessage on SharedMedia.id = ChannelMediaMessage.SharedMediaId " +
+                                                                "LEFT JOIN ChannelMediaMessage on SharedMedia.id = ChannelMediaMessage.SharedMediaId AND IFNULL(ChannelMediaMessage.IsDeleted, 0) <> 1 " +
                                                                 " LEFT JOIN ChannelPinnedMediaMessage on SharedMedia.id = ChannelPinnedMediaMessage.SharedMediaId " +
                                                                 "LEFT JOIN PinnedMedia on SharedMedia.id = PinnedMedia.SharedMediaId " +
-                                                                "WHERE (ChannelMediaMessage.id IS NULL OR ChannelMediaMessage.IsDeleted = 1) AND ChannelPinnedMediaMessage.id IS NULL AND PinnedMedia.id IS NULL";
+                                                                "WHERE ChannelMediaMessage.id IS NULL AND ChannelPinnedMediaMessage.id IS NULL AND PinnedMedia.id IS NULL";
                     return _connection.Query<SharedMediaRecord>(statement)
                                       .Select(n => new SharedMedia(n.Id,
                                                                    n.ThumbUrl,
