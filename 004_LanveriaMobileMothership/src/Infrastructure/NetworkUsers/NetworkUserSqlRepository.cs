@@ -64,7 +64,7 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.NetworkUsers
 			{
 				lock ( _syncroot )
 				{
-					var record = _connection.Find<NetworkUserRecord>( user => user.UserId == userId );
+					var record = _connection.Find<NetworkUserRecord>( user => user.NetworkId == networkId && user.UserId == userId );
 					return record?.Id;
 				}
 			}
