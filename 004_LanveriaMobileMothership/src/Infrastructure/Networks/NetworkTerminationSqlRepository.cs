@@ -244,7 +244,7 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Networks
         {
             try
             {
-                var term = "DELETE FROM EventStream WHERE ID < (SELECT MAX(CursorPosition) FROM EventStreamListener)";
+                var term = "DELETE FROM EventStream WHERE ID < (SELECT MIN(CursorPosition) FROM EventStreamListener)";
                 _connection.Connection.Execute(term);
             }
             catch (Exception e)
