@@ -28,6 +28,8 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Upgrade
 				{
 					LogManager.Info("Applying upgrade 1");
 					success = Upgrades.Upgrade_1.Upgrade(databaseConnection);
+					if (!success)
+						return false;
 					appConfigRepo.SetSupportedPlatformNumber(1);
 					supportedPlatformNumber = 1;
 				}
@@ -37,6 +39,8 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Upgrade
 				{
 					LogManager.Info("Applying upgrade 2");
 					success = Upgrades.Upgrade_2.Upgrade(databaseConnection);
+					if (!success)
+						return false;
 					appConfigRepo.SetSupportedPlatformNumber(2);
 					supportedPlatformNumber = 2;
 				}
@@ -46,6 +50,8 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Upgrade
 				{
 					LogManager.Info("Applying upgrade 3");
 					success = Upgrades.Upgrade_3.Upgrade(databaseConnection);
+					if (!success)
+						return false;
 					appConfigRepo.SetSupportedPlatformNumber(3);
 					supportedPlatformNumber = 3;
 
