@@ -136,6 +136,10 @@ namespace Lanveria.Mobile
                             _securityContext.TerminateSession();
                             Ioc.StopPersistentServices();
                         }
+                        else if (confirmAuthenticationResult.Result == ValidateLoginTokenResult.ValidationResult.SucceededValidation)
+                        {
+                            _appConfigRepository.SetTimeLastAuthenticated(DateTime.Now.Ticks);
+                        }
                         else
                         {
                             Ioc.Get<SecurityManager>().LogoutDueToReauthenticationFailure();
