@@ -402,6 +402,7 @@ namespace Lanveria.Mobile.Pubnub
 
                 if (GetRequestTimeout() != _internalState.SubscribeHttpClient.Timeout)
                 {
+                    _internalState.SubscribeHttpClient?.Dispose();
                     _internalState.SubscribeHttpClient = new HttpClient();
                     _internalState.SubscribeHttpClient.Timeout = GetRequestTimeout();
                 }
@@ -418,6 +419,7 @@ namespace Lanveria.Mobile.Pubnub
                         }
                     }
 
+                response.Dispose();
                 return new HttpSubscribeResponse(null, true);
             }
             catch (OperationCanceledException)
@@ -454,8 +456,8 @@ namespace Lanveria.Mobile.Pubnub
                 _internalState.Request = WebRequest.CreateHttp(uri);
                 _internalState.Request.KeepAlive = true;
 
-                Task<WebResponse> requestTask = _internalState.Request.GetResponseAsync();
                 _internalState.Request.Timeout = (int) GetRequestTimeout().TotalMilliseconds;
+                Task<WebResponse> requestTask = _internalState.Request.GetResponseAsync();
 
                 string message = null;
                 using (var response = await requestTask)
@@ -579,8 +581,7 @@ namespace Lanveria.Mobile.Pubnub
             {
                 if(isV2Subscribe)
                     RequestCancellationTokenSource?.Cancel();
-                else
-                    Request?.Abort();
+                Request?.Abort();
             }
         }
     }
