@@ -405,6 +405,9 @@ namespace Lanveria.Forms.ViewModels.Home
             if (originalIndex == -1 || newIndex == -1)
                 return false;
 
+            if (newIndex > originalIndex)
+                newIndex--;
+
             if (originalIndex == newIndex)
                 return false;
 
