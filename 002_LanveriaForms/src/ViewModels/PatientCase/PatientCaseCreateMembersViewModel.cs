@@ -198,6 +198,7 @@ namespace Lanveria.Forms.ViewModels.PatientCase
             catch (Exception ex)
             {
                 LogManager.Error(ex.Message, ex);
+                await ShowMessage("Error", "Could not submit case details. Please check connection and try again.");
             }
             finally
             {
