@@ -131,6 +131,26 @@ namespace Lanveria.Tests
         }
 
         [Fact]
+        public async Task AChannelAddedWhileATabIsShownJoinsOnlyTheTabOfItsKind()
+        {
+            var menu = _core.Start<ChannelMenuManager>();
+            _core.Start<PublicGroupChannelManager>();
+            var keys = LanveriaRsaEncryption.CreateRsaKeyPair();
+            var keyFields = "'cnl_enc_private_key':" + JsonConvert.ToString(keys.PrivateKey) + ",'cnl_enc_public_key':" + JsonConvert.ToString(keys.PublicKey);
+            Ioc.Kernel.Bind<ChannelSubscriberService>().To<IdleSubscriber>();
+            var threads = _core.Get<MessagesViewModel>();
+            threads.TabFilter = MessageCategory.Person_to_person;
+            await threads.LoadMessagesThreads();
+            var added = new TaskCompletionSource<bool>();
+            menu.OnChannelsChanged += args => added.TrySetResult(true);
+
+            _core.Get<ChannelMessageForwarder>().ForwardMessageAsEvent(typeof(OpenPublicGroupChannelResponseMessage), ("{'payload':{'cnl_id':'b1','grp_name':'News','net_id':'net1','topic':'t'," + keyFields + "}}").Replace('\'', '"').DecodeMessage<OpenPublicGroupChannelResponseMessage>());
+
+            Assert.True(added.Task.Wait(10000));
+            Assert.Empty(threads.Messages);
+        }
+
+        [Fact]
         public void ASecondProfileSaveInOneVisitSendsWhatChangedSinceTheFirst()
         {
             var sent = new List<string>();
