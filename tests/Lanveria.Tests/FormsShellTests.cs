@@ -151,6 +151,21 @@ namespace Lanveria.Tests
         }
 
         [Fact]
+        public void AThreadThatMustMoveDownLandsRightAfterTheLastThreadBeforeIt()
+        {
+            Ioc.Kernel.Bind<ChannelSubscriberService>().To<IdleSubscriber>();
+            var threads = _core.Get<MessagesViewModel>();
+            var rank = new Dictionary<string, double> { ["a"] = 1, ["b"] = 2, ["x"] = 2.5, ["c"] = 3 };
+            var list = new System.Collections.ObjectModel.ObservableCollection<string> { "x", "a", "b", "c" };
+
+            Assert.True(threads.MoveItemSorted(list, "x", (item, moved) => rank[item].CompareTo(rank[moved])));
+            Assert.Equal(new[] { "a", "b", "x", "c" }, list);
+            rank["x"] = 4;
+            Assert.True(threads.MoveItemSorted(list, "x", (item, moved) => rank[item].CompareTo(rank[moved])));
+            Assert.Equal(new[] { "a", "b", "c", "x" }, list);
+        }
+
+        [Fact]
         public void ASecondProfileSaveInOneVisitSendsWhatChangedSinceTheFirst()
         {
             var sent = new List<string>();
