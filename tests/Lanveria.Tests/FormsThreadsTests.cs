@@ -95,6 +95,23 @@ namespace Lanveria.Tests
             Assert.Equal("Patient feedback", thread.LastMessageText);
         }
 
+        [Fact]
+        public void ThreadsPickedToForwardToStayPickedAfterASearch()
+        {
+            using var core = new CoreFixture();
+            Device.PlatformServices = new Xamarin.Forms.Platform.Android.AndroidPlatformServices();
+            core.Get<PrivateGroupChannelRepository>().SaveAllFields(new PrivateGroupChannel("c2", CoreFixture.NetworkId, "Ward A", "t"));
+            core.Get<PrivateGroupChannelRepository>().SaveAllFields(new PrivateGroupChannel("c3", CoreFixture.NetworkId, "Ward B", "t"));
+            var menu = core.Start<ChannelMenuManager>();
+            var forward = new ForwardMessageViewModel(core.Get<EventBus>(), menu, core.Get<ChannelManager>(), Build("hello", null), core.Get<ChannelDataView>());
+
+            forward.SelectedThread = forward.ThreadLists.Single(t => t.ChannelId == "c2");
+            forward.SearchText = "Ward B";
+            forward.SearchText = "";
+
+            Assert.Equal(new[] { "c2" }, forward.ThreadLists.Where(t => t.IsSelected).Select(t => t.ChannelId));
+        }
+
         private static ChatViewModel OpenChat(CoreFixture core) => new ChatViewModel(core.Get<EventBus>(), core.Get<ChannelManager>(), core.Get<ChannelDataView>(), core.Get<ChannelMessageDataView>(),
             core.Get<NetworkUserManager>(), core.Get<SecurityContext>(), core.Get<ChannelMediaMessageRepository>(), core.Get<AppConfigRepository>(),
             null, core.Get<FormsManager>(), core.Get<DirectoryManager>(), core.Get<ChannelMenuManager>(),
