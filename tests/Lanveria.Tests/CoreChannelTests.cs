@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Threading;
 using System.Threading.Tasks;
 using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Application.EventManagement;
@@ -13,6 +14,7 @@ using Lanveria.Mobile.Mothership.Domain.Channels.PrivateMessage;
 using Lanveria.Mobile.Mothership.Domain.Channels.PublicGroup;
 using Lanveria.Mobile.Mothership.Domain.Communication;
 using Lanveria.Mobile.Mothership.Domain.Media;
+using Lanveria.Mobile.Mothership.Domain.Networks;
 using Lanveria.Mobile.Mothership.Infrastructure.Encryption;
 using Lanveria.Mobile.Mothership.Infrastructure.Protocol;
 using Lanveria.Mobile.Mothership.Infrastructure.WebServices;
@@ -154,6 +156,31 @@ namespace Lanveria.Tests
             Receive<PatientGroupAdminPromotedResponseMessage>("{'payload':{'cnl_id':'g1','net_id':'net1','user_id':'bob'}}");
             Assert.True(CoreFixture.Until(() => members.GetMember("g1", "bob").IsAdmin, n => n));
             Assert.True(members.GetMember("g1", "me").IsAdmin);
+        }
+
+        [Fact]
+        public async Task PatientCaseWhoseMembersCannotBeFetchedStaysAwaitingInitialization()
+        {
+            var manager = _core.Start<PatientGroupChannelManager>();
+            var opened = await manager.OpenPatientGroupChannel(CoreFixture.NetworkId, "Jo Smith", "MRN 7", "bed 4", new List<string> { "me", "bob" }, new List<string> { "me" }, null);
+            // the member list is refused while the case is being set up; the next fetch waits until that set-up is over
+            var membersAsked = new ManualResetEventSlim();
+            _core.Api.Reply = (uri, body) =>
+            {
+                if (!uri.AbsolutePath.EndsWith("members"))
+                    return new RestResponse { StatusCode = HttpStatusCode.ServiceUnavailable };
+                membersAsked.Set();
+                return Ok("{'ok':false,'error':'unknown_channel'}");
+            };
+
+            Receive<OpenPatientGroupChannelResponseMessage>("{'payload':{'cnl_id':'g1','grp_name':'Jo Smith','net_id':'net1','detail':'MRN 7|bed 4','client_id':'"
+                + opened.Channel.Id + "','cnl_ack_id':'g1ack','cnl_brd_id':'g1brd','first_message_timestamp':5,KEYS}}");
+            Assert.True(membersAsked.Wait(5000));
+            await manager.FetchAllGroupsFromServer(_core.Get<NetworkRepository>().Get(CoreFixture.NetworkId), _ => { });
+
+            var repository = _core.Get<PatientGroupChannelRepository>();
+            Assert.Equal(PatientGroupChannel.PatientGroupChannelState.Established, repository.GetByServerId("g1").State);
+            Assert.Contains(opened.Channel.Id, repository.GetChannelsAwaitingInitialization().Select(n => n.Id));
         }
 
         [Fact]
