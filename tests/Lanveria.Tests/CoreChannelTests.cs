@@ -7,6 +7,8 @@ using System.Threading.Tasks;
 using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Application.EventManagement;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Delete;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages.InteractiveMessage;
 using Lanveria.Mobile.Mothership.Domain.Channels;
 using Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup;
 using Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup;
@@ -235,6 +237,18 @@ namespace Lanveria.Tests
 
             var stored = _core.Get<ChannelMessageDataView>();
             Assert.Equal((ChannelMessageState.Sent, ChannelMessageState.Sent), (stored.Get(text.Id).State, stored.Get(media.Id).State));
+        }
+
+        [Fact]
+        public void InteractiveMessageDeletedByItsSenderIsStoredDeleted()
+        {
+            _core.Start<ChannelManager>();
+            var messages = _core.Get<ChannelInteractiveMessageRepository>();
+            messages.Save(new ChannelInteractiveMessage("m1", "c1", "g1", "bob", "{}", DateTime.Now, DateTime.Now, ChannelMessageState.Received.ToString()));
+
+            _core.Get<EventBus>().Publish(new ChannelDeleteMessageArrived { OriginalMessageId = "m1", ServerChannelId = "g1", SenderUserId = "bob" });
+
+            Assert.True(CoreFixture.Until(() => messages.Get("m1").IsDeleted, n => n));
         }
     }
 }
