@@ -174,7 +174,12 @@ namespace Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup
 
                 var response = await apiClient.PostAsyncWithRetry(new Uri(endpoint), message, 3, 1000, true, apiToken);
 
-                return response.IsSuccessStatusCode;
+                if (!response.IsSuccessStatusCode)
+                    return false;
+
+                var decodedMessage = response.Response.DecodeMessage<ResponseMessageBase>();
+
+                return !decodedMessage.HasErrors() || decodedMessage.GetAllErrors().Any(n => n.Error == "unknown_member");
             }
             catch (Exception ex)
             {
