@@ -40,6 +40,7 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Channels
             catch (Exception e)
             {
                 LogManager.Error(e.Message, e);
+                throw;
             }
         }
 
