@@ -135,6 +135,20 @@ namespace Lanveria.Tests
         }
 
         [Fact]
+        public void PrivateGroupSavedAgainKeepsItsUnreadCount()
+        {
+            _core.Start<PrivateGroupChannelManager>();
+            var repository = _core.Get<PrivateGroupChannelRepository>();
+            Receive<OpenPrivateGroupChannelResponseMessage>("{'payload':{'cnl_id':'g3','grp_name':'Night','net_id':'net1','topic':'t','client_id':'elsewhere','cnl_ack_id':'g3ack','cnl_brd_id':'g3brd',KEYS}}");
+            var stored = CoreFixture.Until(() => repository.GetByServerId("g3"), n => n != null);
+
+            stored.SetReadCount(3);
+            repository.SaveAllFields(stored);
+
+            Assert.Equal(3, repository.GetById(stored.Id).UnReadMessageCount);
+        }
+
+        [Fact]
         public async Task PatientCaseOpenedLocallyIsEstablishedByTheServerReplyAndAdminsFollowPromotions()
         {
             var manager = _core.Start<PatientGroupChannelManager>();
