@@ -200,6 +200,17 @@ namespace Lanveria.Tests
         }
 
         [Fact]
+        public void PatientCaseWhoseDetailHasNoCaseDetailsIsStored()
+        {
+            _core.Start<PatientGroupChannelManager>();
+
+            Receive<OpenPatientGroupChannelResponseMessage>("{'payload':{'cnl_id':'g4','grp_name':'Al Day','net_id':'net1','detail':'MRN 8','client_id':'elsewhere','cnl_ack_id':'g4ack','cnl_brd_id':'g4brd',KEYS}}");
+
+            var stored = CoreFixture.Until(() => _core.Get<PatientGroupChannelRepository>().GetByServerId("g4"), n => n != null);
+            Assert.Equal(("Al Day", "MRN 8", ""), (stored.PatientName, stored.PatientIdentifiers, stored.PatientDetails));
+        }
+
+        [Fact]
         public void BroadcastGroupOpenedOnServerIsStoredOnceAndListed()
         {
             _core.Start<PublicGroupChannelManager>();
