@@ -72,7 +72,7 @@ namespace Lanveria.Server
             server.Map("/api/patients.search", c => c.User.On((string)c.Body["net_id"]) == null ? Replies.Error("unknown_network_member") : Replies.Array(state.Channels
                 .Where(ch => ch.Kind == "patient" && ch.NetworkId == (string)c.Body["net_id"] && ch.Members.Contains(c.User.Id)
                     && $"{ch.Name} {ch.Detail}".IndexOf(((string)c.Body["q"] ?? "").Trim(), StringComparison.OrdinalIgnoreCase) >= 0)
-                .Select(ch => Replies.Ok(new SearchExistingPatientCasesResponseMessage { NetworkId = ch.NetworkId, ChannelId = ch.Id, Name = ch.Name, DateOpened = ch.CreatedTimeToken / 10000000 })).ToArray()));
+                .Select(ch => Replies.Ok(new SearchExistingPatientCasesResponseMessage { NetworkId = ch.NetworkId, ChannelId = ch.Id, Name = ch.Name, DateOpened = ch.CreatedTimeToken / 10000 })).ToArray()));
             foreach (var family in new[] { "channels", "groups", "patients" })
             {
                 server.Map($"/api/{family}.mute", c => Mine(state, c, null) is Channel ch ? Done(() =>
