@@ -107,8 +107,7 @@ namespace Lanveria.Forms
         {
             get
             {
-                var navigationRoot = GetShellSection (App.navigationRoot) ?? App.navigationRoot;
-                return navigationRoot;
+                return GetShellSection (App.navigationRoot) ?? App.navigationRoot;
             }
             set { App.navigationRoot = value; }
         }

@@ -315,9 +315,7 @@ namespace Lanveria.Mobile.Mothership.Application
 		private async Task<GenerateLogUrlResponse> RequestLogUrl(ApiClient apiClient, string generateUrlEndpoint, string apiToken)
 		{
 			var requestData = new GenerateLogUrlRequest().EncodeMessage();
-			var response = ( await apiClient.PostAsyncWithRetry(new Uri(generateUrlEndpoint), requestData, apiToken: apiToken) ).Response.DecodeMessage<GenerateLogUrlResponse>();
-
-			return response;
+			return ( await apiClient.PostAsyncWithRetry(new Uri(generateUrlEndpoint), requestData, apiToken: apiToken) ).Response.DecodeMessage<GenerateLogUrlResponse>();
 		}
 
 		public async void ProcessDebugMessage(string networkId, string channelId, string debugMessage)

@@ -22,9 +22,7 @@ namespace Lanveria.Forms.Controls.Extensions
             }
 
             // The name is looked up in this class's assembly, so the image must be embedded there.
-            var imageSource = ImageSource.FromResource(Source, typeof(ImageResourceExtension).GetTypeInfo().Assembly);
-
-            return imageSource;
+            return ImageSource.FromResource(Source, typeof(ImageResourceExtension).GetTypeInfo().Assembly);
         }
 
     }

@@ -42,43 +42,37 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Protocol
         public static string GetPayloadKey(this string message)
         {
             var o = JObject.Parse(message);
-            var sPayloadKey = o["payload_enc_key"].ToString();
-            return sPayloadKey;
+            return o["payload_enc_key"].ToString();
         }
 
         public static string GetPayload(this string message)
         {
             var o = JObject.Parse(message);
-            var sPayload = o["payload"].ToString(Formatting.None);
-            return sPayload;
+            return o["payload"].ToString(Formatting.None);
         }
 
         public static string GetSenderId(this string message)
         {
             var o = JObject.Parse(message);
-            var sSenderId = o.GetValue("sender_id")?.ToString();
-            return sSenderId;
+            return o.GetValue("sender_id")?.ToString();
         }
 
         public static string GetMessageId(this string message)
         {
             var o = JObject.Parse(message);
-            var sMessageId = o.GetValue("mid")?.ToString();
-            return sMessageId;
+            return o.GetValue("mid")?.ToString();
         }
 
         public static string GetIsEncrypted(this string message)
         {
             var o = JObject.Parse(message);
-            var sIsEncrypted = o.GetValue("is_enc")?.ToString();
-            return sIsEncrypted;
+            return o.GetValue("is_enc")?.ToString();
         }
 
         public static string GetVersion(this string message)
         {
             var o = JObject.Parse(message);
-            var sIsEncrypted = o.GetValue("version")?.ToString();
-            return sIsEncrypted;
+            return o.GetValue("version")?.ToString();
         }
 
         public static object DecodeEncryptedMessage(this string message, Type type, string encryptionKey)
