@@ -72,7 +72,7 @@ namespace Lanveria.Forms.Droid.Services
         {
             try
             {
-                return ((Context)activity).ContentResolver.OpenInputStream(uri);
+                return activity.ContentResolver.OpenInputStream(uri);
             }
             catch (Exception ex)
             {
@@ -98,7 +98,7 @@ namespace Lanveria.Forms.Droid.Services
             //otherwise just do the query ourselves
             try
             {
-                var cursor = ((Context)activity).ContentResolver.Query(uri, null, null, null, null);
+                var cursor = activity.ContentResolver.Query(uri, null, null, null, null);
                 var nameIndex = cursor.GetColumnIndex("_display_name");
                 cursor.MoveToFirst();
                 return cursor.GetString(nameIndex);
@@ -130,7 +130,7 @@ namespace Lanveria.Forms.Droid.Services
                         return l2;
                     }
                 }
-                var cursor = ((Context)activity).ContentResolver.Query(uri, null, null, null, null);
+                var cursor = activity.ContentResolver.Query(uri, null, null, null, null);
                 var sizeIndex = cursor.GetColumnIndex("_size");
                 cursor.MoveToFirst();
 
@@ -163,7 +163,7 @@ namespace Lanveria.Forms.Droid.Services
             }
             try
             {
-                return Mime.FromMimeString(((Context)owner).ContentResolver.GetType(uri));
+                return Mime.FromMimeString(owner.ContentResolver.GetType(uri));
             }
             catch (Exception ex)
             {
