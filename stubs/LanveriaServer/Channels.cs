@@ -17,7 +17,7 @@ using static Lanveria.Server.State;
 namespace Lanveria.Server
 {
     /// <summary>
-    /// One handler per channel path (part 2): the channel families, their sync lists, pins and media URLs.
+    /// One handler per channel path: the channel families, their sync lists, pins and media URLs.
     /// Members hear of every change through the PubNub side, in the server messages the app decodes.
     /// </summary>
     public static class Channels

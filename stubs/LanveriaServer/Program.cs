@@ -2,9 +2,9 @@
 // the loopback address --urls gives). It keeps real state in memory, seeded from seed.json, and builds
 // its replies with the app's own message classes, envelope and encryption (004). It "sends" mail and SMS
 // by printing "[mail] <address>: <code>" or "[sms] <number>: <code>" on its console.
-// Part 1: accounts, sign-in, invitations, profile, directory, network users, small services, checklists
+// Routes: accounts, sign-in, invitations, profile, directory, network users, small services, checklists
 // and forms, and the file store (PUT and GET of the URLs it hands out).
-// Part 2: channels and their sync lists, pins, media URLs, PubNub's publish, subscribe and time, and history.
+// Channels: channels and their sync lists, pins, media URLs, PubNub's publish, subscribe and time, and history.
 using System;
 using System.IO;
 using System.Linq;

@@ -19,7 +19,7 @@ using static Lanveria.Server.State;
 
 namespace Lanveria.Server
 {
-    /// <summary>One handler per path the app calls (part 1).</summary>
+    /// <summary>One handler per path the app calls, but for the channel paths (Channels).</summary>
     public static class Routes
     {
         /// <summary>Members of a network get these permissions when they register from an invitation.</summary>

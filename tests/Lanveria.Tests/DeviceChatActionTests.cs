@@ -9,7 +9,7 @@ using Ioc = Lanveria.Mobile.Mothership.Application.Ioc;
 
 namespace Lanveria.Tests
 {
-    /// <summary>Issue 12, in a chat: delete, forward, share a contact card, load earlier messages, reload history after the phone was away.</summary>
+    /// <summary>In a chat: delete, forward, share a contact card, load earlier messages, reload history after the phone was away.</summary>
     public partial class DeviceTests
     {
         /// <summary>From the Messages tab: a new direct message with the user, its chat open.</summary>

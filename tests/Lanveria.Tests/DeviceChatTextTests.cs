@@ -13,7 +13,7 @@ using Ioc = Lanveria.Mobile.Mothership.Application.Ioc;
 
 namespace Lanveria.Tests
 {
-    /// <summary>Issue 12, in a chat: a text, a reply, a mention, the other phone's message, read receipts, a resend, mute, a broadcast post.</summary>
+    /// <summary>In a chat: a text, a reply, a mention, the other phone's message, read receipts, a resend, mute, a broadcast post.</summary>
     public partial class DeviceTests
     {
         /// <summary>A private group "Night shift" of Ada (its admin) and Ben on the server, before a phone syncs.</summary>

@@ -10,7 +10,7 @@ using Ioc = Lanveria.Mobile.Mothership.Application.Ioc;
 
 namespace Lanveria.Tests
 {
-    /// <summary>Issue 12, media in a chat: photos from the camera and the gallery, full screen, saving, pins.</summary>
+    /// <summary>Media in a chat: photos from the camera and the gallery, full screen, saving, pins.</summary>
     public partial class DeviceTests
     {
         [Fact]

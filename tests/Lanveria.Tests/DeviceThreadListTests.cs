@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Lanveria.Tests
 {
-    /// <summary>Issue 12 on the device: the thread list, its filters, mentions, search, the care space filter and a direct message.</summary>
+    /// <summary>On the device: the thread list, its filters, mentions, search, the care space filter and a direct message.</summary>
     public partial class DeviceTests
     {
         private const string BenEmail = "ben.naidoo@lanveria.test";

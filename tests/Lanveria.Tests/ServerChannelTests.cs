@@ -18,7 +18,7 @@ using Xunit;
 
 namespace Lanveria.Tests
 {
-    /// <summary>The jobs of the server replacement (part 2): two users, each on its own phone (container and database) in turn.</summary>
+    /// <summary>The jobs of the server replacement: two users, each on its own phone (container and database) in turn.</summary>
     public class ServerChannelTests : IClassFixture<ServerFixture>
     {
         private const string Network = "net-general";
