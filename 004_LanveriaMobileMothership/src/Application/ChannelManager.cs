@@ -216,7 +216,7 @@ namespace Lanveria.Mobile.Mothership.Application
                 Subscribe<ChannelMessageDelivered>(Handler);
                 Subscribe<ChannelMessagesRead>(Handler);
                 Subscribe<ChannelHistoryMessagesArrived>(Handler);
-                Subscribe<SystemSchedulerOneMinuteFired>(Handler, subscribeToPeeks: false);
+                Subscribe<SystemSchedulerOneMinuteFired>(Handler, loadHistory: false);
                 Subscribe<RestoreMessageHistory>(Handler);
                 Subscribe<ChannelInteractiveMessageArrived>(Handler);
                 Subscribe<ChannelContactSharingMessageArrived>(Handler);
@@ -526,7 +526,7 @@ namespace Lanveria.Mobile.Mothership.Application
                 SaveMessage(message);
                 if (message is ChannelMediaMessage && _mediaService.CanRecycleMedia((message as ChannelMediaMessage).SharedMediaId))
                 {
-                    _mediaService.DeleteCachedMediaFile((message as ChannelMediaMessage).SharedMediaId, keepRecycled: true);
+                    _mediaService.DeleteCachedMediaFile((message as ChannelMediaMessage).SharedMediaId, keepThumbnail: true);
                 }
                 _systemEventBus.Publish(new ChannelDeleteMessageReceived(evt.OriginalMessageId, evt.ServerChannelId, evt.SenderUserId, evt.TimeSent, evt.TimeReceived));
 
@@ -877,7 +877,7 @@ namespace Lanveria.Mobile.Mothership.Application
                                     this.SaveMessage(existingMessage);
                                     if (existingMessage is ChannelMediaMessage && _mediaService.CanRecycleMedia((existingMessage as ChannelMediaMessage).SharedMediaId))
                                     {
-                                        _mediaService.DeleteCachedMediaFile((existingMessage as ChannelMediaMessage).SharedMediaId, keepRecycled: true);
+                                        _mediaService.DeleteCachedMediaFile((existingMessage as ChannelMediaMessage).SharedMediaId, keepThumbnail: true);
                                     }
                                     receipts.Add(new ChannelDeleteMessageReceived(arrivedEvent.OriginalMessageId, arrivedEvent.ServerChannelId, arrivedEvent.SenderUserId, arrivedEvent.TimeSent, arrivedEvent.TimeReceived));
                                 }

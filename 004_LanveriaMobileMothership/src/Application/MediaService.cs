@@ -464,10 +464,10 @@ namespace Lanveria.Mobile.Mothership.Application
             }
         }
 
-        public void DeleteCachedMediaFile(int sharedMediaId, bool keepRecycled = true)
+        public void DeleteCachedMediaFile(int sharedMediaId, bool keepThumbnail = true)
         {
             var sharedMedia = _mediaRepository.Get(sharedMediaId);
-            DeleteCachedMediaFile(sharedMedia, !keepRecycled);
+            DeleteCachedMediaFile(sharedMedia, !keepThumbnail);
         }
 
         public bool CanRecycleMedia(int sharedMediaId)

@@ -52,7 +52,7 @@ namespace Lanveria.Mobile.Mothership.Application.EventManagement
             }
         }
 
-        protected void Subscribe<T>(Action<T> handler, bool subscribeToPeeks = true)
+        protected void Subscribe<T>(Action<T> handler, bool loadHistory = true)
         {
             if (!_existingSubscriptions.ContainsKey(handler))
             {
@@ -66,7 +66,7 @@ namespace Lanveria.Mobile.Mothership.Application.EventManagement
                     {
                         handler(notification.EventData);
                     },
-                    subscribeToPeeks);
+                    loadHistory);
 
                 _existingSubscriptions[handler].Add(typeof(T), eventHandler);
             }
