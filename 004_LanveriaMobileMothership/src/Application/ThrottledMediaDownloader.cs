@@ -80,54 +80,54 @@ namespace Lanveria.Mobile.Mothership.Application
                             try
                             {
 
-                            LogManager.Debug("Downloading media from " + url);
-                            EncryptedDataChunk retrievedMedia = null;
-                            var metrics = Metrics.StartLocalRecording("Downloading " +
-                                ((request.MediaPartRequested == MediaPart.Thumb) ? "thumbnail" : "content"));
+                                LogManager.Debug("Downloading media from " + url);
+                                EncryptedDataChunk retrievedMedia = null;
+                                var metrics = Metrics.StartLocalRecording("Downloading " +
+                                    ((request.MediaPartRequested == MediaPart.Thumb) ? "thumbnail" : "content"));
 
-                            var encryptedMedia = await _apiClient.GetFileWithRetry(url);
+                                var encryptedMedia = await _apiClient.GetFileWithRetry(url);
 
-                            if (encryptedMedia != null && encryptedMedia.Length > 0)
-                                metrics.Stop($"Downloaded media of {encryptedMedia.Length / 1024}kb from {url}");
-                            else
-                                metrics.Stop($"Media failed to download from {url}");
-
-
-                            LogManager.Debug("Finished downloading, now saving media from " + url);
-                            if (encryptedMedia != null)
-                            {
-                                retrievedMedia = EncryptedDataChunk.CreateFromEncryptedData(encryptedMedia,
-                                    request.SharedMediaItem.EncryptionKey);
-                                if (request.MediaPartRequested == MediaPart.Thumb)
-                                {
-                                    request.SharedMediaItem.ThumbLocalPath = _cachedFileRepository.CreateLocalFile(
-                                        retrievedMedia.EncryptedBytes,
-                                        request.MediaPartRequested == default(MediaPart) ? "i" : "tn");
-                                }
+                                if (encryptedMedia != null && encryptedMedia.Length > 0)
+                                    metrics.Stop($"Downloaded media of {encryptedMedia.Length / 1024}kb from {url}");
                                 else
-                                {
-                                    request.SharedMediaItem.ContentLocalPath = _cachedFileRepository.CreateLocalFile(
-                                        retrievedMedia.EncryptedBytes,
-                                        request.MediaPartRequested == default(MediaPart) ? "i" : "tn");
-                                }
+                                    metrics.Stop($"Media failed to download from {url}");
 
-                                _mediaRepository.Save(request.SharedMediaItem);
-                                List<MediaDownloadRequest> requests;
-                                lock (CurrentRequestsSync)
-                                {
-                                    requests = CurrentRequests
-                                        .Where(n => n.SharedMediaItem.Id == request.SharedMediaItem.Id && n.MediaPartRequested == request.MediaPartRequested).ToList();
-                                    CurrentRequests.RemoveAll(n => n.SharedMediaItem.Id == request.SharedMediaItem.Id && n.MediaPartRequested == request.MediaPartRequested);
-                                }
 
-                                requests
-                                    .Where(n =>
-                                        !n.CancellationToken
-                                            .IsCancellationRequested) //Skip callback if the caller already cancelled the request
-                                    .ForEach(n => n.Callback?.Invoke(retrievedMedia));
-                                
-                                LogManager.Debug("Completed downloading media from " + url);
-                            }
+                                LogManager.Debug("Finished downloading, now saving media from " + url);
+                                if (encryptedMedia != null)
+                                {
+                                    retrievedMedia = EncryptedDataChunk.CreateFromEncryptedData(encryptedMedia,
+                                        request.SharedMediaItem.EncryptionKey);
+                                    if (request.MediaPartRequested == MediaPart.Thumb)
+                                    {
+                                        request.SharedMediaItem.ThumbLocalPath = _cachedFileRepository.CreateLocalFile(
+                                            retrievedMedia.EncryptedBytes,
+                                            request.MediaPartRequested == default(MediaPart) ? "i" : "tn");
+                                    }
+                                    else
+                                    {
+                                        request.SharedMediaItem.ContentLocalPath = _cachedFileRepository.CreateLocalFile(
+                                            retrievedMedia.EncryptedBytes,
+                                            request.MediaPartRequested == default(MediaPart) ? "i" : "tn");
+                                    }
+
+                                    _mediaRepository.Save(request.SharedMediaItem);
+                                    List<MediaDownloadRequest> requests;
+                                    lock (CurrentRequestsSync)
+                                    {
+                                        requests = CurrentRequests
+                                            .Where(n => n.SharedMediaItem.Id == request.SharedMediaItem.Id && n.MediaPartRequested == request.MediaPartRequested).ToList();
+                                        CurrentRequests.RemoveAll(n => n.SharedMediaItem.Id == request.SharedMediaItem.Id && n.MediaPartRequested == request.MediaPartRequested);
+                                    }
+
+                                    requests
+                                        .Where(n =>
+                                            !n.CancellationToken
+                                                .IsCancellationRequested) //Skip callback if the caller already cancelled the request
+                                        .ForEach(n => n.Callback?.Invoke(retrievedMedia));
+                                    
+                                    LogManager.Debug("Completed downloading media from " + url);
+                                }
                             }
                             catch (Exception ex)
                             {
