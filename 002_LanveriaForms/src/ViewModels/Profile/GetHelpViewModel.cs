@@ -308,7 +308,6 @@ namespace Lanveria.Forms.ViewModels.Profile
 			}
 			catch (Exception ex)
 			{
-				_ = ex;
 				LogManager.Error(ex.Message, ex);
 				await ShowMessage("Unable to Send Database", "The database could not be sent.");
 			}
