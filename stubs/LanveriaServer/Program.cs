@@ -1,6 +1,6 @@
 // Stand-in for the app's REST server, which can't be had: a small working replacement (ASP.NET Core on
 // the loopback address --urls gives). It keeps real state in memory, seeded from seed.json, and builds
-// its replies with the app's own message classes, envelope and encryption (004). It "sends" mail and SMS
+// its replies with the app's own message classes, envelope and encryption (Lanveria.Mobile.Mothership). It "sends" mail and SMS
 // by printing "[mail] <address>: <code>" or "[sms] <number>: <code>" on its console.
 // Routes: accounts, sign-in, invitations, profile, directory, network users, small services, checklists
 // and forms, and the file store (PUT and GET of the URLs it hands out).

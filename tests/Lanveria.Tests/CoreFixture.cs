@@ -18,7 +18,7 @@ using Ninject;
 namespace Lanveria.Tests
 {
     /// <summary>
-    /// 004's container on a temp SQLite file, with the platform bindings that the app's OS setup makes
+    /// Lanveria.Mobile.Mothership's container on a temp SQLite file, with the platform bindings that the app's OS setup makes
     /// replaced by plain test ones; one signed-in user ("me") on one network ("net1").
     /// </summary>
     public sealed class CoreFixture : IDisposable

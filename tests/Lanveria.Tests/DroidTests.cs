@@ -23,7 +23,7 @@ using Xunit;
 
 namespace Lanveria.Tests
 {
-    /// <summary>003's platform classes on the Android stand-ins, each with its own HOME (the app's data folder).</summary>
+    /// <summary>Lanveria.Droid's platform classes on the Android stand-ins, each with its own HOME (the app's data folder).</summary>
     public class DroidTests
     {
         private static void WithHome(Action<string> test)

@@ -10,7 +10,7 @@ using Invite = Lanveria.Mobile.Mothership.Application.ValidateRegistrationTokenR
 
 namespace Lanveria.Tests
 {
-    /// <summary>002's login and registration input checks: the chosen method's entry must be filled and well formed before the screens call the core.</summary>
+    /// <summary>Lanveria.Forms' login and registration input checks: the chosen method's entry must be filled and well formed before the screens call the core.</summary>
     public class FormsLoginTests : IClassFixture<ServerFixture>
     {
         private readonly ServerFixture _fixture;

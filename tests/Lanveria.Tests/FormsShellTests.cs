@@ -35,7 +35,7 @@ using Xunit;
 namespace Lanveria.Tests
 {
     /// <summary>
-    /// The Forms shell on 004's container: the app with its resources, pages made from their XAML, on a
+    /// The Forms shell on Lanveria.Mobile.Mothership's container: the app with its resources, pages made from their XAML, on a
     /// platform stand-in that runs main-thread work at once.
     /// </summary>
     public class FormsShellTests : IDisposable

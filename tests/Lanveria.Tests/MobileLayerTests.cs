@@ -18,7 +18,7 @@ using Xunit;
 namespace Lanveria.Tests
 {
     /// <summary>
-    /// 005's network clients against a loopback server named by LANVERIA_SERVER.
+    /// Lanveria.Mobile's network clients against a loopback server named by LANVERIA_SERVER.
     /// </summary>
     public class MobileLayerTests : IDisposable
     {

@@ -10,7 +10,7 @@ using Ioc = Lanveria.Mobile.Mothership.Application.Ioc;
 
 namespace Lanveria.Tests
 {
-    /// <summary>A PDF in a chat opens in 003's PDF renderer on the device.</summary>
+    /// <summary>A PDF in a chat opens in Lanveria.Droid's PDF renderer on the device.</summary>
     public partial class DeviceTests
     {
         [Fact]

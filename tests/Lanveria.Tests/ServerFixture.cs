@@ -26,8 +26,8 @@ using Ninject;
 namespace Lanveria.Tests
 {
     /// <summary>
-    /// The server replacement on a free loopback port, and the platform bindings that 003's OSAppSetup
-    /// gives the core on a phone, with plain test ones where 004 has none (SQLite under a temp HOME).
+    /// The server replacement on a free loopback port, and the platform bindings that Lanveria.Droid's OSAppSetup
+    /// gives the core on a phone, with plain test ones where Lanveria.Mobile.Mothership has none (SQLite under a temp HOME).
     /// </summary>
     public sealed class ServerFixture : IDisposable
     {
@@ -123,7 +123,7 @@ namespace Lanveria.Tests
 
         /// <summary>
         /// The user's own phone: a fresh container on the user's own database, logged in, the channel services
-        /// started and the care space synced as the initializing screen does; with listen, 005's subscriber polls.
+        /// started and the care space synced as the initializing screen does; with listen, Lanveria.Mobile's subscriber polls.
         /// </summary>
         public async Task<SecurityContext> PhoneOf(string email, bool listen = false)
         {
@@ -131,7 +131,7 @@ namespace Lanveria.Tests
             Ioc.StopPersistentServices();
             Ioc.ClearDown();
             Bind(email + ".db");
-            // 005 runs one subscribe loop per process; the last phone's loop ends a moment after its Disconnect
+            // Lanveria.Mobile runs one subscribe loop per process; the last phone's loop ends a moment after its Disconnect
             var loop = typeof(PubnubChannelSubscriberService).GetField("_subscriptionActive", BindingFlags.NonPublic | BindingFlags.Static);
             CoreFixture.Until(() => (int)loop.GetValue(null), active => active == 0);
             Ioc.Get<ChannelPublisherService>().Start();

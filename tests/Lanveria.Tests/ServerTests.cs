@@ -15,7 +15,7 @@ using Invite = Lanveria.Mobile.Mothership.Application.ValidateRegistrationTokenR
 
 namespace Lanveria.Tests
 {
-    /// <summary>The jobs of the server replacement, through the core's own managers and 005's RestClient.</summary>
+    /// <summary>The jobs of the server replacement, through the core's own managers and Lanveria.Mobile's RestClient.</summary>
     public class ServerTests : IClassFixture<ServerFixture>
     {
         private const string Network = "net-general";

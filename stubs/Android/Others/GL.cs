@@ -1,4 +1,4 @@
-// Stand-in for Android's API: the OpenGL and NIO types 001 names (Android.Opengl, Javax.Microedition.Khronos, Java.Nio).
+// Stand-in for Android's API: the OpenGL and NIO types ComLormevik names (Android.Opengl, Javax.Microedition.Khronos, Java.Nio).
 using System;
 using Android.Content;
 using Android.Runtime;

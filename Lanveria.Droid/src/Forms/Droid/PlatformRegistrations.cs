@@ -3,7 +3,7 @@ using Lanveria.Forms.Droid.Services;
 using Lanveria.XamarinForms.Controls.Renderers;
 using Xamarin.Forms;
 
-// The platform services 002 fetches through DependencyService, and the renderers with the Forms controls they draw.
+// The platform services Lanveria.Forms fetches through DependencyService, and the renderers with the Forms controls they draw.
 [assembly: Dependency(typeof(ClearDataService))]
 [assembly: Dependency(typeof(ContactsService))]
 [assembly: Dependency(typeof(FileSelectorService))]
