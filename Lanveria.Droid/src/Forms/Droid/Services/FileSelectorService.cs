@@ -35,16 +35,13 @@ namespace Lanveria.Forms.Droid.Services
             return MainActivity.Instance.FileSelectorCompletionSource.Task;
         }
 
-        private TaskCompletionSource<bool> taskCompletionSourceSaveToDisk;
-
         public async Task<bool> SaveFileToDisk(byte[] filedata, string destinationfilename, MimeType mimeType, string filename)
         {
-            taskCompletionSourceSaveToDisk = new TaskCompletionSource<bool>();
-            var saveCompletionSource = taskCompletionSourceSaveToDisk;
+            var saveCompletionSource = new TaskCompletionSource<bool>();
 
             if (mimeType.MimeString == "text/strings")
             {
-                taskCompletionSourceSaveToDisk.SetResult(false);
+                saveCompletionSource.SetResult(false);
                 return false;
             }
 
