@@ -7,8 +7,11 @@ using System.Threading.Tasks;
 using Lanveria.Mobile.Mothership.Application;
 using Lanveria.Mobile.Mothership.Application.EventManagement;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages.ContactSharing;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Delete;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.InteractiveMessage;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Media;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Text;
 using Lanveria.Mobile.Mothership.Domain.Channels;
 using Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup;
 using Lanveria.Mobile.Mothership.Domain.Channels.PrivateGroup;
@@ -17,6 +20,7 @@ using Lanveria.Mobile.Mothership.Domain.Channels.PublicGroup;
 using Lanveria.Mobile.Mothership.Domain.Communication;
 using Lanveria.Mobile.Mothership.Domain.Media;
 using Lanveria.Mobile.Mothership.Domain.Networks;
+using Lanveria.Mobile.Mothership.Infrastructure.Channels;
 using Lanveria.Mobile.Mothership.Infrastructure.Encryption;
 using Lanveria.Mobile.Mothership.Infrastructure.Protocol;
 using Lanveria.Mobile.Mothership.Infrastructure.WebServices;
@@ -274,6 +278,22 @@ namespace Lanveria.Tests
             _core.Get<EventBus>().Publish(new ChannelDeleteMessageArrived { OriginalMessageId = "m1", ServerChannelId = "g1", SenderUserId = "bob" });
 
             Assert.True(CoreFixture.Until(() => messages.Get("m1").IsDeleted, n => n));
+        }
+
+        [Fact]
+        public void OnlyTheUnsentMessagesOfAChannelAreGivenToSendAgain()
+        {
+            var texts = _core.Get<ChannelTextMessageRepository>();
+            var contacts = _core.Get<ChannelContactSharingMessageRepository>();
+            var media = _core.Get<ChannelMediaMessageSqlRepository>();
+            foreach (var state in new[] { ChannelMessageState.Sent, ChannelMessageState.Unsent })
+            {
+                texts.Save(new ChannelTextMessage("t" + state, "c1", "s1", "me", "Bed 4", DateTime.Now, DateTime.Now, state.ToString(), false, null, null, false));
+                contacts.Save(new ChannelContactSharingMessage("k" + state, "c1", "s1", "me", null, DateTime.Now, DateTime.Now, state.ToString(), false));
+                media.Save(new ChannelMediaMessage("p" + state, "c1", "s1", "me", DateTime.Now, DateTime.Now, state, "ecg.png", "ECG", 1));
+            }
+
+            Assert.Equal(("tUnsent", "kUnsent", "pUnsent"), (Assert.Single(texts.GetUnsent("c1")).Id, Assert.Single(contacts.GetUnsent("c1")).Id, Assert.Single(media.GetUnsent("c1")).Id));
         }
     }
 }

@@ -15,7 +15,9 @@ using Lanveria.Mobile.Mothership.Infrastructure.Encryption;
 using Lanveria.Mobile.Mothership.Infrastructure.Protocol;
 using Lanveria.Mobile.Mothership.Infrastructure.WebServices;
 using Lanveria.Mobile.ViewManagement;
+using Lanveria.XamarinForms.Controls.Renderers;
 using Newtonsoft.Json;
+using Lanveria.Forms.Droid.Renderers;
 using Lanveria.Forms.Droid.Services;
 using Lanveria.Mobile.Droid.Infrastructure;
 using SkiaSharp;
@@ -183,6 +185,21 @@ namespace Lanveria.Tests
             service.OnMessageReceived(Push(3));
             Assert.Equal("Bed 4 needs a review", NotificationManagerCompat.Shown.Values.Single().Text);
             Assert.Equal(3, XamarinShortcutBadger.ShortcutBadger.Count);
+        }
+
+        [Fact]
+        public void AWebPageWithScriptsEnabledStillTellsWhenItHasLoadedAndGetsTheScript()
+        {
+            Xamarin.Forms.Forms.Init(new Android.App.Activity(), null);
+            var page = new ExtendedWebViewControl { Uri = "https://forms.test/f1", JavaEnabled = true, CustomHeaders = new Dictionary<string, string> { ["Authorization"] = "Bearer t" } };
+            var loaded = new List<string>();
+            page.EnhancedWebViewLoadCompleted += (sender, url) => loaded.Add(url);
+            var renderer = new CustomWebViewRenderer(new Android.App.Activity());
+
+            renderer.SetElement(page);
+
+            Assert.Equal(new[] { "https://forms.test/f1" }, loaded);
+            Assert.Contains(renderer.Control.EvaluatedScripts, script => script.Contains("invokeCSharpAction"));
         }
     }
 

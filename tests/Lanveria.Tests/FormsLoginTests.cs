@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Lanveria.Forms.Models.Login;
 using Lanveria.Forms.ViewModels.Login;
@@ -34,6 +35,21 @@ namespace Lanveria.Tests
             login.LineNumber = "0821230001";
             Assert.True(login.IsValid);
             Assert.Equal("+27821230001", login.PhoneNumber);
+        }
+
+        [Fact]
+        public void ACountryCodeChosenAfterTheNumberRechecksTheEntry()
+        {
+            var raised = new List<string>();
+            var login = new LoginHomeModel { LineNumber = "0821230001" };
+            var invite = new RegisterInviteCodeModel { LineNumber = "0821230005" };
+            login.PropertyChanged += (sender, e) => raised.Add("login " + e.PropertyName);
+            invite.PropertyChanged += (sender, e) => raised.Add("invite " + e.PropertyName);
+
+            login.CountryCode = "27";
+            invite.CountryCode = "27";
+
+            Assert.Superset(new HashSet<string> { "login IsValid", "login IsNotValidPhoneNumber", "invite IsValid", "invite IsNotValidPhoneNumber" }, new HashSet<string>(raised));
         }
 
         [Fact]

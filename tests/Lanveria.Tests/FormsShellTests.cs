@@ -8,19 +8,29 @@ using System.Threading;
 using System.Threading.Tasks;
 using Lanveria.Forms;
 using Lanveria.Forms.Models;
+using Lanveria.Forms.Models.Shared;
 using Lanveria.Forms.Services;
+using Lanveria.Forms.ViewModels.Care;
+using Lanveria.Forms.ViewModels.Home;
 using Lanveria.Forms.ViewModels.Messages;
 using Lanveria.Forms.ViewModels.Profile;
+using Lanveria.Forms.ViewModels.Threads;
 using Lanveria.Forms.Views.Login;
 using Lanveria.Forms.Views.Messages;
 using Lanveria.Forms.Views.Shared;
+using Lanveria.Forms.Views.Threads;
 using Lanveria.Mobile.Mothership.Application;
+using Lanveria.Mobile.Mothership.Application.EventManagement;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Text;
 using Lanveria.Mobile.Mothership.Domain.Channels;
+using Lanveria.Mobile.Mothership.Domain.Channels.PatientGroup;
 using Lanveria.Mobile.Mothership.Domain.Channels.PrivateMessage;
 using Lanveria.Mobile.Mothership.Domain.Channels.PublicGroup;
 using Lanveria.Mobile.Mothership.Domain.Communication;
 using Lanveria.Mobile.Mothership.Domain.Config;
 using Lanveria.Mobile.Mothership.Domain.Directory;
+using Lanveria.Mobile.Mothership.Domain.Networks;
 using Lanveria.Mobile.Mothership.Domain.Security;
 using Lanveria.Mobile.Mothership.Infrastructure;
 using Lanveria.Mobile.Mothership.Infrastructure.Encryption;
@@ -151,6 +161,66 @@ namespace Lanveria.Tests
         }
 
         [Fact]
+        public void AMentionFromAnotherMemberIsShownAsTheirsOnTheHomeScreen()
+        {
+            var menu = _core.Start<ChannelMenuManager>();
+            _core.Start<PrivateMessageChannelManager>();
+            var keys = LanveriaRsaEncryption.CreateRsaKeyPair();
+            var keyFields = "'cnl_enc_private_key':" + JsonConvert.ToString(keys.PrivateKey) + ",'cnl_enc_public_key':" + JsonConvert.ToString(keys.PublicKey);
+            _core.Get<ChannelMessageForwarder>().ForwardMessageAsEvent(typeof(OpenPrivateMessageChannelResponseMessage), ("{'payload':{'cnl_id':'pm1','net_id':'net1','user_id1':'bob','user_id2':'me','cnl_ack_id':'pm1ack'," + keyFields + "}}").Replace('\'', '"').DecodeMessage<OpenPrivateMessageChannelResponseMessage>());
+            var channel = CoreFixture.Until(() => menu.Channels.FirstOrDefault(), c => c != null);
+            Ioc.Kernel.Bind<ChannelSubscriberService>().To<IdleSubscriber>();
+            var home = _core.Get<HomeViewModel>();
+            var empty = home.Messages;
+            CoreFixture.Until(() => home.Messages, shown => shown != empty); // the stored mentions have loaded
+
+            _core.Get<EventBus>().Publish(new ChannelTextMessageReceived("net1", channel.ChannelId, "m1", "bob", "@Ann bed 4", DateTime.Now, ChannelMessageState.Received, null, null, true));
+
+            Assert.False(CoreFixture.Until(() => home.Messages.FirstOrDefault(m => m.Id == "m1"), m => m != null).IsHomeUser);
+        }
+
+        [Fact]
+        public async Task TheCareScreenWithACarespaceTheSignInLacksKeepsItsFilterAndItsNewConversationMenu()
+        {
+            _core.Get<NetworkRepository>().Save(new Network("net2", "Theatre")); // listed, but not in the signed-in context
+            var menu = _core.Start<ChannelMenuManager>();
+            var cases = _core.Start<PatientGroupChannelManager>();
+            _core.Api.Reply = (uri, body) => new RestResponse { IsSuccessStatusCode = true, StatusCode = HttpStatusCode.OK, Response = uri.AbsolutePath.EndsWith("members")
+                ? "{\"ok\":true,\"payload\":{\"cnl_id\":\"g1\",\"user_ids\":[{\"user_id\":\"me\",\"is_admin\":true}]}}" : "{\"ok\":true}" };
+            var opened = await cases.OpenPatientGroupChannel(CoreFixture.NetworkId, "Jo Smith", "MRN 7", "bed 4", new List<string> { "me" }, new List<string> { "me" }, null);
+            var keys = LanveriaRsaEncryption.CreateRsaKeyPair();
+            var keyFields = "'cnl_enc_private_key':" + JsonConvert.ToString(keys.PrivateKey) + ",'cnl_enc_public_key':" + JsonConvert.ToString(keys.PublicKey);
+            _core.Get<ChannelMessageForwarder>().ForwardMessageAsEvent(typeof(OpenPatientGroupChannelResponseMessage), ("{'payload':{'cnl_id':'g1','grp_name':'Jo Smith','net_id':'net1','detail':'MRN 7|bed 4','client_id':'" + opened.Channel.Id + "','cnl_ack_id':'g1ack','cnl_brd_id':'g1brd','first_message_timestamp':5," + keyFields + "}}").Replace('\'', '"').DecodeMessage<OpenPatientGroupChannelResponseMessage>());
+            CoreFixture.Until(() => menu.Channels.Count(c => c.ServerChannelId == "g1"), n => n == 1);
+            Ioc.Kernel.Bind<ChannelSubscriberService>().To<IdleSubscriber>();
+            var care = _core.Get<CareViewModel>();
+            care.TabFilter = MessageCategory.FlaggedCare;
+            care.CareFilters = new List<CarespaceFilterModel> { new CarespaceFilterModel(menu.Networks.Single(n => n.Id == "net2")) };
+            await care.LoadCareThreads();
+            var flagged = new TaskCompletionSource<bool>();
+            menu.OnChannelsChanged += args => flagged.TrySetResult(true);
+
+            _core.Get<EventBus>().Publish(new PatientCaseFlagged { ServerChannelId = "g1", NetworkId = "net1", UserId = "bob", PriorityFlag = "High" });
+            Assert.True(flagged.Task.Wait(10000));
+            Assert.Empty(care.ThreadLists);
+
+            // the app's dependency services (the keyboard's among them) are found again once its Android assembly is loaded, as the phone stand-in does
+            Assert.NotNull(typeof(Lanveria.Forms.Droid.Services.ClearDataService).Assembly);
+            typeof(DependencyService).GetField("s_initialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+            App.NavigationRoot = new ContentPage();
+            try
+            {
+                care.NewMenuCommand.Execute(null);
+                var shown = (ChatMenuViewModel)Assert.IsType<ChatMenuView>(CoreFixture.Until(() => App.NavigationRoot.Navigation.ModalStack.LastOrDefault(), page => page != null)).BindingContext;
+                Assert.Contains(shown.MenuModels, item => item.Name == "Private Message");
+            }
+            finally
+            {
+                App.NavigationRoot = null;
+            }
+        }
+
+        [Fact]
         public void AThreadThatMustMoveDownLandsRightAfterTheLastThreadBeforeIt()
         {
             Ioc.Kernel.Bind<ChannelSubscriberService>().To<IdleSubscriber>();
@@ -187,6 +257,12 @@ namespace Lanveria.Tests
 
             Assert.Equal(2, CoreFixture.Until(() => sent.Count, n => n == 2));
             Assert.Contains("\"first_names\":\"Ann\"", sent[1]);
+
+            _core.Api.Reply = (uri, body) => new RestResponse { IsSuccessStatusCode = false, StatusCode = HttpStatusCode.ServiceUnavailable };
+            profile.EditCommand.Execute(null);
+            profile.Model.FirstName = "Annie";
+            profile.EditCommand.Execute(null);
+            Assert.True(profile.IsEditable);
         }
 
         private sealed class IdleSubscriber : ChannelSubscriberService

@@ -154,7 +154,7 @@ namespace Lanveria.Mobile.Mothership.Application
 
                 var loginMessage = msg.Content;
 
-                var networks = loginMessage.Networks.Select(n => new SecurityContext.NetworkContext(n.NetworkId, n.NetworkName, loginMessage.Channels.First(c => c.NetworkId == n.NetworkId && c.ChannelName == "user").ChannelId, EncryptionKey.FromRsaKeys(loginMessage.Channels.First(c => c.NetworkId == n.NetworkId && c.ChannelName == "user").PrivateKey, loginMessage.Channels.First(c => c.NetworkId == n.NetworkId && c.ChannelName == "user").PublicKey).Serialize(), loginMessage.Channels.First(c => c.NetworkId == n.NetworkId && c.ChannelName == "sync").ChannelId, EncryptionKey.FromRsaKeys(loginMessage.Channels.First(c => c.NetworkId == n.NetworkId && c.ChannelName == "sync").PrivateKey, loginMessage.Channels.First(c => c.NetworkId == n.NetworkId && c.ChannelName == "sync").PublicKey).Serialize(), n.NetworkServerPublicKey, n.NetPermissions, n.GroupDeliveryReportLimit, n.BrandingRevision, n.PreviewFeatures)).ToList();
+                var networks = loginMessage.Networks?.Select(n => new SecurityContext.NetworkContext(n.NetworkId, n.NetworkName, loginMessage.Channels.First(c => c.NetworkId == n.NetworkId && c.ChannelName == "user").ChannelId, EncryptionKey.FromRsaKeys(loginMessage.Channels.First(c => c.NetworkId == n.NetworkId && c.ChannelName == "user").PrivateKey, loginMessage.Channels.First(c => c.NetworkId == n.NetworkId && c.ChannelName == "user").PublicKey).Serialize(), loginMessage.Channels.First(c => c.NetworkId == n.NetworkId && c.ChannelName == "sync").ChannelId, EncryptionKey.FromRsaKeys(loginMessage.Channels.First(c => c.NetworkId == n.NetworkId && c.ChannelName == "sync").PrivateKey, loginMessage.Channels.First(c => c.NetworkId == n.NetworkId && c.ChannelName == "sync").PublicKey).Serialize(), n.NetworkServerPublicKey, n.NetPermissions, n.GroupDeliveryReportLimit, n.BrandingRevision, n.PreviewFeatures)).ToList() ?? new List<SecurityContext.NetworkContext>();
 
                 if (loginMessage.Networks != null)
                 {
@@ -218,7 +218,7 @@ namespace Lanveria.Mobile.Mothership.Application
             {
                 TimeSpan timerDelay = delay ?? TimeSpan.FromSeconds(20);
 
-                _backgroundAuthenticationCancellationToken?.Cancel();
+                _backgroundReauthenticationCancellationToken?.Cancel();
                 CancellationTokenSource sessionCancellationToken = new CancellationTokenSource();
                 _backgroundReauthenticationCancellationToken = sessionCancellationToken;
 

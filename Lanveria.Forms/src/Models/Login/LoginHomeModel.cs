@@ -145,6 +145,8 @@ namespace Lanveria.Forms.Models.Login
             {
                 _countryCode = value;
                 OnPropertyChanged(nameof(CountryCode));
+                OnPropertyChanged(nameof(IsValid));
+                OnPropertyChanged(nameof(IsNotValidPhoneNumber));
             }
         }
 

@@ -177,6 +177,8 @@ namespace Lanveria.Forms.Models.Login
             {
                 _countryCode = value;
                 OnPropertyChanged(nameof(CountryCode));
+                OnPropertyChanged(nameof(IsValid));
+                OnPropertyChanged(nameof(IsNotValidPhoneNumber));
             }
         }
         private string _lineNumber;

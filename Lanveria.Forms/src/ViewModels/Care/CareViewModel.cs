@@ -360,7 +360,7 @@ namespace Lanveria.Forms.ViewModels.Care
                     SecurityContext.NetworkContext networkContext = _securityContext.Networks.FirstOrDefault(n => n.NetworkId == carespace.Id);
                     if (networkContext.IsNull())
                     {
-                        return;
+                        continue;
                     }
 
                     if (!createPrivateGroup)
@@ -538,7 +538,8 @@ namespace Lanveria.Forms.ViewModels.Care
                         {
                             // a newly flagged patient is added when only flagged cases are shown
                             if ( TabFilter == MessageCategory.FlaggedCare 
-                                && channelChange.Channel.Flag == PatientCasePriorityFlags.High)
+                                && channelChange.Channel.Flag == PatientCasePriorityFlags.High
+                                && (!IsFilterActive || CareFilters.Any(x => x.Id == channelChange.Channel.NetworkId)))
                             {
                                 List<CarespaceFilterModel> Carespaces = _channelMenuManager.Networks
                                 .ConvertAll(x => new CarespaceFilterModel(x)).ToList();

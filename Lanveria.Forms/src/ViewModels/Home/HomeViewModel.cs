@@ -257,7 +257,7 @@ namespace Lanveria.Forms.ViewModels.Home
             if (!isLoadingFromRepo)
             {
                 messageModels = messageModels.OrderByDescending(x => x.Date).ToList();
-                Messages = new ObservableCollection<MessageModel>(messageModels);
+                Device.BeginInvokeOnMainThread(() => Messages = new ObservableCollection<MessageModel>(messageModels));
             }
             else
             {
@@ -451,7 +451,7 @@ namespace Lanveria.Forms.ViewModels.Home
 
                                 Device.BeginInvokeOnMainThread(() =>
                                 {
-                                    var messageModel = _messageController.BuildMessage(channel, newmessage, _networkUserManager.GetUserHandleByUserId(msg.SenderUserId), true, false);
+                                    var messageModel = _messageController.BuildMessage(channel, newmessage, _networkUserManager.GetUserHandleByUserId(msg.SenderUserId), msg.SenderUserId == _securityContext.UserId, false);
                                     Messages.AddSorted(messageModel, DoCompare);
                                     OnPropertyChanged(nameof(ShowEmptyListLabel));
                                 });

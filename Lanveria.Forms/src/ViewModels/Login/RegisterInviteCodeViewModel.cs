@@ -85,7 +85,7 @@ namespace Lanveria.Forms.ViewModels.Login
                     {
                         if (registerInviteCode.EmailAddress != null)
                         {
-                            StartupNavigationService.DisplayRegistrationDetailsPage(new EmailRegistration(registerInviteCode.EmailAddress, registerInviteCode.InviteCode),
+                            StartupNavigationService.DisplayRegistrationDetailsPage(new EmailRegistration(registerInviteCode.EmailAddress, registerInviteCode.InviteCode.ToUpper()),
                                 null);
                         }
                         else if (registerInviteCode.PhoneNumber != null)

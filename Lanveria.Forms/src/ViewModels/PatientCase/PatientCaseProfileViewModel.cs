@@ -278,16 +278,18 @@ namespace Lanveria.Forms.ViewModels.PatientCase
 
         /// <summary>
         /// The first press enters edit mode. The second press validates, saves and leaves edit
-        /// mode. An invalid model stays in edit mode and nothing is saved. Edit mode ends after
-        /// Save returns, whatever its result.
+        /// mode. An invalid model stays in edit mode and nothing is saved. Edit mode ends once
+        /// Save succeeds; a failed save stays in edit mode, so the changes are kept.
         /// </summary>
         private async void OnEdit()
         {
             if (IsEditable)
             {
                 if (!PatientCaseProfileModel.IsValid) return;
-                await Save().ConfigureAwait(false);
-                IsEditable = false;
+                if (await Save())
+                {
+                    IsEditable = false;
+                }
             }
             else
             {

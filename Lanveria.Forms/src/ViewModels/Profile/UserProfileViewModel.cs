@@ -164,8 +164,10 @@ namespace Lanveria.Forms.ViewModels.Profile
         {
           return;
         }
-        await Save().ConfigureAwait(false);
-        IsEditable = false;
+        if (await Save())
+        {
+          IsEditable = false;
+        }
       }
       else IsEditable = true;
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.ContactSharing;
 using Lanveria.Mobile.Mothership.Infrastructure.Database;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
@@ -74,7 +75,7 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Channels
             try {
                 lock (_syncroot) {
                     return _connection.Table<ChannelContactSharingMessageRecord>()
-                        .Where(n=> n.ChannelId == channelId)
+                        .Where(n=> n.ChannelId == channelId && n.State == nameof(ChannelMessageState.Unsent))
                         .ToList()
                         .Select(c => 
                             new ChannelContactSharingMessage(

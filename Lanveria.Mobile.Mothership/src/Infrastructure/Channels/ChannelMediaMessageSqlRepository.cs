@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Media;
 
 namespace Lanveria.Mobile.Mothership.Infrastructure.Channels
@@ -105,7 +106,7 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Channels
             {
                 lock (_syncroot)
                 {
-                    return _connection.Table<ChannelMediaMessageRecord>().Where(n => n.ChannelId == channelId).ToList().Select(c => {
+                    return _connection.Table<ChannelMediaMessageRecord>().Where(n => n.ChannelId == channelId && n.State == nameof(ChannelMessageState.Unsent)).ToList().Select(c => {
                         ChannelMediaMessage ret = new ChannelMediaMessage(c.Id, c.ChannelId, c.ServerChannelId, c.SenderUserId, c.TimeSent, c.TimeReceived, c.Filename, c.Caption, c.State, c.SharedMediaId, c.IsDeleted);
                         return ret;
                     }).ToList();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Lanveria.Mobile.Mothership.Domain.ChannelMessages;
 using Lanveria.Mobile.Mothership.Domain.ChannelMessages.Text;
 using Lanveria.Mobile.Mothership.Infrastructure.Database;
 using Lanveria.Mobile.Mothership.Infrastructure.Logging;
@@ -58,7 +59,7 @@ namespace Lanveria.Mobile.Mothership.Infrastructure.Channels {
         public List<ChannelTextMessage> GetUnsent(string channelId) {
             try {
                 lock (_syncroot) {
-                    return _connection.Table<ChannelTextMessageRecord>().Where(n => n.ChannelId == channelId).ToList().Select(c => new ChannelTextMessage(c.Id, c.ChannelId, c.ServerChannelId, c.SenderUserId, c.Content, c.TimeSent, c.TimeReceived, c.State, c.IsDeleted, c.FormattedContent, c.ReplyToId, c.IsMentioned)).ToList();
+                    return _connection.Table<ChannelTextMessageRecord>().Where(n => n.ChannelId == channelId && n.State == nameof(ChannelMessageState.Unsent)).ToList().Select(c => new ChannelTextMessage(c.Id, c.ChannelId, c.ServerChannelId, c.SenderUserId, c.Content, c.TimeSent, c.TimeReceived, c.State, c.IsDeleted, c.FormattedContent, c.ReplyToId, c.IsMentioned)).ToList();
                 }
             }
             catch (Exception e) {

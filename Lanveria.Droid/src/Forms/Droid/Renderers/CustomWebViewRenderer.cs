@@ -89,9 +89,9 @@ namespace Lanveria.Forms.Droid.Renderers
 
                     if (extendedControl.JavaEnabled)
                     {
-                        // This client replaces the CustomWebViewClient set above, so the
-                        // LoadCompleted and LoadError handlers no longer run for this view.
-                        nativeWebView.SetWebViewClient(new JavascriptWebViewClient(this, $"javascript: {JavascriptFunction}"));
+                        // The CustomWebViewClient set above stays, so its load handlers and headers
+                        // still apply; it injects the script after each finished page.
+                        customWebViewClient.LoadCompleted += (url) => { nativeWebView.EvaluateJavascript($"javascript: {JavascriptFunction}", null); };
                         // The name "jsBridge" must match the injected script and the
                         // RemoveJavascriptInterface call.
                         nativeWebView.AddJavascriptInterface(new JSBridge(this), "jsBridge");
