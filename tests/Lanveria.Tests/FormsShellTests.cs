@@ -62,6 +62,14 @@ namespace Lanveria.Tests
 
         private static Page Top() => Application.Current.MainPage.Navigation.NavigationStack.Last();
 
+        /// <summary>Decodes a server message and forwards it as the receiver does; KEYS stands for a new channel key pair.</summary>
+        private void Receive<T>(string json)
+        {
+            var keys = LanveriaRsaEncryption.CreateRsaKeyPair();
+            json = json.Replace('\'', '"').Replace("KEYS", "\"cnl_enc_private_key\":" + JsonConvert.ToString(keys.PrivateKey) + ",\"cnl_enc_public_key\":" + JsonConvert.ToString(keys.PublicKey));
+            _core.Get<ChannelMessageForwarder>().ForwardMessageAsEvent(typeof(T), json.DecodeMessage<T>());
+        }
+
         [Fact]
         public void StartupNavigationShowsTheScreenForEachSecurityStateAndGate()
         {
@@ -114,11 +122,8 @@ namespace Lanveria.Tests
             var menu = _core.Start<ChannelMenuManager>();
             _core.Start<PrivateMessageChannelManager>();
             _core.Start<PublicGroupChannelManager>();
-            var keys = LanveriaRsaEncryption.CreateRsaKeyPair();
-            var keyFields = "'cnl_enc_private_key':" + JsonConvert.ToString(keys.PrivateKey) + ",'cnl_enc_public_key':" + JsonConvert.ToString(keys.PublicKey);
-            var forwarder = _core.Get<ChannelMessageForwarder>();
-            forwarder.ForwardMessageAsEvent(typeof(OpenPrivateMessageChannelResponseMessage), ("{'payload':{'cnl_id':'pm1','net_id':'net1','user_id1':'bob','user_id2':'me','cnl_ack_id':'pm1ack'," + keyFields + "}}").Replace('\'', '"').DecodeMessage<OpenPrivateMessageChannelResponseMessage>());
-            forwarder.ForwardMessageAsEvent(typeof(OpenPublicGroupChannelResponseMessage), ("{'payload':{'cnl_id':'b1','grp_name':'News','net_id':'net1','topic':'t'," + keyFields + "}}").Replace('\'', '"').DecodeMessage<OpenPublicGroupChannelResponseMessage>());
+            Receive<OpenPrivateMessageChannelResponseMessage>("{'payload':{'cnl_id':'pm1','net_id':'net1','user_id1':'bob','user_id2':'me','cnl_ack_id':'pm1ack',KEYS}}");
+            Receive<OpenPublicGroupChannelResponseMessage>("{'payload':{'cnl_id':'b1','grp_name':'News','net_id':'net1','topic':'t',KEYS}}");
             CoreFixture.Until(() => menu.Channels.Count, n => n == 2);
             menu.Channels.Single(n => n.ServerChannelId == "pm1").UnReadMessageCount = 120;
 
@@ -145,8 +150,6 @@ namespace Lanveria.Tests
         {
             var menu = _core.Start<ChannelMenuManager>();
             _core.Start<PublicGroupChannelManager>();
-            var keys = LanveriaRsaEncryption.CreateRsaKeyPair();
-            var keyFields = "'cnl_enc_private_key':" + JsonConvert.ToString(keys.PrivateKey) + ",'cnl_enc_public_key':" + JsonConvert.ToString(keys.PublicKey);
             Ioc.Kernel.Bind<ChannelSubscriberService>().To<IdleSubscriber>();
             var threads = _core.Get<MessagesViewModel>();
             threads.TabFilter = MessageCategory.Person_to_person;
@@ -154,7 +157,7 @@ namespace Lanveria.Tests
             var added = new TaskCompletionSource<bool>();
             menu.OnChannelsChanged += args => added.TrySetResult(true);
 
-            _core.Get<ChannelMessageForwarder>().ForwardMessageAsEvent(typeof(OpenPublicGroupChannelResponseMessage), ("{'payload':{'cnl_id':'b1','grp_name':'News','net_id':'net1','topic':'t'," + keyFields + "}}").Replace('\'', '"').DecodeMessage<OpenPublicGroupChannelResponseMessage>());
+            Receive<OpenPublicGroupChannelResponseMessage>("{'payload':{'cnl_id':'b1','grp_name':'News','net_id':'net1','topic':'t',KEYS}}");
 
             Assert.True(added.Task.Wait(10000));
             Assert.Empty(threads.Messages);
@@ -165,9 +168,7 @@ namespace Lanveria.Tests
         {
             var menu = _core.Start<ChannelMenuManager>();
             _core.Start<PrivateMessageChannelManager>();
-            var keys = LanveriaRsaEncryption.CreateRsaKeyPair();
-            var keyFields = "'cnl_enc_private_key':" + JsonConvert.ToString(keys.PrivateKey) + ",'cnl_enc_public_key':" + JsonConvert.ToString(keys.PublicKey);
-            _core.Get<ChannelMessageForwarder>().ForwardMessageAsEvent(typeof(OpenPrivateMessageChannelResponseMessage), ("{'payload':{'cnl_id':'pm1','net_id':'net1','user_id1':'bob','user_id2':'me','cnl_ack_id':'pm1ack'," + keyFields + "}}").Replace('\'', '"').DecodeMessage<OpenPrivateMessageChannelResponseMessage>());
+            Receive<OpenPrivateMessageChannelResponseMessage>("{'payload':{'cnl_id':'pm1','net_id':'net1','user_id1':'bob','user_id2':'me','cnl_ack_id':'pm1ack',KEYS}}");
             var channel = CoreFixture.Until(() => menu.Channels.FirstOrDefault(), c => c != null);
             Ioc.Kernel.Bind<ChannelSubscriberService>().To<IdleSubscriber>();
             var home = _core.Get<HomeViewModel>();
@@ -188,9 +189,7 @@ namespace Lanveria.Tests
             _core.Api.Reply = (uri, body) => new RestResponse { IsSuccessStatusCode = true, StatusCode = HttpStatusCode.OK, Response = uri.AbsolutePath.EndsWith("members")
                 ? "{\"ok\":true,\"payload\":{\"cnl_id\":\"g1\",\"user_ids\":[{\"user_id\":\"me\",\"is_admin\":true}]}}" : "{\"ok\":true}" };
             var opened = await cases.OpenPatientGroupChannel(CoreFixture.NetworkId, "Jo Smith", "MRN 7", "bed 4", new List<string> { "me" }, new List<string> { "me" }, null);
-            var keys = LanveriaRsaEncryption.CreateRsaKeyPair();
-            var keyFields = "'cnl_enc_private_key':" + JsonConvert.ToString(keys.PrivateKey) + ",'cnl_enc_public_key':" + JsonConvert.ToString(keys.PublicKey);
-            _core.Get<ChannelMessageForwarder>().ForwardMessageAsEvent(typeof(OpenPatientGroupChannelResponseMessage), ("{'payload':{'cnl_id':'g1','grp_name':'Jo Smith','net_id':'net1','detail':'MRN 7|bed 4','client_id':'" + opened.Channel.Id + "','cnl_ack_id':'g1ack','cnl_brd_id':'g1brd','first_message_timestamp':5," + keyFields + "}}").Replace('\'', '"').DecodeMessage<OpenPatientGroupChannelResponseMessage>());
+            Receive<OpenPatientGroupChannelResponseMessage>("{'payload':{'cnl_id':'g1','grp_name':'Jo Smith','net_id':'net1','detail':'MRN 7|bed 4','client_id':'" + opened.Channel.Id + "','cnl_ack_id':'g1ack','cnl_brd_id':'g1brd','first_message_timestamp':5,KEYS}}");
             CoreFixture.Until(() => menu.Channels.Count(c => c.ServerChannelId == "g1"), n => n == 1);
             Ioc.Kernel.Bind<ChannelSubscriberService>().To<IdleSubscriber>();
             var care = _core.Get<CareViewModel>();
@@ -205,7 +204,7 @@ namespace Lanveria.Tests
             Assert.Empty(care.ThreadLists);
 
             // the app's dependency services (the keyboard's among them) are found again once its Android assembly is loaded, as the phone stand-in does
-            Assert.NotNull(typeof(Lanveria.Forms.Droid.Services.ClearDataService).Assembly);
+            _ = typeof(Lanveria.Forms.Droid.Services.ClearDataService).Assembly;
             typeof(DependencyService).GetField("s_initialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
             App.NavigationRoot = new ContentPage();
             try
