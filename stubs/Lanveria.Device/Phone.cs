@@ -134,6 +134,9 @@ namespace LanveriaDevice
             var parts = command.Trim().Split(new[] { ' ' }, 2);
             var rest = parts.Length > 1 ? parts[1].Trim() : "";
             string miss = null;
+            // the touch is played on the main thread: what it starts and awaits goes on there
+            var context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new MainThreadSynchronizationContext());
             switch (parts[0])
             {
                 case "tap":
@@ -171,6 +174,7 @@ namespace LanveriaDevice
                     miss = $"command {parts[0]}";
                     break;
             }
+            SynchronizationContext.SetSynchronizationContext(context);
             Settle();
             var screen = Screen();
             return miss == null ? screen : $"[?] {miss}\n{screen}";

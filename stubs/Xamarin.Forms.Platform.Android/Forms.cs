@@ -106,17 +106,46 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
+    /// <summary>The main thread's synchronisation context: an await begun on the main thread goes on there, as an action posted later (never within the caller, as a looper's post).</summary>
+    public sealed class MainThreadSynchronizationContext : SynchronizationContext
+    {
+        public override void Post(SendOrPostCallback d, object state)
+        {
+            ThreadPool.QueueUserWorkItem(_ => Device.BeginInvokeOnMainThread(() =>
+            {
+                var outer = Current;
+                SetSynchronizationContext(this);
+                try
+                {
+                    d(state);
+                }
+                finally
+                {
+                    SetSynchronizationContext(outer);
+                }
+            }));
+        }
+
+        public override SynchronizationContext CreateCopy()
+        {
+            return this;
+        }
+    }
+
     /// <summary>
-    /// The platform services of the stand-in phone: the main thread is whichever thread calls
-    /// (actions run at once; one posted while a posted action runs waits until that one is done,
-    /// as the main looper runs its queue), timers run on System.Threading timers.
+    /// The platform services of the stand-in phone: the main thread is whichever thread calls, one at a time
+    /// (actions run at once when no other thread runs main-thread work, else they wait their turn and the caller
+    /// goes on; one posted while a posted action runs waits until that one is done, as the main looper runs its
+    /// queue), timers run on System.Threading timers.
     /// </summary>
     public sealed class AndroidPlatformServices : IPlatformServices
     {
         private static readonly object _timersLock = new object();
         private static readonly System.Collections.Generic.HashSet<Timer> _timers = new System.Collections.Generic.HashSet<Timer>();
+        private static readonly object _mainThread = new object();
+        private static readonly System.Collections.Concurrent.ConcurrentQueue<Action> _posted = new System.Collections.Concurrent.ConcurrentQueue<Action>();
         [ThreadStatic]
-        private static System.Collections.Generic.Queue<Action> _posted;
+        private static bool _running;
 
         public bool IsInvokeRequired => false;
 
@@ -126,23 +155,40 @@ namespace Xamarin.Forms.Platform.Android
 
         public void BeginInvokeOnMainThread(Action action)
         {
-            if (_posted != null)
+            _posted.Enqueue(action);
+            if (_running)
             {
-                _posted.Enqueue(action);
                 return;
             }
-            _posted = new System.Collections.Generic.Queue<Action>();
+            if (Monitor.TryEnter(_mainThread))
+            {
+                RunPosted();
+            }
+            else
+            {
+                ThreadPool.QueueUserWorkItem(_ =>
+                {
+                    Monitor.Enter(_mainThread);
+                    RunPosted();
+                });
+            }
+        }
+
+        /// <summary>Runs the posted actions in turn, on the thread that holds the main thread, and lets it go.</summary>
+        private static void RunPosted()
+        {
+            _running = true;
             try
             {
-                _posted.Enqueue(action);
-                while (_posted.Count > 0)
+                while (_posted.TryDequeue(out var action))
                 {
-                    _posted.Dequeue()();
+                    action();
                 }
             }
             finally
             {
-                _posted = null;
+                _running = false;
+                Monitor.Exit(_mainThread);
             }
         }
 
